@@ -1,0 +1,11 @@
+namespace Vision.CheckImaging.Interface
+{
+    /// <summary>
+    /// Colour mode requested for the scanned images.
+    /// </summary>
+    public enum ImageColor
+    {
+        GreyScale,
+        Color
+    }
+}

@@ -1,0 +1,12 @@
+namespace Vision.CheckImaging.Interface
+{
+    /// <summary>
+    /// Contrast setting requested for the scanned images.
+    /// </summary>
+    public enum ImageContrast
+    {
+        Light,
+        Medium,
+        Dark
+    }
+}

@@ -1,0 +1,13 @@
+namespace Vision.CheckImaging.Interface
+{
+    /// <summary>
+    /// Which side of which document an image shows.
+    /// </summary>
+    public enum ImageSide
+    {
+        CheckFront,
+        CheckBack,
+        EnvelopeFront,
+        EnvelopeBack
+    }
+}
