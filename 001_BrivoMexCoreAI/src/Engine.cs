@@ -4114,7 +4114,7 @@ namespace BrivoMex.CoreAI
         /// The public constructor allocates the native object through the wrapper. Each Engine owns
         /// exactly one native instance.
         /// </summary>
-        public Engine() : this(ManagedWrapper.new_TellaRiaProductObject()) {
+        public Engine() : this(ManagedWrapper.new_A2iAProductObject()) {
         }
 
         /// <summary>
@@ -4139,7 +4139,7 @@ namespace BrivoMex.CoreAI
                     if (this._alive) {
                         this._alive = false;
                         // Native deletion happens inside the lock and after Close.
-                        ManagedWrapper.delete_TellaRiaProductObject(ThisPtr);
+                        ManagedWrapper.delete_A2iAProductObject(ThisPtr);
                     }
                     // The handle is cleared after delete, so later getCPtr calls pass a zero
                     // pointer instead of a freed one.

@@ -1,0 +1,23 @@
+using System;
+
+namespace Examples
+{
+    /// <summary>
+    /// One short example a part: the first argument names the part, the rest is its input.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string part = args.Length > 0 ? args[0] : string.Empty;
+            string[] rest = args.Length > 0 ? System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Skip(args, 1)) : args;
+            switch (part)
+            {
+                case "micr": return MicrExample.Run(rest);
+                default:
+                    Console.Error.WriteLine("usage: Examples.exe micr|... ARGS");
+                    return 2;
+            }
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using System;
+using Vision.CheckImaging.Interface;
+using Vision.CheckImaging.Interface.MICR;
+using Xunit;
+
+namespace Tests
+{
+    public class InterfaceTests
+    {
+        [Fact]
+        public void MicrLineGivesItsFields()
+        {
+            var info = new MICRInfo(":111000025: 123456789< 1001");
+            Assert.Equal("111000025", info.RoutingNumber);
+            Assert.Equal("123456789", info.AccountNumber);
+            Assert.Equal("1001", info.CheckNumber);
+            Assert.Equal("123456789", info.OnUs);
+            Assert.Equal(string.Empty, info.AusOnUs);
+        }
+
+        [Fact]
+        public void AuxOnUsBecomesTheCheckNumber()
+        {
+            var info = new MICRInfo("<004512< :111000025: 123456789<");
+            Assert.Equal("004512", info.AusOnUs);
+            Assert.Equal("004512", info.CheckNumber);
+            Assert.Equal("123456789", info.AccountNumber);
+            Assert.Equal("111000025", info.RoutingNumber);
+        }
+
+        [Fact]
+        public void MissingFieldsStayEmptyAndBlankLinesThrow()
+        {
+            var map = new MICRMap("123456789<");
+            Assert.NotNull(map.ParseException);
+            Assert.Equal(string.Empty, map.RoutingTransit);
+            Assert.Throws<InvalidOperationException>(() => new MICRInfo("  "));
+        }
+
+        [Fact]
+        public void NormalizeRewritesDeviceSymbols()
+        {
+            Assert.Equal(":111000025: 123456789< 1001", MICRNormalize.Normalize("T111000025T 123456789O 1001", "A", "D", "O", "T"));
+        }
+
+        [Theory]
+        [InlineData("6.0 x 2.75", ":111000025: 123456789< 1001", true)]
+        [InlineData("7.0 x 3.0", ":111000025: 123456789< 1001", false)]
+        [InlineData("6.0 x 2.75", "1001 :111000025: 123456789<", false)]
+        [InlineData(null, ":111000025: 123456789< 1001", false)]
+        public void TruncationEligibilityFollowsWidthAndLeadingTransit(string dimensions, string micr, bool eligible)
+        {
+            var result = new CheckScanResult { CheckDimensions = dimensions, MICRLine = micr };
+            Assert.Equal(eligible, result.IsEligibleForACHTruncation);
+        }
+    }
+}
