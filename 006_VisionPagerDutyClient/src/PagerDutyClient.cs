@@ -2,6 +2,7 @@ using Flurl.Http;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 
 namespace Vision.PagerDuty.Client
 {
@@ -41,9 +42,10 @@ namespace Vision.PagerDuty.Client
 
             string json = JsonConvert.SerializeObject(pagerDutyEvent);
 
+            // The events URL is the PagerDutyEventsUrl app setting, or the public endpoint without it.
             // AllowAnyHttpStatus stops Flurl from throwing on error codes, so the reply body can
             // be read below and put into the exception.
-            var response = "https://events.pagerduty.com/v2/enqueue"
+            var response = (ConfigurationManager.AppSettings["PagerDutyEventsUrl"] ?? "https://events.pagerduty.com/v2/enqueue")
                             .WithHeader("Authorization", "Token token="+_token)
                             .WithHeader("Content-Type", "application/json")
                             .AllowAnyHttpStatus()
