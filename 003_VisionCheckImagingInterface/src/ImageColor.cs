@@ -6,6 +6,7 @@ namespace Vision.CheckImaging.Interface
     public enum ImageColor
     {
         GreyScale,
-        Color
+        Color,
+        BlackAndWhite
     }
 }

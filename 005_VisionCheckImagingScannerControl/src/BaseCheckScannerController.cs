@@ -66,7 +66,7 @@ namespace Vision.CheckImaging.ScannerController
         }
 
         /// <summary>
-        /// Example: id 12 with ImageType.Tiff gives "12_&lt;side&gt;.tiff", with the extension
+        /// Example: id 12 with ImageType.Tif gives "12_&lt;side&gt;.tif", with the extension
         /// lowercased.
         /// </summary>
         protected string GetFileName(int id, ImageSide side, ImageType imageType)
@@ -212,7 +212,7 @@ namespace Vision.CheckImaging.ScannerController
             {
                 controller = new DigiCheckScannerController(config);
                 ThrowFeedback($"Scanner detected.  Model: {DigiCheckScannerController.ModelNumber}");
-                return CheckScannerType.DigitalCheck;
+                return CheckScannerType.DigiCheckTS240;
             }
             catch (ScannerNotFoundException) { }
 
@@ -220,7 +220,7 @@ namespace Vision.CheckImaging.ScannerController
             {
                 controller = new EpsonTMS1000CheckScannerController(config);
                 ThrowFeedback($"Scanner detected.  Model: {EpsonTMS1000CheckScannerController.ModelNumber}");
-                return CheckScannerType.Epson;
+                return CheckScannerType.EpsonTMS1000;
             }
             catch (ScannerNotFoundException)
             {
@@ -230,7 +230,7 @@ namespace Vision.CheckImaging.ScannerController
             // Reached only when both constructors threw ScannerNotFoundException; controller is
             // null here.
             OnStateChange(ScannerControllerState.Error, "No digital check scanner detected");
-            return CheckScannerType.None;
+            return CheckScannerType.NoDeviceDetected;
         }
 
         public bool IsCheckScannerConnected(out string modelNumber)

@@ -26,12 +26,12 @@ namespace Vision.CheckImaging.ScannerController
             // temp folder itself.
             return new CheckConfiguration()
             {
-                ImageScanDestination = ScanDestination.File,
+                ImageScanDestination = ScanDestination.Disk,
                 ImageDirectory = $@"{Path.GetTempPath()}{(Path.GetTempPath().EndsWith(@"\") ? string.Empty : @"\")}{ConfigurationManager.AppSettings["CheckImageSavePath"]}",
-                ImageType = ImageType.Tiff,
-                ImageResolution = ImageResolution.Res_200x200,
+                ImageType = ImageType.Tif,
+                ImageResolution = ImageResolution.dpi200,
                 ImageColor = ImageColor.BlackAndWhite,
-                ImageContrast = ImageContrast.High,
+                ImageContrast = ImageContrast.Dark,
                 TransitDelimiter = ":",
                 AmountDelimiter = ";",
                 OnUsDelimiter = "<",

@@ -107,7 +107,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
                 ThrowFeedback("Attempting to connect digital check scanner");
                 if (initializeIfDetected)
                 {
-                    _currentState = ScannerControllerState.Uninitialized;
+                    _currentState = ScannerControllerState.PendingInitialization;
                     Initialize();
                 }
             });
@@ -125,7 +125,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
 
                     // Initialization is accepted only from Uninitialized. From any other state it
                     // reports Error and applies no settings.
-                    if (_currentState != ScannerControllerState.Uninitialized)
+                    if (_currentState != ScannerControllerState.PendingInitialization)
                     {
                         OnStateChange(ScannerControllerState.Error,
                             $"Attempted scanner initialization.  Current state of scan controller is: {State}");
@@ -197,9 +197,9 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
             ApplyDefaultSettings();
 
             int result = 0;
-            bool isSaveGrayScale = (_config.ImageType & ImageType.GrayScale) == ImageType.GrayScale;
+            bool isSaveGrayScale = (_config.ImageType & ImageType.Jpg) == ImageType.Jpg;
 
-            if (_config.ImageResolution == Resolution.MediumCCITT200)
+            if (_config.ImageResolution == ImageResolution.dpi200)
             {
                 // The parameter set to the resolution value is only written when grayscale output
                 // is requested.
@@ -210,7 +210,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
 
                 result = DCCAPI.BUICSetParam(6, 1);
             }
-            else if (_config.ImageResolution == Resolution.HighCCITT300)
+            else if (_config.ImageResolution == ImageResolution.dpi300)
             {
                 if (isSaveGrayScale)
                 {
@@ -227,7 +227,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
 
             // The image directory is created only for file output. If creating it fails, the state
             // is set to Error.
-            if (_config.ImageScanDestination == ScanDestination.File && !Directory.Exists(_config.ImageDirectory))
+            if (_config.ImageScanDestination == ScanDestination.Disk && !Directory.Exists(_config.ImageDirectory))
             {
                 try
                 {
@@ -240,12 +240,12 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
                 }
             }
 
-            if (_config.ImageColor == ImageColor.BlackWhite)
+            if (_config.ImageColor == ImageColor.BlackAndWhite)
             {
                 result = DCCAPI.BUICSetParam(119, 0);
                 result = DCCAPI.BUICSetParam(126, 0);
             }
-            else if (_config.ImageColor == ImageColor.GrayScale)
+            else if (_config.ImageColor == ImageColor.GreyScale)
             {
                 result = DCCAPI.BUICSetParam(119, 1);
                 result = DCCAPI.BUICSetParam(126, 1);
@@ -256,17 +256,17 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
                 return result;
             }
 
-            if (_config.ImageContrast == ImageContrast.Normal)
+            if (_config.ImageContrast == ImageContrast.Medium)
             {
                 result = DCCAPI.BUICSetParam(DCCAPI.BPARAM_FRONTTHRESHOLD, 9);
                 result = DCCAPI.BUICSetParam(DCCAPI.BPARAM_REARTHRESHOLD, 9);
             }
-            else if (_config.ImageContrast == ImageContrast.Lighter)
+            else if (_config.ImageContrast == ImageContrast.Light)
             {
                 result = DCCAPI.BUICSetParam(DCCAPI.BPARAM_FRONTTHRESHOLD, 10);
                 result = DCCAPI.BUICSetParam(DCCAPI.BPARAM_REARTHRESHOLD, 10);
             }
-            else if (_config.ImageContrast == ImageContrast.Darker)
+            else if (_config.ImageContrast == ImageContrast.Dark)
             {
                 result = DCCAPI.BUICSetParam(DCCAPI.BPARAM_FRONTTHRESHOLD, 11);
                 result = DCCAPI.BUICSetParam(DCCAPI.BPARAM_REARTHRESHOLD, 11);
@@ -307,7 +307,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
                         return result;
                     }
                 }
-                else if (_config.Endorsement.Mode == EndorsementMode.Printed)
+                else if (_config.Endorsement.Mode == EndorsementMode.Print)
                 {
                     result = DCCAPI.BUICSetParam(DCCAPI.BPARAM_PRINTER, 1);
                     // -553 is reported as a missing print head. Any other result from enabling the
@@ -355,7 +355,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
 
         private void ApplyDefaultSettings()
         {
-            SetScannerMode(ScannerBatchTypeCode.SingleDocumentStacker);
+            SetScannerMode(ScannerBatchTypeCode.Check);
         }
 
         private int SetScannerMode(ScannerBatchTypeCode scannerBatchType)
@@ -365,17 +365,17 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
             // configure document task
             switch (scannerBatchType)
             {
-                case ScannerBatchTypeCode.SingleDocumentStacker:
+                case ScannerBatchTypeCode.Check:
                     {
                         batchType = 2;
                         break;
                     }
-                case ScannerBatchTypeCode.BatchStacker:
+                case ScannerBatchTypeCode.None:
                     {
                         batchType = 2;
                         break;
                     }
-                case ScannerBatchTypeCode.Stubber:
+                case ScannerBatchTypeCode.Envelope:
                     {
                         batchType = 0;
                         break;
@@ -428,7 +428,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
                     {
                         // Cancelling is set from another thread by CancelScan. It is checked only
                         // between checks, so the check being scanned always finishes.
-                        if (State == ScannerControllerState.Cancelling)
+                        if (State == ScannerControllerState.CancelScanning)
                         {
                             OnStateChange(ScannerControllerState.Initialized, null);
                             break;
@@ -461,7 +461,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
                             OnStateChange(ScannerControllerState.Initialized,
                                 "Check scanning completed. Feeder empty.");
                     }
-                    else if (State == ScannerControllerState.Cancelling)
+                    else if (State == ScannerControllerState.CancelScanning)
                         OnStateChange(ScannerControllerState.Initialized,
                            "Check scanning cancelled.");
                 }
@@ -472,7 +472,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
         public void ScanCheck(Guid? key = null)
         {
             // Scan a single check
-            SetScannerMode(ScannerBatchTypeCode.SingleDocumentStacker);
+            SetScannerMode(ScannerBatchTypeCode.Check);
             ControllerTask task = new ControllerTask(() =>
             {
 
@@ -563,19 +563,19 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
 
             // Build file names
             int id = GetNextId();
-            string frontTiffName = GetFileName(id, ImageSide.Front, ImageType.BlackAndWhite);
-            string backTiffName = GetFileName(id, ImageSide.Back, ImageType.BlackAndWhite);
-            string frontJpegName = GetFileName(id, ImageSide.Front, ImageType.GrayScale);
-            string backJpegName = GetFileName(id, ImageSide.Back, ImageType.GrayScale);
+            string frontTiffName = GetFileName(id, ImageSide.CheckFront, ImageType.Tif);
+            string backTiffName = GetFileName(id, ImageSide.CheckBack, ImageType.Tif);
+            string frontJpegName = GetFileName(id, ImageSide.CheckFront, ImageType.Jpg);
+            string backJpegName = GetFileName(id, ImageSide.CheckBack, ImageType.Jpg);
 
             string imgFileFront = $"{_config.ImageDirectory}\\{frontTiffName}";
             string imgFileBack = $"{_config.ImageDirectory}\\{backTiffName}";
             string imgFileFrontGS = $"{_config.ImageDirectory}\\{frontJpegName}";
             string imgFileBackGS = $"{_config.ImageDirectory}\\{backJpegName}";
 
-            bool includeGrayScale = (ImageType.GrayScale & _config.ImageType) == ImageType.GrayScale;
-            bool shouldSaveFile = (ScanDestination.File & _config.ImageScanDestination) == ScanDestination.File;
-            bool shouldIncludeData = (ScanDestination.DataInEvents & _config.ImageScanDestination) == ScanDestination.DataInEvents;
+            bool includeGrayScale = (ImageType.Jpg & _config.ImageType) == ImageType.Jpg;
+            bool shouldSaveFile = (ScanDestination.Disk & _config.ImageScanDestination) == ScanDestination.Disk;
+            bool shouldIncludeData = (ScanDestination.Memory & _config.ImageScanDestination) == ScanDestination.Memory;
 
             // Grayscale files are written first, then the black-and-white pair. An IO exception
             // here stops the method before the event is raised.
@@ -637,9 +637,9 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
                 imageInfo = new ImageInfo()
                 {
                     ImageName = frontJpegName,
-                    ImageType = ImageType.GrayScale,
+                    ImageType = ImageType.Jpg,
                     Size = jpgImgFrontData.Length,
-                    Side = ImageSide.Front,
+                    Side = ImageSide.CheckFront,
                     ImagePath = shouldSaveFile ? imgFileFrontGS : null
                 };
 
@@ -653,9 +653,9 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
                 imageInfo = new ImageInfo()
                 {
                     ImageName = backJpegName,
-                    ImageType = ImageType.GrayScale,
+                    ImageType = ImageType.Jpg,
                     Size = jpgImgBackData.Length,
-                    Side = ImageSide.Back,
+                    Side = ImageSide.CheckBack,
                     ImagePath = shouldSaveFile ? imgFileBackGS : null
                 };
 
@@ -668,9 +668,9 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
             imageInfo = new ImageInfo()
             {
                 ImageName = frontTiffName,
-                ImageType = ImageType.BlackAndWhite,
+                ImageType = ImageType.Tif,
                 Size = tifImgFrontData.Length,
-                Side = ImageSide.Front,
+                Side = ImageSide.CheckFront,
                 ImagePath = shouldSaveFile ? imgFileFront : null
             };
 
@@ -682,9 +682,9 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
             imageInfo = new ImageInfo()
             {
                 ImageName = backTiffName,
-                ImageType = ImageType.BlackAndWhite,
+                ImageType = ImageType.Tif,
                 Size = tifImgBackData.Length,
-                Side = ImageSide.Back,
+                Side = ImageSide.CheckBack,
                 ImagePath = shouldSaveFile ? imgFileBack : null
             };
 
@@ -699,7 +699,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
         public void ScanEnvelope(Guid? key)
         {
             // Stubber mode is applied at queue time, in the same way as in ScanCheck.
-            SetScannerMode(ScannerBatchTypeCode.Stubber);
+            SetScannerMode(ScannerBatchTypeCode.Envelope);
 
             ControllerTask task = new ControllerTask(() =>
             {
@@ -783,19 +783,19 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
 
             // Build file names
             int id = GetNextId();
-            string frontTiffName = GetFileName(id, ImageSide.EnvelopeFront, ImageType.BlackAndWhite);
-            string backTiffName = GetFileName(id, ImageSide.EnvelopeBack, ImageType.BlackAndWhite);
-            string frontJpegName = GetFileName(id, ImageSide.EnvelopeFront, ImageType.GrayScale);
-            string backJpegName = GetFileName(id, ImageSide.EnvelopeBack, ImageType.GrayScale);
+            string frontTiffName = GetFileName(id, ImageSide.EnvelopeFront, ImageType.Tif);
+            string backTiffName = GetFileName(id, ImageSide.EnvelopeBack, ImageType.Tif);
+            string frontJpegName = GetFileName(id, ImageSide.EnvelopeFront, ImageType.Jpg);
+            string backJpegName = GetFileName(id, ImageSide.EnvelopeBack, ImageType.Jpg);
 
             string imgFileFront = $"{_config.ImageDirectory}\\{frontTiffName}";
             string imgFileBack = $"{_config.ImageDirectory}\\{backTiffName}";
             string imgFileFrontGS = $"{_config.ImageDirectory}\\{frontJpegName}";
             string imgFileBackGS = $"{_config.ImageDirectory}\\{backJpegName}";
 
-            bool includeGrayScale = (ImageType.GrayScale & _config.ImageType) == ImageType.GrayScale;
-            bool shouldSaveFile = (ScanDestination.File & _config.ImageScanDestination) == ScanDestination.File;
-            bool shouldIncludeData = (ScanDestination.DataInEvents & _config.ImageScanDestination) == ScanDestination.DataInEvents;
+            bool includeGrayScale = (ImageType.Jpg & _config.ImageType) == ImageType.Jpg;
+            bool shouldSaveFile = (ScanDestination.Disk & _config.ImageScanDestination) == ScanDestination.Disk;
+            bool shouldIncludeData = (ScanDestination.Memory & _config.ImageScanDestination) == ScanDestination.Memory;
 
             if (shouldSaveFile)
             {
@@ -848,7 +848,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
                 imageInfo = new ImageInfo()
                 {
                     ImageName = frontJpegName,
-                    ImageType = ImageType.GrayScale,
+                    ImageType = ImageType.Jpg,
                     Size = jpgImgFrontData.Length,
                     Side = ImageSide.EnvelopeFront,
                     ImagePath = shouldSaveFile ? imgFileFrontGS : null
@@ -862,7 +862,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
                 imageInfo = new ImageInfo()
                 {
                     ImageName = backJpegName,
-                    ImageType = ImageType.GrayScale,
+                    ImageType = ImageType.Jpg,
                     Size = jpgImgBackData.Length,
                     Side = ImageSide.EnvelopeBack,
                     ImagePath = shouldSaveFile ? imgFileBackGS : null
@@ -877,7 +877,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
             imageInfo = new ImageInfo()
             {
                 ImageName = frontTiffName,
-                ImageType = ImageType.BlackAndWhite,
+                ImageType = ImageType.Tif,
                 Size = tifImgFrontData.Length,
                 Side = ImageSide.EnvelopeFront,
                 ImagePath = shouldSaveFile ? imgFileFront : null
@@ -891,7 +891,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
             imageInfo = new ImageInfo()
             {
                 ImageName = backTiffName,
-                ImageType = ImageType.BlackAndWhite,
+                ImageType = ImageType.Tif,
                 Size = tifImgBackData.Length,
                 Side = ImageSide.EnvelopeBack,
                 ImagePath = shouldSaveFile ? imgFileBack : null
@@ -913,7 +913,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
         {
             base.CancelScan();
             if (State == ScannerControllerState.Scanning)
-                OnStateChange(ScannerControllerState.Cancelling, null);
+                OnStateChange(ScannerControllerState.CancelScanning, null);
             else
                 ThrowFeedback("Cancel request ignored.  Scanning is not in progress.");
         }

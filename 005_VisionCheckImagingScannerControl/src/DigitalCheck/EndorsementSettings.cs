@@ -71,7 +71,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
                     Font = EndorsementFont.Courier
                 };
             }
-            else if (mode == EndorsementMode.Physical)
+            else if (mode == EndorsementMode.Print)
             {
                 // Physical prints on the paper: 17-high unrotated text at offset 0,1. Both modes
                 // share the back side, bold Courier and colour 0,0,0.

@@ -37,7 +37,7 @@ namespace Vision.CheckImaging.ScannerController.Epson
         public EpsonTMS1000CheckScannerController(CheckConfiguration config)
         {
             _config = config;
-            _config.ImageType = ImageType.BMP;
+            _config.ImageType = ImageType.Bmp;
             _config.AmountDelimiter = "a";
             _config.DashDelimiter = "-";
             _config.OnUsDelimiter = "o";
@@ -95,7 +95,7 @@ namespace Vision.CheckImaging.ScannerController.Epson
                 {
                     ThrowFeedback("Attempting scanner initialization.");
 
-                    if (_currentState != ScannerControllerState.Connected)
+                    if (_currentState != ScannerControllerState.PendingInitialization)
                     {
                         OnStateChange(ScannerControllerState.Error, string.Format("Attempted scanner initialization.  Current state of scan controller is: {0}", State));
                         return;
@@ -514,7 +514,7 @@ namespace Vision.CheckImaging.ScannerController.Epson
                 {
                     if (State == ScannerControllerState.Scanning)
                         OnStateChange(ScannerControllerState.Initialized, "Check scanning completed.  Feeder empty.");
-                    else if (State == ScannerControllerState.Cancelled)
+                    else if (State == ScannerControllerState.CancelScanning)
                         OnStateChange(ScannerControllerState.Initialized, "Check scanning cancelled.");
                 }
             };
@@ -571,7 +571,7 @@ namespace Vision.CheckImaging.ScannerController.Epson
                 if (errorCode != ErrorCode.SUCCESS)
                     OnStateChange(ScannerControllerState.Error, "Could not cancel scan");
 
-                OnStateChange(ScannerControllerState.Cancelled, null);
+                OnStateChange(ScannerControllerState.CancelScanning, null);
             }                
             else
                 ThrowFeedback("Cancel request ignored. Scanning is not in progress.");
@@ -694,8 +694,8 @@ namespace Vision.CheckImaging.ScannerController.Epson
             if (mainStatus != MainStatus.Mf_Scan_Finished)
                 return;
 
-            var imageSideFront = ImageSide.Front;
-            var imageSideBack = ImageSide.Back;
+            var imageSideFront = ImageSide.CheckFront;
+            var imageSideBack = ImageSide.CheckBack;
 
             // _isEnvelope is read when the scan finishes, not when it starts. A ScanCheck or
             // ScanEnvelope call made in between decides which side names and which event are used.
@@ -807,7 +807,7 @@ namespace Vision.CheckImaging.ScannerController.Epson
 
                 ThrowFeedback(string.Format("Scanner detected.  Model: {0}", _detectedModelNumber));
 
-                OnStateChange(ScannerControllerState.Connected, null);
+                OnStateChange(ScannerControllerState.PendingInitialization, null);
 
                 // Initialization is queued as a separate task behind this one, so it runs after
                 // the Connected state is set.
@@ -822,14 +822,14 @@ namespace Vision.CheckImaging.ScannerController.Epson
         private void GetCheckSide(ImageSide checkSide, string fileName, int transactionNumber)
         {
             // Only JPG maps to JPEG; every other configured type is saved as BMP.
-            Format format = _config.ImageType == ImageType.JPG ? Format.JPEG : Format.BMP;
+            Format format = _config.ImageType == ImageType.Jpg ? Format.JPEG : Format.BMP;
 
             ScanSide scanSide;
             // Envelope sides use the same scanner faces as check sides; anything that is not a
             // front side is read from the back.
             switch (checkSide)
             {
-                case ImageSide.Front:
+                case ImageSide.CheckFront:
                 case ImageSide.EnvelopeFront:
                     scanSide = ScanSide.Front;
                     break;

@@ -122,7 +122,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
             this._config = config;
 
             //Set the default configuration
-            _config.ImageType = ImageType.Tiff;
+            _config.ImageType = ImageType.Tif;
             // These delimiters overwrite whatever the passed configuration held. They are the
             // markers MICRNormalize uses when it rewrites the raw MICR line.
             _config.AmountDelimiter = "$";
@@ -171,7 +171,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
                     ThrowFeedback("Attempting scanner initialization.");
 
                     //If the scanner isn't in the detecting state, this is an invalid call
-                    if (this._currentState != ScannerControllerState.Detecting)
+                    if (this._currentState != ScannerControllerState.PendingInitialization)
                     {
                         this.OnStateChange(ScannerControllerState.Error, string.Format("Attempted scanner initialization.  Current state of scan controller is: {0}", this.State.ToString()));
                         return;
@@ -193,9 +193,9 @@ namespace Vision.CheckImaging.ScannerController.MagTek
 
                     returnValue = InitializeOperationalParameters(ref scannerOptions, scannerOptionsLength);
 
-                    returnValue = InitializeImageParameters(ImageSide.Front, scannerOptionsLength, ref scannerOptions);
+                    returnValue = InitializeImageParameters(ImageSide.CheckFront, scannerOptionsLength, ref scannerOptions);
 
-                    returnValue = InitializeImageParameters(ImageSide.Back, scannerOptionsLength, ref scannerOptions);
+                    returnValue = InitializeImageParameters(ImageSide.CheckBack, scannerOptionsLength, ref scannerOptions);
 
                     // The options string is built once here and reused by every later
                     // MTMICRProcessCheck call. A scan before initialization completes has no
@@ -326,8 +326,8 @@ namespace Vision.CheckImaging.ScannerController.MagTek
         {
             // Index 1 is the front and index 2 is the back. GetDocumentSide reads images back with
             // the same numbering.
-            int imageNumber = imageSide == ImageSide.Front ? 1 : 2;
-            string strImageSide = imageSide == ImageSide.Front ? "FRONT" : "BACK";
+            int imageNumber = imageSide == ImageSide.CheckFront ? 1 : 2;
+            string strImageSide = imageSide == ImageSide.CheckFront ? "FRONT" : "BACK";
 
             int returnValue = (int)MTMICRSetValue(scannerOptions, "ImageOptions", "Number", imageNumber.ToString(), ref scannerOptionsLength);
             if (returnValue != (int)MagTekStatus.Success)
@@ -469,27 +469,27 @@ namespace Vision.CheckImaging.ScannerController.MagTek
                         int nextId = GetNextId();
 
                         //Front Docs
-                        string fileName = GetFileName(nextId, ImageSide.Front, ImageType.Tiff);
+                        string fileName = GetFileName(nextId, ImageSide.CheckFront, ImageType.Tif);
                         string fullpath = string.Format(@"{0}\{1}", this._config.ImageDirectory, fileName);
 
-                        string backFileName = GetFileName(nextId, ImageSide.Back, ImageType.Tiff);
+                        string backFileName = GetFileName(nextId, ImageSide.CheckBack, ImageType.Tif);
                         string backFullpath = string.Format(@"{0}\{1}", this._config.ImageDirectory, backFileName);
 
                         // The front is saved before the back. An exception on either side skips
                         // OnCheckScanned entirely, so no result is raised for a partly saved
                         // check.
-                        GetDocumentSide(ImageSide.Front, fileName,
+                        GetDocumentSide(ImageSide.CheckFront, fileName,
                             resultSet, processResult, processResultLength);
-                        GetDocumentSide(ImageSide.Back, backFileName,
+                        GetDocumentSide(ImageSide.CheckBack, backFileName,
                             resultSet, processResult, processResultLength);
 
                         var scanResult = new CheckScanResult()
                         {
                             Key = key.Value,
-                            ImageColor = ImageColor.GrayScale,
+                            ImageColor = ImageColor.GreyScale,
                             ImageContrast = this._config.ImageContrast,
                             ImageResolution = this._config.ImageResolution,
-                            ImageType = ImageType.Tiff,
+                            ImageType = ImageType.Tif,
                             ImageLocation = _config.ImageScanDestination,
                             MICRLine = normalizedMicr
                         };
@@ -498,8 +498,8 @@ namespace Vision.CheckImaging.ScannerController.MagTek
                             Id = key.Value,
                             ImageName = fileName,
                             ImagePath = fullpath,
-                            ImageType = ImageType.Tiff,
-                            Side = ImageSide.Front
+                            ImageType = ImageType.Tif,
+                            Side = ImageSide.CheckFront
                         };
                         scanResult.ImageInfos.Add(imageInfo);
                         var backImageInfo = new ImageInfo()
@@ -507,8 +507,8 @@ namespace Vision.CheckImaging.ScannerController.MagTek
                             Id = key.Value,
                             ImageName = backFileName,
                             ImagePath = backFullpath,
-                            ImageType = ImageType.Tiff,
-                            Side = ImageSide.Back
+                            ImageType = ImageType.Tif,
+                            Side = ImageSide.CheckBack
                         };
                         scanResult.ImageInfos.Add(backImageInfo);
 
@@ -597,13 +597,13 @@ namespace Vision.CheckImaging.ScannerController.MagTek
                         int nextId = GetNextId();
 
                         //Front Docs
-                        string fileName = GetFileName(nextId, ImageSide.Envelope, ImageType.Tiff);
+                        string fileName = GetFileName(nextId, ImageSide.EnvelopeFront, ImageType.Tif);
                         string fullpath = string.Format(@"{0}\{1}", this._config.ImageDirectory, fileName);
 
-                        string backFileName = GetFileName(nextId, ImageSide.EnvelopeBack, ImageType.Tiff);
+                        string backFileName = GetFileName(nextId, ImageSide.EnvelopeBack, ImageType.Tif);
                         string backFullpath = string.Format(@"{0}\{1}", this._config.ImageDirectory, backFileName);
 
-                        GetDocumentSide(ImageSide.Envelope, fileName,
+                        GetDocumentSide(ImageSide.EnvelopeFront, fileName,
                             resultSet, processResult, processResultLength);
                         GetDocumentSide(ImageSide.EnvelopeBack, backFileName,
                             resultSet, processResult, processResultLength);
@@ -614,10 +614,10 @@ namespace Vision.CheckImaging.ScannerController.MagTek
                         var scanResult = new ScanResult()
                         {
                             Key = key.Value,
-                            ImageColor = ImageColor.GrayScale,
+                            ImageColor = ImageColor.GreyScale,
                             ImageContrast = this._config.ImageContrast,
                             ImageResolution = this._config.ImageResolution,
-                            ImageType = ImageType.Tiff,
+                            ImageType = ImageType.Tif,
                             ImageLocation = _config.ImageScanDestination
                         };
                         var imageInfo = new ImageInfo()
@@ -625,8 +625,8 @@ namespace Vision.CheckImaging.ScannerController.MagTek
                             Id = key.Value,
                             ImageName = fileName,
                             ImagePath = fullpath,
-                            ImageType = ImageType.Tiff,
-                            Side = ImageSide.Envelope
+                            ImageType = ImageType.Tif,
+                            Side = ImageSide.EnvelopeFront
                         };
                         scanResult.ImageInfos.Add(imageInfo);
                         var backImageInfo = new ImageInfo()
@@ -634,7 +634,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
                             Id = key.Value,
                             ImageName = backFileName,
                             ImagePath = backFullpath,
-                            ImageType = ImageType.Tiff,
+                            ImageType = ImageType.Tif,
                             Side = ImageSide.EnvelopeBack
                         };
                         scanResult.ImageInfos.Add(backImageInfo);
@@ -733,7 +733,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
                     // Disconnected is set only when the close did not fail. Dispose relies on
                     // Disconnected to skip a second release.
                     if (this.State != ScannerControllerState.Error)
-                        this.OnStateChange(ScannerControllerState.Disconnected, "Scanner released");
+                        this.OnStateChange(ScannerControllerState.Released, "Scanner released");
                 }
             });
             this.QueueTask(task);
@@ -744,7 +744,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
         /// </summary>
         public void Dispose()
         {
-            if (this.State != ScannerControllerState.Disconnected)
+            if (this.State != ScannerControllerState.Released)
             {
                 // Release only queues its work. The loop yields until the queue drains, so the
                 // device is closed before Dispose returns.
@@ -785,7 +785,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
             ControllerTask task = new ControllerTask(() =>
             {
                 ThrowFeedback("Attempting to detect digital check scanner");
-                OnStateChange(ScannerControllerState.Detecting);
+                OnStateChange(ScannerControllerState.PendingInitialization);
 
                 if (initializeIfDetected)
                 {
@@ -802,7 +802,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
         {
             // Envelope fronts use image index 1 like check fronts, and everything else uses index
             // 2, matching the index set in InitializeImageParameters.
-            int side = (imageSide == ImageSide.Front || imageSide == ImageSide.Envelope) ? 1 : 2;
+            int side = (imageSide == ImageSide.CheckFront || imageSide == ImageSide.EnvelopeFront) ? 1 : 2;
             int imageSize = Int32.MinValue;
 
             response = new StringBuilder();
