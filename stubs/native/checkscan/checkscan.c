@@ -18,6 +18,16 @@ int BUICSetParamString(int param, const char *value)
     return 0;
 }
 
+static int params[256];
+
+int BUICSetParam(int param, int value)
+{
+    if (param < 0 || param >= 256)
+        return -1;
+    params[param] = value;
+    return 0;
+}
+
 int BUICInit(void)
 {
     return feeder_present() ? 0 : -1;
