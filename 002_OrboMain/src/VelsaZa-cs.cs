@@ -4,7 +4,6 @@ using System.Collections;
 using System.Xml;
 using System.Windows.Forms;
 
-using Altova.Xml;
 using Altova.Types;
 using OrboInfra;
 using OrboProxy;

@@ -11,10 +11,8 @@ using System.Threading;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net.NetworkInformation; 
-using OrboMessaging;
 using OrboInfra;
 using System.Runtime.CompilerServices;
-using ConsoleApplication2;
 
 namespace OrboMain
 {

@@ -8,7 +8,6 @@ using OrboInfra.Structs;
 using OrboInfra.Results;
 using OrboProxy;
 
-using Altova.Xml;
 
 namespace OrboMain 
 {
@@ -729,6 +728,143 @@ namespace OrboMain
 			}
 
 			return 0;
+		}
+
+		/// <summary>
+		/// Takes every item the engine has finished and builds its RecognitionResult: the request
+		/// echo and general information (XMLStartNode), the fields read, and the quality and
+		/// usability tests. The result is queued under the item's doc id with the request's sync
+		/// flag (slot 11), and the item leaves TransitHash.
+		/// </summary>
+		void ProcessResult()
+		{
+			s_advres[] BufRes;
+			s_aiqares_doc IQUAResults;
+			int rc = OnlineOrboInst.orbocar_receive(OnlineOrboInst.GetFd(), out BufRes, out IQUAResults);
+
+			while (BufRes != null)
+			{
+				string szDocId = BufRes[0].docname;
+				PrintThis(3,rc,"Result received for DocID = " + szDocId);
+				try
+				{
+					ArrayList TransferArray = (ArrayList) this.TransitHash[szDocId];
+					if (TransferArray == null)
+					{
+						PrintThis(1,-1,"DocID = " + szDocId + " is not in TransitHash, its result is dropped");
+					}
+					else
+					{
+						XMLOutput = new System.Xml.XmlDocument();
+						System.Xml.XmlElement Root = XMLOutput.CreateElement("RecognitionResult");
+						System.Xml.XmlElement Response = XMLOutput.CreateElement("Response");
+						XMLOutput.AppendChild(Root);
+						XMLStartNode(BufRes, rc, Response, Root, TransferArray);
+						Root.AppendChild(Response);
+
+						System.Xml.XmlElement Fields = XMLOutput.CreateElement("Fields");
+						foreach (s_advres FieldRes in BufRes)
+						{
+							string name = null;
+							switch (FieldRes.field_type)
+							{
+								case e_IQAField.RAW_MICR: name = "ACR_Codeline1"; break;
+								case e_IQAField.RAW_CAR: name = "Amount"; break;
+								case e_IQAField.GRAB_DATE: name = "DATE"; break;
+								case e_IQAField.RAW_PAYER: name = "PayorNameAndAddress"; break;
+							}
+							if (name == null)
+								continue;
+							System.Xml.XmlElement Field = XMLFieldNode("Field", name, FieldRes.value, FieldRes.score, FieldRes.accepted);
+							if (FieldRes.parts.Length > 0)
+							{
+								System.Xml.XmlElement Parsed = XMLOutput.CreateElement("Payor_Parsed");
+								foreach (s_fieldpart Part in FieldRes.parts)
+									Parsed.AppendChild(XMLFieldNode("Param", Part.name, Part.value, Part.score, Part.accepted));
+								Field.AppendChild(Parsed);
+							}
+							Fields.AppendChild(Field);
+						}
+						Response.AppendChild(Fields);
+
+						System.Xml.XmlElement ImageAnalysis = XMLOutput.CreateElement("ImageAnalysis");
+						System.Xml.XmlElement QualityTests = XMLOutput.CreateElement("QualityTests");
+						System.Xml.XmlElement UsabilityTests = XMLOutput.CreateElement("UsabilityTests");
+						for (int i = 0; i < IQUAResults.fields_buf.Length; i++)
+						{
+							string test = null;
+							switch (IQUAResults.fields_buf[i].field_type)
+							{
+								case e_IQAField.QUALITY: IQAResultsParsing(IQUAResults, i, QualityTests); break;
+								case e_IQAField.RAW_MICR: test = "MICRLine"; break;
+								case e_IQAField.RAW_CAR: test = "CourtesyAmount"; break;
+								case e_IQAField.RAW_LAR: test = "LegalAmount"; break;
+								case e_IQAField.RAW_PAYEE: test = "Payee"; break;
+								case e_IQAField.RAW_PAYER: test = "PayorNameAndAddress"; break;
+								case e_IQAField.RAW_SIGNATURE: test = "Signature"; break;
+								case e_IQAField.GRAB_DATE: test = "Date"; break;
+								case e_IQAField.GRAB_ENDORSEMENT: test = "Endorsement"; break;
+							}
+							if (test != null)
+								IQUResultsParsing(IQUAResults, i, test, UsabilityTests);
+						}
+						QualityTests.SetAttribute("Enabled", QualityTests.HasChildNodes ? "true" : "false");
+						UsabilityTests.SetAttribute("Enabled", UsabilityTests.HasChildNodes ? "true" : "false");
+						ImageAnalysis.SetAttribute("Enabled", (QualityTests.HasChildNodes || UsabilityTests.HasChildNodes) ? "true" : "false");
+						ImageAnalysis.AppendChild(QualityTests);
+						ImageAnalysis.AppendChild(UsabilityTests);
+						Response.AppendChild(ImageAnalysis);
+
+						IquaRecoQueues.PutResult(szDocId, XMLOutput, (bool)TransferArray[11]);
+						PrintThis(2,-1,"Result queued for DocID = " + szDocId);
+					}
+				}
+				catch (System.Exception ex)
+				{
+					PrintThis(0,-1,"Exception caught at 02.060 " + ex.Message);
+				}
+				this.TransitHash.Remove(szDocId);
+
+				rc = OnlineOrboInst.orbocar_receive(OnlineOrboInst.GetFd(), out BufRes, out IQUAResults);
+			}
+		}
+
+		/// <summary>
+		/// One Field (or Param) element of a result: its Name, Value, Confidence and Accepted.
+		/// </summary>
+		System.Xml.XmlElement XMLFieldNode(string element, string name, string value, int score, bool accepted)
+		{
+			System.Xml.XmlElement Node = XMLOutput.CreateElement(element);
+			string[,] Children = { { "Name", name }, { "Value", value }, { "Confidence", score.ToString() }, { "Accepted", accepted.ToString() } };
+			for (int i = 0; i < Children.GetLength(0); i++)
+			{
+				System.Xml.XmlElement Child = XMLOutput.CreateElement(Children[i,0]);
+				Child.InnerText = Children[i,1];
+				Node.AppendChild(Child);
+			}
+			return Node;
+		}
+
+		/// <summary>
+		/// Queues an Error RecognitionResult for an item the engine refused: rc and the engine's
+		/// text for it, with the request's sync flag (slot 11).
+		/// </summary>
+		void baditem(string szDocId, ArrayList TransferArray, int rc)
+		{
+			try
+			{
+				string errmsg = "";
+				Orbocar.orbocar_perror(rc, out errmsg, 2048);
+				System.Xml.XmlDocument xmlresults = new System.Xml.XmlDocument();
+				xmlresults.LoadXml("<RecognitionResult><Request><DocID></DocID><CarIcrSetId></CarIcrSetId><IqaSetId></IqaSetId></Request><Response Status=\"Error\"><GeneralInformation><Engine>Ixvivik</Engine><Country>USA</Country><ElapsedTimeInMsec>0</ElapsedTimeInMsec><ImageOrientationFeature>Normal</ImageOrientationFeature><ImageOrientation>Normal</ImageOrientation><ErrorCode>" + rc + "</ErrorCode><ErrorMessage></ErrorMessage></GeneralInformation><Fields /><ImageAnalysis Enabled=\"false\"><QualityTests Enabled=\"false\" /><UsabilityTests Enabled=\"false\" /></ImageAnalysis></Response></RecognitionResult>");
+				xmlresults.SelectSingleNode("//DocID").InnerText = szDocId;
+				xmlresults.SelectSingleNode("//ErrorMessage").InnerText = errmsg;
+				IquaRecoQueues.PutResult(szDocId, xmlresults, (bool)TransferArray[11]);
+			}
+			catch (System.Exception ex)
+			{
+				PrintThis(0,-1,"Exception caught at 02.070 " + ex.Message);
+			}
 		}
         }
 }

@@ -7,9 +7,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using OrboInfra;
-using OrboInfra.Events;
 using OrboInfra.Results;
-using OrboInfra.Exceptions;
 using System.Collections;
 using System.Security.Cryptography.X509Certificates;
 

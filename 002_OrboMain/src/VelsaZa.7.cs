@@ -5,26 +5,13 @@ using System.Windows.Forms;
 using System.Net.Sockets;
 using System.IO;
 
-using Altova.Xml;
 using Altova.Types;
 
-using OrboClasses;
 using OrboInfra;
-using Ixvivik.MyParPerClass;
-using ENDIMAGEPROCLib;
-using OrboCOMLib;
-using Ixvivik.Results;
-using OMNIPROXYLib;
+using OrboInfra.Types;
 
-using OrboMain.Encoding;
-using CPAClasses;
 using System.Data.SqlClient;
 using System.Data.Common;
-using Ixvivik.UserSettings;
-using OmnipagePage;
-using OrboMain.AutoName.SubscriberLevel;
-using OrboLTAPI;
-using OrboLTAPI.Enums;
 
 
 

@@ -8,6 +8,8 @@ using Microsoft.Win32;
 
 
 using OrboInfra;
+using Results = OrboInfra.Results;
+using Types = OrboInfra.Types;
 using OrboProxy;
 using OrboAPI;
 using OrboAPI.orb;
