@@ -14,6 +14,7 @@ namespace Examples
             switch (part)
             {
                 case "micr": return MicrExample.Run(rest);
+                case "coreai": return CoreAIExample.Run(rest);
                 default:
                     Console.Error.WriteLine("usage: Examples.exe micr|... ARGS");
                     return 2;
