@@ -374,9 +374,9 @@ void *CNA_FreeAllPersistents(void *inst, uint64_t id) { return setting(inst, id,
 static uint8_t *load(const char *file, uint32_t *size)
 {
     FILE *f = fopen(file, "rb");
-    if (!f) return NULL;
-    fseek(f, 0, SEEK_END);
-    long n = ftell(f);
+    long n = -1;
+    if (f && !fseek(f, 0, SEEK_END)) n = ftell(f);
+    if (n < 0) { if (f) fclose(f); return NULL; }
     uint8_t *b = malloc(n + 1);
     fseek(f, 0, SEEK_SET);
     *size = fread(b, 1, n, f);
@@ -467,7 +467,7 @@ static void *image(Page *pg, const uint8_t *b, uint32_t n, const char *type, con
         }
     } else if (n >= 8 && (!memcmp(b, "II*\0", 4) || !memcmp(b, "MM\0*", 4))) {
         int big = b[0] == 'M';
-        uint32_t ifd = tiff32(b + 4, big);
+        uint64_t ifd = tiff32(b + 4, big);
         f = "Tiff";
         for (uint32_t i = 0; ifd + 2 <= n && i < tiff16(b + ifd, big) && ifd + 14 + 12 * i <= n; i++) {
             const uint8_t *e = b + ifd + 2 + 12 * i;
