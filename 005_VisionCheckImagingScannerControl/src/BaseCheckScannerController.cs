@@ -75,7 +75,7 @@ namespace Vision.CheckImaging.ScannerController
         }
 
         /// <summary>
-        /// Returns the highest id found among .tif files directly in the image folder. It returns 1
+        /// Returns the highest id found among .tif and .bmp files directly in the image folder. It returns 1
         /// when there are none, when parsing fails or when any exception is thrown, so callers
         /// never see 0.
         /// </summary>
@@ -84,7 +84,7 @@ namespace Vision.CheckImaging.ScannerController
             try
             {
                 var dir = new DirectoryInfo(_config.ImageDirectory);
-                var files = dir.GetFiles("*.tif", SearchOption.TopDirectoryOnly);
+                var files = dir.GetFiles("*.tif", SearchOption.TopDirectoryOnly).Concat(dir.GetFiles("*.bmp", SearchOption.TopDirectoryOnly)).ToArray();
                 if (files == null || files.Length == 0)
                 {
                     return 1;

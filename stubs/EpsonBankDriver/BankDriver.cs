@@ -1,14 +1,18 @@
 // Stand-in for the check scanner maker's managed driver (namespace com.epson.bank.driver), which
 // can't be had here. It holds only the members the Epson controller calls, written from those calls.
 // The device is present when the EPSON_FEEDER environment variable names an existing folder (its
-// feeder); unset, it is absent.
+// feeder); unset, it is absent. Each document in the feeder is the set of files sharing a name stem,
+// fed in name order and deleted once fed: <stem>.micr (one line, the MICR line in the symbols
+// : < ; =, handed on in this device's symbols t o a -) and <stem>.front.<ext> / <stem>.back.<ext>
+// (images, whose bytes are handed on as they are). A document without .micr has no readable MICR.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace com.epson.bank.driver
 {
-    public enum ErrorCode { SUCCESS, EXC_Processing, NoDevice }
+    public enum ErrorCode { SUCCESS, EXC_Processing, NoDevice, NoPaper, MicrNotRead, NoImage }
 
     public enum MainStatus { Mf_Scan_Finished }
 
@@ -89,6 +93,13 @@ namespace com.epson.bank.driver
         private double _gamma;
         private Color _color;
         private ExOption _exOption;
+        private ScanSide _face;
+        private int _transaction;
+        private string _micr;
+        private byte[] _front;
+        private byte[] _back;
+        private volatile bool _cancelRequested;
+        private bool _closed;
 
         public MFDevice(OpenType openType, string model)
         {
@@ -143,38 +154,49 @@ namespace com.epson.bank.driver
         }
 
         /// <summary>
-        /// Scans one document from the feeder. Not yet written.
+        /// Scans one document from the feeder and reports it through SCNMICRStatusCallback.
         /// </summary>
         public ErrorCode SCNMICRFunctionPostPrint()
         {
-            throw new NotImplementedException("Scanning is not yet written in this stand-in.");
+            _cancelRequested = false;
+            return Feed() ? ErrorCode.SUCCESS : ErrorCode.NoPaper;
         }
 
         /// <summary>
-        /// Scans every document in the feeder. Not yet written.
+        /// Scans every document in the feeder, one callback each, until it is empty or cancelled.
         /// </summary>
         public ErrorCode SCNMICRFunctionContinuously()
         {
-            throw new NotImplementedException("Scanning is not yet written in this stand-in.");
+            _cancelRequested = false;
+            while (!_cancelRequested && Feed())
+            {
+            }
+            return ErrorCode.SUCCESS;
         }
 
         public ErrorCode GetMicrText(int transactionNumber, MFMicr micr)
         {
-            throw new NotImplementedException("Scanning is not yet written in this stand-in.");
+            bool read = transactionNumber == _transaction && _micr != null;
+            micr.MicrStr = (read ? _micr : string.Empty) + "\0";
+            return read ? ErrorCode.SUCCESS : ErrorCode.MicrNotRead;
         }
 
         public ErrorCode SCNSelectScanFace(ScanSide side)
         {
-            throw new NotImplementedException("Scanning is not yet written in this stand-in.");
+            _face = side;
+            return ErrorCode.SUCCESS;
         }
 
         public ErrorCode GetScanImage(int transactionNumber, MFScan scan)
         {
-            throw new NotImplementedException("Scanning is not yet written in this stand-in.");
+            byte[] image = transactionNumber == _transaction ? (_face == ScanSide.Front ? _front : _back) : null;
+            scan.Data = new MemoryStream(image ?? new byte[0]);
+            return image == null ? ErrorCode.NoImage : ErrorCode.SUCCESS;
         }
 
         public ErrorCode SCNMICRCancelFunction(MfEjectType ejectType)
         {
+            _cancelRequested = true;
             return ErrorCode.SUCCESS;
         }
 
@@ -185,13 +207,57 @@ namespace com.epson.bank.driver
 
         public ErrorCode CloseMonPrinter()
         {
+            _closed = true;
             return ErrorCode.SUCCESS;
         }
 
         public ErrorCode GetRealStatus(out ASB asb)
         {
             asb = new ASB();
-            return FeederFolder() == null ? ErrorCode.NoDevice : ErrorCode.SUCCESS;
+            return _closed || FeederFolder() == null ? ErrorCode.NoDevice : ErrorCode.SUCCESS;
+        }
+
+        /// <summary>
+        /// Takes the first document (by name stem) out of the feeder, deletes its files and raises
+        /// SCNMICRStatusCallback for it. False when the feeder is empty or gone.
+        /// </summary>
+        private bool Feed()
+        {
+            string folder = FeederFolder();
+            var files = folder == null ? new string[0] : Directory.GetFiles(folder);
+            string stem = files.Select(Stem).Where(name => name != null).OrderBy(name => name, StringComparer.Ordinal).FirstOrDefault();
+            if (stem == null)
+                return false;
+
+            var document = files.Where(file => Stem(file) == stem).ToList();
+            string micrFile = document.FirstOrDefault(file => file.EndsWith(".micr"));
+            _micr = micrFile == null ? null : File.ReadAllText(micrFile).Split('\n')[0].TrimEnd('\r')
+                .Replace(':', 't').Replace('<', 'o').Replace(';', 'a').Replace('=', '-');
+            _front = Face(document, ".front.");
+            _back = Face(document, ".back.");
+            document.ForEach(File.Delete);
+
+            _transaction++;
+            SCNMICRStatusCallback?.Invoke(_transaction, MainStatus.Mf_Scan_Finished, ErrorCode.SUCCESS, "USB");
+            return true;
+        }
+
+        /// <summary>
+        /// The document's name stem of a feeder file, or null for a file that is no part of one.
+        /// </summary>
+        private static string Stem(string file)
+        {
+            string name = Path.GetFileName(file);
+            if (name.EndsWith(".micr"))
+                return name.Substring(0, name.Length - ".micr".Length);
+            int face = Math.Max(name.LastIndexOf(".front."), name.LastIndexOf(".back."));
+            return face > 0 ? name.Substring(0, face) : null;
+        }
+
+        private static byte[] Face(List<string> document, string face)
+        {
+            string file = document.FirstOrDefault(name => Path.GetFileName(name).Contains(face));
+            return file == null ? null : File.ReadAllBytes(file);
         }
 
         /// <summary>

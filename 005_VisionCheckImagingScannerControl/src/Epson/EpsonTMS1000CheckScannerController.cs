@@ -712,15 +712,15 @@ namespace Vision.CheckImaging.ScannerController.Epson
             // The driver fills MicrStr as a NUL-terminated buffer; only the text before the first
             // NUL is kept as the MICR line.
             var micr = _scanMicr.MicrStr.Substring(0, _scanMicr.MicrStr.IndexOf('\0'));
-            // A failed MICR read does not stop the result. The error name is appended in
-            // parentheses so the text still reaches the caller, e.g. "t123t456o" becomes
-            // "t123t456o(SomeError)".
-            if (errCode != ErrorCode.SUCCESS)
-                micr = micr + "(" + errCode.ToString() + ")";
 
             // The delimiter letters forced in the constructor ("a", "-", "o", "t") are the symbols
             // passed here. Changing them there changes how this normalizes.
             var normalizedMicr = MICRNormalize.Normalize(micr, _config.AmountDelimiter, _config.DashDelimiter, _config.OnUsDelimiter, _config.TransitDelimiter);
+            // A failed MICR read does not stop the result. The error name is appended in
+            // parentheses so the text still reaches the caller, e.g. "t123t456o" becomes
+            // ":123:456<(SomeError)".
+            if (errCode != ErrorCode.SUCCESS)
+                normalizedMicr = normalizedMicr + "(" + errCode.ToString() + ")";
 
             //get image front
             var nextId = GetNextId();
