@@ -106,7 +106,7 @@ namespace Vision.CheckImaging.ScannerController
 
         /// <summary>
         /// Saves with the TIFF encoder and a single Compression parameter. The file name is joined
-        /// to ImageDirectory with a backslash.
+        /// to ImageDirectory with the platform's separator.
         /// </summary>
         protected void SaveAsTiff(Image image, string fileName)
         {
@@ -117,7 +117,7 @@ namespace Vision.CheckImaging.ScannerController
             var codecs = ImageCodecInfo.GetImageEncoders().ToList();
             // Find returns null if no encoder reports the "image/tiff" MIME type.
             var myImageCodecInfo = codecs.Find(i => i.MimeType == "image/tiff");
-            image.Save(_config.ImageDirectory + string.Format("\\{0}", fileName), myImageCodecInfo, myEncoderParameters);
+            image.Save(Path.GetFullPath(Path.Combine(_config.ImageDirectory, fileName)), myImageCodecInfo, myEncoderParameters);
         }
 
         protected void QueueTask(ControllerTask task)

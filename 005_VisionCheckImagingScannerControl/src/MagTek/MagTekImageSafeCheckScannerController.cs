@@ -233,7 +233,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
 
         private int ConnectToScanner()
         {
-            StringBuilder deviceName = new StringBuilder();
+            StringBuilder deviceName = new StringBuilder(256);
             int dwDeviceContext = 1;
             // The first lookup only decides whether to search at all. The loop asks for context 1
             // again because of the post-increment, then 2, 3 and so on, until a device name
@@ -452,7 +452,8 @@ namespace Vision.CheckImaging.ScannerController.MagTek
 
                         // A fresh builder is used so the raw MICR value does not mix with the text
                         // read into the previous builder.
-                        processResult = new StringBuilder();
+                        processResult = new StringBuilder(256);
+                        processResultLength = processResult.Capacity;
                         returnValue = (int) MTMICRGetValue(resultSet, "DocInfo", "MICRRaw", processResult, ref processResultLength);
                         if (returnValue != (int) MagTekStatus.Success)
                         {
@@ -805,7 +806,8 @@ namespace Vision.CheckImaging.ScannerController.MagTek
             int side = (imageSide == ImageSide.CheckFront || imageSide == ImageSide.EnvelopeFront) ? 1 : 2;
             int imageSize = Int32.MinValue;
 
-            response = new StringBuilder();
+            response = new StringBuilder(256);
+            responseLength = response.Capacity;
             int returnValue = (int)MTMICRGetIndexValue(documentInfo, "ImageInfo", "ImageSize", side, response, ref responseLength);
             if (returnValue != (int)MagTekStatus.Success)
             {
@@ -819,6 +821,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
 
             //Get URL
             string url = string.Empty;
+            responseLength = response.Capacity;
             returnValue = (int)MTMICRGetIndexValue(documentInfo, "ImageInfo", "ImageURL", side, response, ref responseLength);
             if (returnValue != (int)MagTekStatus.Success)
             {
