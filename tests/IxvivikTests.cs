@@ -23,7 +23,7 @@ namespace Tests
 
         private static string Field(string name, string value, int confidence, string accepted, string parsed = "")
         {
-            return "<Field><Name>" + name + "</Name><Value>" + value + "</Value><Confidence>" + confidence + "</Confidence><Accepted>" + accepted + "</Accepted>" + parsed + "</Field>";
+            return "<Field><Name>" + name + "</Name><Value>" + System.Security.SecurityElement.Escape(value) + "</Value><Confidence>" + confidence + "</Confidence><Accepted>" + accepted + "</Accepted>" + parsed + "</Field>";
         }
 
         [Fact]
