@@ -29,6 +29,15 @@ namespace Tests
         }
 
         [Fact]
+        public void AmountFieldStaysOutOfTheCheckNumber()
+        {
+            var map = new MICRMap(":111000025: 123456789< 1001 ;0000012500;");
+            Assert.Equal("0000012500", map.Amount);
+            Assert.Equal("1001", map.SerialNumber);
+            Assert.Equal("123456789", map.AccountNumber);
+        }
+
+        [Fact]
         public void MissingFieldsStayEmptyAndBlankLinesThrow()
         {
             var map = new MICRMap("123456789<");

@@ -202,8 +202,8 @@ namespace Vision.CheckImaging.Interface.MICR
                     // if SerialNumber is before amount in micr. 
                     if (_amountMap.Count != 0)
                     {
-                        // we go from right to left, so onUs comes first, then amount, then sn.
-                        _serial = _micrReversed.Substring(_amountMap[0] + 1, (_onUsMap[0] - _amountMap[0] - 1));
+                        // we go from right to left, so the amount comes first, then sn, then onUs.
+                        _serial = _micrReversed.Substring(_amountMap[_amountMap.Count - 1] + 1, (_onUsMap[0] - _amountMap[_amountMap.Count - 1] - 1));
                     }
                     else
                     {
