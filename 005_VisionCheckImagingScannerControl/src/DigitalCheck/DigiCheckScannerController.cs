@@ -986,10 +986,9 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
         }
         public string ResolveCheckSizeDescription(int sizeIn10ths)
         {
-            // Width comes from the high byte and height from the low byte. Width uses float
-            // division, so the low byte also adds a fraction to it. Example: 15388 = 60*256 + 28
-            // gives width 60.11 and height 28, so the result is "6.06 x 2.85".
-            float width = sizeIn10ths / 256f;
+            // Width comes from the high byte and height from the low byte. Example: 15388 =
+            // 60*256 + 28 gives width 60 and height 28, so the result is "6.05 x 2.85".
+            float width = sizeIn10ths / 256;
             // Height is the low byte, 0 to 255.
             float height = sizeIn10ths % 256;
 
