@@ -37,10 +37,8 @@ namespace OrboMain
                 XmlDocument newXmlDocBridge = new XmlDocument();
 
                 orb.FraudCheckResponseType frdcresp = result.GetFraudCheckResponseAt(i);
-                // The transit key comes from the response's single TaskID, not from the item at
-                // index i, so every response in one batch is matched against the same pending
-                // entry.
-                string sTransit = ((SchemaString) result.FraudCheckResponse.TaskID).Value;
+                // Each response is matched to its pending entry by its own TaskID.
+                string sTransit = ((SchemaString) frdcresp.TaskID).Value;
                 // original Document name for backup purposes
                 string sDocName = frdcresp.DocumentName.ToString();
 
@@ -325,14 +323,52 @@ namespace OrboMain
         }
 
         // Function Name: AlertTellerofFraudFailure
+        // Function Description: Warns the teller that an item could not be checked, the way
+        // ConvertFraudResult warns of a suspect: only while PopUp_Fraud_Warning_To_Screen is on.
         private void AlertTellerofFraudFailure()
         {
-
+            if (GlobalConfigFile.PopUp_Fraud_Warning_To_Screen == true)
+            {
+                System.String messageBoxText = GlobalConfigFile.User_Beginning_Fraud_Message + "\n" + "Fraud Check Failed" + "\n" + GlobalConfigFile.User_End_Fraud_Message;
+                System.Windows.Forms.MessageBox.Show(messageBoxText, "Fraud Check Failure Message", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
         }
 
         //Function Name: GenerateBadFraudResult
-        private void GenerateBadFraudResult(ArrayList TransitInfo)
+        // Function Description: Queues, for an item the fraud engine refused or never answered, a
+        // FraudResult that carries the failure: the engine's error code and description, or -1.
+        // Function Inputs: the item's request list (as queued by InternalFraudSend), the engine's Response or null
+        private void GenerateBadFraudResult(ArrayList TransitInfo, orb.Response failure)
         {
+            XmlDocument newXmlDocBridge = new XmlDocument();
+            XmlElement root = newXmlDocBridge.CreateElement("FraudResult");
+            XmlElement dReq = newXmlDocBridge.CreateElement("FraudRequest");
+            XmlElement dAnal = newXmlDocBridge.CreateElement("FraudAnalysis");
+            // The queued id carries the teller name in front of the caller's docId.
+            string sDocName = ((string)TransitInfo[0]).Remove(0, ((string)TransitInfo[8]).Length);
+            string[,] requestFields =
+            {
+                { "DocumentID", sDocName },
+                { "Engine", "Ixvivik Serenor Fraud Engine" },
+                { "Version", "8.01" },
+                { "Country", "USA" },
+                { "ErrorCode", failure == null ? "-1" : failure.Error.Value.Value.ToString() },
+                { "ErrorMessage", failure == null ? "No answer from the fraud engine" : failure.Error.Description.ToString() },
+            };
+            for (int i = 0; i < requestFields.GetLength(0); i++)
+            {
+                XmlElement e_Field = newXmlDocBridge.CreateElement(requestFields[i, 0]);
+                e_Field.AppendChild(newXmlDocBridge.CreateTextNode(requestFields[i, 1]));
+                dReq.AppendChild(e_Field);
+            }
+            XmlElement dStatus = newXmlDocBridge.CreateElement("Status");
+            dStatus.AppendChild(newXmlDocBridge.CreateTextNode("Failed"));
+            dAnal.AppendChild(dStatus);
+            root.AppendChild(dReq);
+            root.AppendChild(dAnal);
+            newXmlDocBridge.AppendChild(root);
+
+            FraudQueues.PutResult(sDocName, newXmlDocBridge, (Boolean)TransitInfo[4]);
         }
     }
 

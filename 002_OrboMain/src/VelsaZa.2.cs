@@ -406,8 +406,8 @@ namespace OrboMain
                         PrintThis(10, -1, XmlS);
                     }
                     // A null task means the submit itself failed. The batch id is renewed and one
-                    // retry follows. If the retry also returns null, the teller is alerted and no
-                    // further attempt is made.
+                    // retry follows. If the retry also returns null, the teller is alerted, the item
+                    // comes back as a failed result and no further attempt is made.
                     task1 = SubmitTask(input, doc);
                     if (task1 == null)
                     {
@@ -416,6 +416,7 @@ namespace OrboMain
                         if (task1 == null)
                         {
                             AlertTellerofFraudFailure();
+                            GenerateBadFraudResult(input, null);
                         }
                     }
                     // A stop requested during the submit is honoured before the response is
@@ -452,8 +453,8 @@ namespace OrboMain
                                 task1 = SubmitTask(input, doc);             //Resend the XML again.
                                 duration_default = duration_default.Subtract(new TimeSpan(0, 0, 0, 5));
                                 break;
-                            // These codes are not retried. The teller is alerted and the item is
-                            // not resubmitted.
+                            // These codes are not retried. The teller is alerted and the item
+                            // comes back as a failed result carrying the code.
                             case 1007:
                             case 1008:
                             case 1009:
@@ -472,6 +473,7 @@ namespace OrboMain
                             case 3016:
                             case 3017:
                                 AlertTellerofFraudFailure();
+                                GenerateBadFraudResult(input, task1.Response);
                                 break;
                         }
                     }
@@ -518,15 +520,28 @@ namespace OrboMain
 
                     // If exactly one task is in transit, the first pass waits 1 s to give the
                     // engine time to produce a result. Two or more tasks wait 350 ms on every
-                    // pass.
+                    // pass. The sender interrupts these waits too when it submits a task; the
+                    // interrupt only ends the wait.
                     if ((FraudTransitList.Count == 1) && (firstLockerturn != false))
                     {
-                        Thread.Sleep(1000);
+                        try
+                        {
+                            Thread.Sleep(1000);
+                        }
+                        catch (ThreadInterruptedException)
+                        {
+                        }
                         firstLockerturn = false;
                     }
                     else if (FraudTransitList.Count >= 2)
                     {
-                        Thread.Sleep(350);
+                        try
+                        {
+                            Thread.Sleep(350);
+                        }
+                        catch (ThreadInterruptedException)
+                        {
+                        }
                     }
 
                     // A snapshot is taken so that the comma list is built from a fixed set, even

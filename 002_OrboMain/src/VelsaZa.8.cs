@@ -761,7 +761,7 @@ namespace OrboMain
             string routing = (string)FraudRequest[12];
             bool include = (bool)FraudRequest[5];
 
-            if (GlobalConfigFile.Enable_Fraud)
+            if (!GlobalConfigFile.Enable_Fraud)
                 return false;
 
             // int.Parse accepts only whole numbers, so an amount string such as "12.50" throws

@@ -815,7 +815,7 @@ namespace OrboMain
             string myguid = System.Guid.NewGuid().ToString();
             myguid = myguid.Replace("-", "");
             myguid = myguid.Remove(31);
-            InternalFraudSend_non_Car(myguid, frontImage, rearImage, xmlParam, true);
+            InternalFraudSend_non_Car(myguid, frontImage, rearImage, xmlParam, false);
         }
 
         public string OrboFraudRecvAsync()
@@ -905,6 +905,12 @@ namespace OrboMain
                         PrintThis(0, -1, ("Orbocar Close failed in Shutdown routine + " + e));
                 }
             } while (internalCounter < 4);
+            // The fraud sender sees EmergencyStop within its 500 ms poll; the receiver may sleep
+            // SleepOnShutdown between drains, so it is woken to see it.
+            if ((OrboFraudRecieveThread != null) && (OrboFraudRecieveThread.ThreadState == System.Threading.ThreadState.WaitSleepJoin))
+            {
+                OrboFraudRecieveThread.Interrupt();
+            }
 
         }
 
