@@ -17,6 +17,7 @@ namespace Examples
                 case "pagerduty": return PagerDutyExample.Run(rest);
                 case "coreai": return CoreAIExample.Run(rest);
                 case "scan": return ScanExample.Run(rest);
+                case "fraud": return FraudExample.Run(rest);
                 default:
                     Console.Error.WriteLine("usage: Examples.exe micr|... ARGS");
                     return 2;
