@@ -108,12 +108,12 @@ namespace OrboMain
                             }
                             bool isDouble = false;
                             double local_double = 0.0;
-                            // When the Reference text parses as a number, it is rewritten in the
-                            // current culture's default format; for example, "12.50" becomes
-                            // "12.5". Text that does not parse is kept as it is, and dollarAmt
-                            // stays null if the node is absent or empty.
+                            // When the Reference text parses as a number, it is rewritten with two
+                            // decimals, which ProcessItem turns into cents; for example, "12.5"
+                            // becomes "12.50" and then "1250". Text that does not parse is kept as
+                            // it is, and dollarAmt stays null if the node is absent or empty.
                             isDouble = Double.TryParse(dollarAmt, out local_double);
-                            if (isDouble)   dollarAmt = local_double.ToString();
+                            if (isDouble)   dollarAmt = local_double.ToString("0.00");
                             break;
 
                         case "RecoProfile":

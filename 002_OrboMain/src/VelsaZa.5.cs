@@ -814,6 +814,7 @@ namespace OrboMain
 
                         }
                     }
+                    configFile.Close();
 
 
                     PrintThis(2, -1, "Finished ConfigLocation and file parsing at " + configPath);

@@ -106,9 +106,9 @@ namespace OrboMain
                         } // end of catch.
 
                     } // end of finding out whether to print out the message before even wtiting to file.
-                    // This runs after the open block as well. A writer that was opened without
+                    // Writes through a writer left open by an earlier call: one opened without
                     // writing a line, because the level was too low, stays open for later calls.
-                    if (GlobalConfigFile.TraceLevel >= TraceLevel)
+                    else if (GlobalConfigFile.TraceLevel >= TraceLevel)
                     {
                         if ((LogFile.Exists) && (LogFile != null))
                         {

@@ -556,9 +556,10 @@ namespace OrboMain
             if (OutputLogOpen)
                 PrintThis(2, -1, "Starting RecognizeRequest submissions");
 
-            // The queue reads these 12 slots by position. The docId fills slots 0, 2 and 3, the
+            // The queue reads these 14 slots by position. The docId fills slots 0, 2 and 3, the
             // front image slot 1, MICR 4, scanner 5, sorter 6, bank name 7, IQA set 8, CAR/ICR set
-            // 9, reference 10 and sign 11.
+            // 9, sign 10, the sync flag 11 (false: the result goes to OrboRecvAsync), the
+            // force-MICR flag 12 and the reference 13, where ProcessItem reads them.
             dataArray.Clear();
             dataArray.Insert(0, docId);
             dataArray.Insert(1, frontImage);
@@ -570,8 +571,10 @@ namespace OrboMain
             dataArray.Insert(7, bankname);
             dataArray.Insert(8, IqaSetId);
             dataArray.Insert(9, CarIcrSetID);
-            dataArray.Insert(10, reference);
-            dataArray.Insert(11, sign);
+            dataArray.Insert(10, sign);
+            dataArray.Insert(11, false);
+            dataArray.Insert(12, false);
+            dataArray.Insert(13, reference);
             if (OutputLogOpen)
                 PrintThis(2, -1, "Starting IncomingQue adding");
 
@@ -637,8 +640,10 @@ namespace OrboMain
             dataArray.Insert(7, bankname);
             dataArray.Insert(8, IqaSetId);
             dataArray.Insert(9, CarIcrSetID);
-            dataArray.Insert(10, reference);
-            dataArray.Insert(11, sign);
+            dataArray.Insert(10, sign);
+            dataArray.Insert(11, false);
+            dataArray.Insert(12, false);
+            dataArray.Insert(13, reference);
             if (OutputLogOpen)
                 PrintThis(2, -1, "Starting IncomingQue adding");
 
@@ -712,15 +717,11 @@ namespace OrboMain
                     PrintThis(0, -1, (e.Message + " " + e.StackTrace));
                 }
 
-                // While disconnected, a result that already arrived is returned first. Otherwise
-                // the caller gets the 10099 error with DocID 0.
+                // While disconnected, a result that already arrived is returned first (taken
+                // below). Otherwise the caller gets the 10099 error with DocID 0.
                 if (FailedToConnect)
                 {
-                    if (IquaRecoQueues.HasResults())
-                    {
-                        returnString = IquaRecoQueues.GetResult(null);
-                    }
-                    else
+                    if (!IquaRecoQueues.HasResults())
                     {
                         returnString = "<RecognitionResult><Request><DocID>" + "0" + "</DocID><CarIcrSetId></CarIcrSetId><IqaSetId></IqaSetId></Request><Response Status=\"Error\"><GeneralInformation><Engine>Ixvivik</Engine><Country>USA</Country><ElapsedTimeInMsec>0</ElapsedTimeInMsec><ImageOrientationFeature>Normal</ImageOrientationFeature><ImageOrientation>Normal</ImageOrientation><ErrorCode>10099</ErrorCode><ErrorMessage>No Engine is NOT Available - Failed to Connect.</ErrorMessage></GeneralInformation><Fields /><ImageAnalysis Enabled=\"false\"><QualityTests Enabled=\"false\" /><UsabilityTests Enabled=\"false\" /></ImageAnalysis></Response></RecognitionResult>";
                         return returnString;

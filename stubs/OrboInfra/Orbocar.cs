@@ -1,9 +1,12 @@
 // Stand-in for the recognition engine's client (OrboInfra.Orbocar), written from its callers in
-// 002 (VelsaZa): a plain in-process engine, not the real one. It opens only for a server that is
-// this machine. Items sent with orbocar_aiqa_send_with_micr wait in this client until
-// orbocar_receive takes them; the watermark is the number it holds.
+// 002 (VelsaZa): a plain stand-in of a whole engine, in-process, not the real one. It opens only
+// for a server that is this machine. Items sent with orbocar_aiqa_send_with_micr are recognised
+// (Recognition.cs) and wait in this client until orbocar_receive takes them; the watermark is the
+// number it holds.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Net;
 using OrboInfra.Results;
 using OrboInfra.Structs;
@@ -11,13 +14,15 @@ using OrboInfra.Types;
 
 namespace OrboInfra
 {
-    public class Orbocar
+    public partial class Orbocar
     {
         const int OK = 0;
         const int E_NOT_THIS_MACHINE = 1;
         const int E_NOT_CONNECTED = 2;
         const int E_NO_ITEM = 3;
-        const int E_UNAVAILABLE = 5;
+        const int E_BAD_IMAGE = 4;
+        const int E_BAD_REQUEST = 5;
+        const int E_NO_REFERENCES = 6;
         const int HIGH_WATERMARK = 100;
 
         static int lastFd;
@@ -30,6 +35,7 @@ namespace OrboInfra
         RunMode runMode;
         string sessionParams = "";
         uint[] apexThresh = new uint[14];
+        readonly List<string> references = new List<string>();
 
         /// <summary>A finished item as orbocar_receive hands it back.</summary>
         class Item
@@ -113,7 +119,38 @@ namespace OrboInfra
         /// each tested by the detectors in the detector bits with filter, in mode.</summary>
         public int SetAiqadocByParameters(AiqaDocConfig cfg, s_aiqa_filter filter, e_IQAMode mode, e_IQADetectionMode detection, e_IQAPerformanceMode performance, e_IQAField fieldMask, e_IQAField disabledMask, uint detector)
         {
-            return E_UNAVAILABLE;
+            if (cfg == null || filter == null)
+                return E_BAD_REQUEST;
+            List<s_aiqa_field_cnfg> fields = new List<s_aiqa_field_cnfg>();
+            for (int bit = 1; bit <= (int)e_IQAField.GRAB_ENDORSEMENT; bit <<= 1)
+            {
+                if (((int)fieldMask & bit) == 0)
+                    continue;
+                s_aiqa_field_cnfg field = new s_aiqa_field_cnfg();
+                field.field_type = (e_IQAField)bit;
+                field.perf_mode = performance;
+                // The document's quality is tested by the detectors named in detector; every other
+                // field by the missing-field and unreadability detectors.
+                uint detectors = bit == (int)e_IQAField.QUALITY ? detector : MISSING_FIELD | UNREADABLE;
+                for (uint type = 1; type != 0 && field.num_active_detectors < field.detectors_buf.Length; type <<= 1)
+                {
+                    if ((detectors & type) == 0)
+                        continue;
+                    s_aiqa_detector_cnfg d = field.detectors_buf[field.num_active_detectors++];
+                    d.detector_type = (int)type;
+                    d.proc_mode = mode;
+                    d.filter = filter.Copy();
+                }
+                fields.Add(field);
+            }
+            if (fields.Count > cfg.fields_buf.Length)
+                return E_BAD_REQUEST;
+            cfg.iqa_mode = mode;
+            cfg.iqa_field_mask = fieldMask;
+            cfg.iqa_reco_disabled_mask = disabledMask;
+            for (int i = 0; i < cfg.fields_buf.Length; i++)
+                cfg.fields_buf[i] = i < fields.Count ? fields[i] : new s_aiqa_field_cnfg();
+            return OK;
         }
 
         /// <summary>Makes cfg the engine's configuration.</summary>
@@ -181,14 +218,24 @@ namespace OrboInfra
             return OK;
         }
 
-        /// <summary>Recognises one item: its front image, the MICR it was read with
-        /// ("RT.TC.AUX.AN", with "..CarIcrSetId" after it when one is set), the reference
-        /// (amount) text, and the profile cfg. The item then waits for orbocar_receive.</summary>
+        /// <summary>Recognises one item (Recognize): its front image, the MICR it was read with
+        /// ("RT.TC.AUX.AN", with "..CarIcrSetId" after it when one is set), the reference (the
+        /// amount in cents) and the profile cfg. The item then waits for orbocar_receive; an image
+        /// that does not decode is refused.</summary>
         public int orbocar_aiqa_send_with_micr(int fd, string docId, byte[] image, int imageLength, string micr, string scannerType, string reference, int cage, string scannerName, string bankName, AppType appType, object reserved, int session, object sortSummary, object sortDetails, AiqaDocConfig cfg)
         {
+            Stopwatch watch = Stopwatch.StartNew();
             if (fd == 0 || fd != this.fd)
                 return E_NOT_CONNECTED;
-            return E_UNAVAILABLE;
+            if (image == null || imageLength <= 0 || imageLength > image.Length || cfg == null)
+                return E_BAD_REQUEST;
+            Measures measures = Measures.Of(image, imageLength);
+            if (measures == null)
+                return E_BAD_IMAGE;
+            Item item = Recognize(docId, measures, micr, reference, cfg, watch);
+            lock (finished)
+                finished.Enqueue(item);
+            return OK;
         }
 
         /// <summary>Takes the next finished item. bufres holds the fields read (bufres[0].docname
@@ -212,10 +259,22 @@ namespace OrboInfra
             }
         }
 
-        /// <summary>Loads the reference entries of refFileName into the engine's reference data.</summary>
+        /// <summary>Loads the reference entries of refFileName (separated by ';' or line ends) into
+        /// the engine's reference data; a missing file or one without an entry is refused.</summary>
         public int orbocar_updateref_DB(string refFileName)
         {
-            return E_UNAVAILABLE;
+            if (string.IsNullOrEmpty(refFileName) || !File.Exists(refFileName))
+                return E_NO_REFERENCES;
+            List<string> entries = new List<string>();
+            foreach (string line in File.ReadAllLines(refFileName))
+                foreach (string entry in line.Split(';'))
+                    if (entry.Trim().Length > 0)
+                        entries.Add(entry.Trim());
+            if (entries.Count == 0)
+                return E_NO_REFERENCES;
+            lock (references)
+                references.AddRange(entries);
+            return OK;
         }
 
         /// <summary>The text of an engine code, cut to bufferSize - 1 characters.</summary>
@@ -227,7 +286,9 @@ namespace OrboInfra
                 case E_NOT_THIS_MACHINE: message = "The engine server is not on this machine"; break;
                 case E_NOT_CONNECTED: message = "Not connected to the engine"; break;
                 case E_NO_ITEM: message = "No finished item"; break;
-                case E_UNAVAILABLE: message = "Not available in this engine"; break;
+                case E_BAD_IMAGE: message = "The image cannot be decoded"; break;
+                case E_BAD_REQUEST: message = "The request is incomplete"; break;
+                case E_NO_REFERENCES: message = "The reference file holds no entry"; break;
                 default: message = "Engine error " + rc; break;
             }
             if (bufferSize > 0 && message.Length >= bufferSize)
