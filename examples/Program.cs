@@ -15,6 +15,7 @@ namespace Examples
             {
                 case "micr": return MicrExample.Run(rest);
                 case "pagerduty": return PagerDutyExample.Run(rest);
+                case "recognize": return RecognizeExample.Run(rest);
                 default:
                     Console.Error.WriteLine("usage: Examples.exe micr|... ARGS");
                     return 2;

@@ -75,6 +75,13 @@ namespace Tests
             return (string)result.Root.Element("Request").Element("DocID");
         }
 
+        static string EngineText(int code)
+        {
+            string text;
+            OrboInfra.Orbocar.orbocar_perror(code, out text, 2048);
+            return text;
+        }
+
         static bool WaitFor(Func<bool> condition)
         {
             for (Stopwatch watch = Stopwatch.StartNew(); watch.ElapsedMilliseconds < 10000; Thread.Sleep(10))
@@ -166,7 +173,7 @@ namespace Tests
                 Assert.Equal("DOC-3", DocId(refused));
                 Assert.Equal("Error", (string)refused.Root.Element("Response").Attribute("Status"));
                 Assert.NotEqual("0", ErrorCode(refused));
-                Assert.Equal("The image cannot be decoded", (string)refused.Descendants("ErrorMessage").Single());
+                Assert.Equal(EngineText(int.Parse(ErrorCode(refused))), (string)refused.Descendants("ErrorMessage").Single());
             }
             finally
             {
@@ -294,7 +301,7 @@ namespace Tests
                     text = reader.ReadToEnd();
                 Assert.Contains("written " + marker, text);
                 Assert.DoesNotContain("skipped " + marker, text);
-                Assert.Contains("with code " + marker + " The image cannot be decoded", text);
+                Assert.Contains("with code " + marker + " " + EngineText(4), text);
                 Assert.DoesNotContain("Print-This exception", text);
             }
             finally

@@ -683,11 +683,11 @@ namespace OrboMain
                             int indexOfTemp = 0;
                             indexOfTemp = configLine.IndexOf(":", 0);
                             GlobalConfigFile.IQUAProfiles = configLine.Substring(indexOfTemp + 1);
-                            // A trailing backslash is guaranteed so that file names can be
+                            // A trailing directory separator is guaranteed so that file names can be
                             // appended directly.
-                            if (!GlobalConfigFile.IQUAProfiles.EndsWith("\\"))
+                            if (!GlobalConfigFile.IQUAProfiles.EndsWith(Path.DirectorySeparatorChar.ToString()))
                             {
-                                GlobalConfigFile.IQUAProfiles = GlobalConfigFile.IQUAProfiles + "\\";
+                                GlobalConfigFile.IQUAProfiles = GlobalConfigFile.IQUAProfiles + Path.DirectorySeparatorChar;
                             }
                         }
 

@@ -115,8 +115,9 @@ namespace OrboInfra
             return OK;
         }
 
-        /// <summary>Builds cfg: the fields of fieldMask, with those of disabledMask not read,
-        /// each tested by the detectors in the detector bits with filter, in mode.</summary>
+        /// <summary>Builds cfg: a field for each bit of fieldMask (those of disabledMask not to
+        /// be read). The document's quality is tested by the detectors in the detector bits, every
+        /// other field by the missing-field and unreadability detectors; each with filter, in mode.</summary>
         public int SetAiqadocByParameters(AiqaDocConfig cfg, s_aiqa_filter filter, e_IQAMode mode, e_IQADetectionMode detection, e_IQAPerformanceMode performance, e_IQAField fieldMask, e_IQAField disabledMask, uint detector)
         {
             if (cfg == null || filter == null)
@@ -129,8 +130,6 @@ namespace OrboInfra
                 s_aiqa_field_cnfg field = new s_aiqa_field_cnfg();
                 field.field_type = (e_IQAField)bit;
                 field.perf_mode = performance;
-                // The document's quality is tested by the detectors named in detector; every other
-                // field by the missing-field and unreadability detectors.
                 uint detectors = bit == (int)e_IQAField.QUALITY ? detector : MISSING_FIELD | UNREADABLE;
                 for (uint type = 1; type != 0 && field.num_active_detectors < field.detectors_buf.Length; type <<= 1)
                 {
