@@ -238,8 +238,11 @@ namespace Tests
         [Fact]
         public void IqaProfile_ChosenByIqaSetIdChangesWhatIsTested()
         {
-            VelsaZa bridge = Start();
-            File.WriteAllText(Path.Combine(VelsaZaConfig.Profiles, "Dark.xml"),
+            // A profile folder named relative to the working directory, without a trailing separator.
+            string profiles = "velsaza-profiles-" + Guid.NewGuid().ToString("N");
+            Directory.CreateDirectory(profiles);
+            VelsaZa bridge = Start("IQUAProfiles:" + profiles);
+            File.WriteAllText(Path.Combine(profiles, "Dark.xml"),
                 "<Profile><UsabilityFields><Field n=\"car\"><Threshold>50</Threshold></Field></UsabilityFields>"
                 + "<Quality><Detector n=\"too_dark\" auto=\"True\"><metric_threshold1>40</metric_threshold1></Detector>"
                 + "<Detector n=\"too_bright\" auto=\"True\"><metric_threshold1>99</metric_threshold1></Detector></Quality></Profile>");
@@ -265,6 +268,7 @@ namespace Tests
             finally
             {
                 bridge.OrboShutdown();
+                Directory.Delete(profiles, true);
             }
         }
 
