@@ -18,6 +18,7 @@ namespace Examples
                 case "coreai": return CoreAIExample.Run(rest);
                 case "scan": return ScanExample.Run(rest);
                 case "fraud": return FraudExample.Run(rest);
+                case "recognize": return RecognizeExample.Run(rest);
                 default:
                     Console.Error.WriteLine("usage: Examples.exe micr|... ARGS");
                     return 2;
