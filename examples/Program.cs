@@ -17,10 +17,11 @@ namespace Examples
                 case "pagerduty": return PagerDutyExample.Run(rest);
                 case "coreai": return CoreAIExample.Run(rest);
                 case "scan": return ScanExample.Run(rest);
+                case "ixvivik": return IxvivikExample.Run(rest);
                 case "fraud": return FraudExample.Run(rest);
                 case "recognize": return RecognizeExample.Run(rest);
                 default:
-                    Console.Error.WriteLine("usage: Examples.exe micr|... ARGS");
+                    Console.Error.WriteLine("usage: Examples.exe micr|pagerduty|coreai|scan|ixvivik|fraud|recognize ARGS");
                     return 2;
             }
         }

@@ -1,11 +1,93 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
+using OrboMain;
+using Vision.CheckImaging.Interface;
 using Vision.CheckImaging.Ixvivik;
 using Xunit;
 
 namespace Tests
 {
+    /// <summary>
+    /// A scanned check recognised through OrboScan and VelsaZa against the engine stand-in.
+    /// </summary>
+    [Collection("VelsaZa")]
+    public class IxvivikScanTests
+    {
+        private static IxvivikResult Execute(CheckScanResult check, List<string> feedback, params string[] config)
+        {
+            VelsaZaConfig.Write(config);
+            var bridge = new VelsaZa();
+            try
+            {
+                bridge.OrboStartup(eEnvironment.eCentralized);
+                IxvivikResult result = null;
+                var scan = new OrboScan(bridge);
+                scan.Feedback += (sender, e) => feedback.Add(e.Message);
+                scan.ExecutionComplete += (sender, e) => result = e.Result;
+                scan.Execute(check);
+                return result;
+            }
+            finally
+            {
+                bridge.OrboShutdown();
+            }
+        }
+
+        private static CheckScanResult ScannedCheck()
+        {
+            string front = Path.Combine(Directory.CreateDirectory(VelsaZaConfig.Folder).FullName, Guid.NewGuid().ToString("N") + ".png");
+            File.WriteAllBytes(front, VelsaZaTests.Check());
+            var check = new CheckScanResult { MICRLine = ":111000025: 123456789< 1001" };
+            check.ImageInfos.Add(new ImageInfo { Side = ImageSide.CheckFront, ImagePath = front });
+            var back = new ImageInfo { Side = ImageSide.CheckBack };
+            back.SetImageData(VelsaZaTests.Check(micrInk: false));
+            check.ImageInfos.Add(back);
+            return check;
+        }
+
+        [Fact]
+        public void ScannedCheckComesBackAsAnIxvivikResult()
+        {
+            var feedback = new List<string>();
+            CheckScanResult check = ScannedCheck();
+            IxvivikResult result = Execute(check, feedback, "LogFile:" + Path.Combine(VelsaZaConfig.Folder, Guid.NewGuid().ToString("N") + ".log"));
+
+            Assert.Equal(check.Key.ToString(), result.DocId);
+            Assert.Equal(OrboScanResultStatus.Success, result.Status);
+            Assert.Equal("Personal", result.DocType);
+            Assert.Equal("111000025.001001.0000000000.0000000123456789", result.Micr.RawValue);
+            Assert.True(result.Micr.Accecpted);
+            Assert.NotNull(result.Amount);
+            Assert.True(result.ImageAnalysis.Enabled);
+            Assert.False(result.ImageAnalysis.Usability.MICRLine);
+            Assert.Equal(2, feedback.Count);
+        }
+
+        [Fact]
+        public void UnreachableEngineGivesAnErrorResult()
+        {
+            var feedback = new List<string>();
+            IxvivikResult result = Execute(ScannedCheck(), feedback, "Servername:remote-engine",
+                "LogFile:" + Path.Combine(VelsaZaConfig.Folder, Guid.NewGuid().ToString("N") + ".log"));
+
+            Assert.Equal(OrboScanResultStatus.Error, result.Status);
+            Assert.Equal("10099", result.ErrorCode);
+            Assert.Contains("Failed to Connect", result.ErrorMessage);
+        }
+
+        [Fact]
+        public void FeedbackReportsAFailedRecognition()
+        {
+            var feedback = new List<string>();
+            var check = new CheckScanResult { MICRLine = ":111000025: 123456789< 1001" };
+            check.ImageInfos.Add(new ImageInfo { Side = ImageSide.CheckFront, ImagePath = Path.Combine(VelsaZaConfig.Folder, "missing.png") });
+            Assert.Null(Execute(check, feedback, "LogFile:" + Path.Combine(VelsaZaConfig.Folder, Guid.NewGuid().ToString("N") + ".log")));
+            Assert.Contains("failed", feedback[1]);
+        }
+    }
+
     public class IxvivikMapTests
     {
         private const string Analysis = "<ImageAnalysis Enabled=\"{0}\"><QualityTests Enabled=\"true\"><Test Name=\"FrontTooDark\">Passed</Test><Test Name=\"FrontTooLight\">passed</Test><Test Name=\"PiggyBack\">Failed</Test></QualityTests>"

@@ -14,8 +14,6 @@ namespace Tests
     {
         public static string Folder { get; } = Path.Combine(Path.GetTempPath(), "velsaza-tests-" + Guid.NewGuid().ToString("N"));
 
-        public static string LogFile => Path.Combine(Folder, "velsaza.log");
-
         public static string Profiles => Path.Combine(Folder, "profiles");
 
         public static void Write(params string[] lines)
@@ -23,7 +21,7 @@ namespace Tests
             Directory.CreateDirectory(Profiles);
             string[] defaults =
             {
-                "Servername:localhost", "LogFile:" + LogFile, "TraceLevel:5", "SleepOnShutdown:200",
+                "Servername:localhost", "LogFile:" + Path.Combine(Folder, "velsaza.log"), "TraceLevel:5", "SleepOnShutdown:200",
                 "StackSize:4194304", "IQUAProfiles:" + Profiles + Path.DirectorySeparatorChar, "PopUp_Fraud_Warning_To_Screen:false",
             };
             string dir = Path.GetDirectoryName(new Uri(typeof(VelsaZa).Assembly.CodeBase).LocalPath);

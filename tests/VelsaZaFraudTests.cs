@@ -34,11 +34,8 @@ namespace Tests
 
         static void Run(Action<VelsaZa> job, params string[] config)
         {
-            // ReadConfigurationFile leaves its reader of config.txt open (VelsaZa.5.cs:456) until
-            // the reader is finalized, and PrintThis keeps its log open: Mono refuses to rewrite the
-            // one or to open the other again, so each bridge gets a log of its own.
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
+            // PrintThis keeps its log open and Mono refuses to open it again, so each bridge gets a
+            // log of its own.
             VelsaZaConfig.Write(config.Concat(new[] { "LogFile:" + Path.Combine(VelsaZaConfig.Folder, Guid.NewGuid().ToString("N") + ".log") }).ToArray());
             var bridge = new VelsaZa();
             bridge.OrboStartup(eEnvironment.eCentralized);

@@ -34,7 +34,7 @@ namespace Tests
 
         /// <summary>A check's front at 96 dpi, 6 x 2.75 inches: paper of the given grey, ink in
         /// the amount box and, unless left out, along the MICR line.</summary>
-        static byte[] Check(int paper = 255, bool micrInk = true)
+        internal static byte[] Check(int paper = 255, bool micrInk = true)
         {
             using (Bitmap bitmap = new Bitmap(576, 264))
             using (Graphics graphics = Graphics.FromImage(bitmap))
