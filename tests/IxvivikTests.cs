@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Xml.Serialization;
 using OrboMain;
 using Vision.CheckImaging.Interface;
@@ -17,7 +18,8 @@ namespace Tests
     {
         private static IxvivikResult Execute(CheckScanResult check, List<string> feedback, params string[] config)
         {
-            VelsaZaConfig.Write(config);
+            // Each bridge keeps its log open, so each gets a log of its own.
+            VelsaZaConfig.Write(config.Concat(new[] { "LogFile:" + Path.Combine(VelsaZaConfig.Folder, Guid.NewGuid().ToString("N") + ".log") }).ToArray());
             var bridge = new VelsaZa();
             try
             {
@@ -52,7 +54,7 @@ namespace Tests
         {
             var feedback = new List<string>();
             CheckScanResult check = ScannedCheck();
-            IxvivikResult result = Execute(check, feedback, "LogFile:" + Path.Combine(VelsaZaConfig.Folder, Guid.NewGuid().ToString("N") + ".log"));
+            IxvivikResult result = Execute(check, feedback);
 
             Assert.Equal(check.Key.ToString(), result.DocId);
             Assert.Equal(OrboScanResultStatus.Success, result.Status);
@@ -69,8 +71,7 @@ namespace Tests
         public void UnreachableEngineGivesAnErrorResult()
         {
             var feedback = new List<string>();
-            IxvivikResult result = Execute(ScannedCheck(), feedback, "Servername:remote-engine",
-                "LogFile:" + Path.Combine(VelsaZaConfig.Folder, Guid.NewGuid().ToString("N") + ".log"));
+            IxvivikResult result = Execute(ScannedCheck(), feedback, "Servername:remote-engine");
 
             Assert.Equal(OrboScanResultStatus.Error, result.Status);
             Assert.Equal("10099", result.ErrorCode);
@@ -83,7 +84,7 @@ namespace Tests
             var feedback = new List<string>();
             var check = new CheckScanResult { MICRLine = ":111000025: 123456789< 1001" };
             check.ImageInfos.Add(new ImageInfo { Side = ImageSide.CheckFront, ImagePath = Path.Combine(VelsaZaConfig.Folder, "missing.png") });
-            Assert.Null(Execute(check, feedback, "LogFile:" + Path.Combine(VelsaZaConfig.Folder, Guid.NewGuid().ToString("N") + ".log")));
+            Assert.Null(Execute(check, feedback));
             Assert.Contains("failed", feedback[1]);
         }
     }
