@@ -98,13 +98,15 @@ namespace Tests
         }
 
         [Fact]
-        public void ScanEnvelopeGivesEnvelopeSidesAndTheMicrReadError()
+        public void ScanEnvelopeGivesEnvelopeSidesAndTheMicrReadErrorAndABatchAfterItGivesChecks()
         {
             var controller = Connect();
             byte[][] images = Load("envelope", null, 90);
             var key = Guid.NewGuid();
             ScanResult envelope = null;
+            var checks = new ConcurrentQueue<CheckScanResult>();
             controller.EnvelopeScanned += (sender, e) => envelope = e.EnvelopeScanResult;
+            controller.CheckScanned += (sender, e) => checks.Enqueue(e.CheckScanResult);
 
             controller.ScanEnvelope(key);
 
@@ -113,6 +115,14 @@ namespace Tests
             Assert.Equal(key, envelope.Key);
             Assert.Equal("(MicrNotRead)", ((CheckScanResult)envelope).MICRLine);
             AssertImages(envelope, images, "2_EnvelopeFront.bmp", "2_EnvelopeBack.bmp");
+
+            Load("1", ":111000025: 100< 1001", 60);
+            Load("2", ":111000025: 200< 1002", 60);
+            controller.ScanAllLoadedChecks();
+
+            Until(ScannerControllerState.Initialized);
+            Assert.Equal(new[] { "3_CheckFront.bmp", "4_CheckFront.bmp" }, checks.Select(check => check.ImageInfos[0].ImageName));
+            Assert.Same(envelope, Assert.Single(_results.Except(checks)));
         }
 
         [Fact]

@@ -3,7 +3,7 @@
 // The device is present when the EPSON_FEEDER environment variable names an existing folder (its
 // feeder); unset, it is absent. Each document in the feeder is the set of files sharing a name stem,
 // fed in name order and deleted once fed: <stem>.micr (one line, the MICR line in the symbols
-// : < ; =, handed on in this device's symbols t o a -) and <stem>.front.<ext> / <stem>.back.<ext>
+// : < ; =, handed on in this device's symbols t o a -) and <stem>.front.bmp / <stem>.back.bmp
 // (images, whose bytes are handed on as they are). A document without .micr has no readable MICR.
 using System;
 using System.Collections.Generic;
@@ -233,8 +233,8 @@ namespace com.epson.bank.driver
             string micrFile = document.FirstOrDefault(file => file.EndsWith(".micr"));
             _micr = micrFile == null ? null : File.ReadAllText(micrFile).Split('\n')[0].TrimEnd('\r')
                 .Replace(':', 't').Replace('<', 'o').Replace(';', 'a').Replace('=', '-');
-            _front = Face(document, ".front.");
-            _back = Face(document, ".back.");
+            _front = Face(document, ".front.bmp");
+            _back = Face(document, ".back.bmp");
             document.ForEach(File.Delete);
 
             _transaction++;
@@ -256,7 +256,7 @@ namespace com.epson.bank.driver
 
         private static byte[] Face(List<string> document, string face)
         {
-            string file = document.FirstOrDefault(name => Path.GetFileName(name).Contains(face));
+            string file = document.FirstOrDefault(name => name.EndsWith(face));
             return file == null ? null : File.ReadAllBytes(file);
         }
 

@@ -487,6 +487,8 @@ namespace Vision.CheckImaging.ScannerController.Epson
 
         public void ScanAllLoadedChecks()
         {
+            _isEnvelope = false;
+
             ControllerTask t = () =>
             {
                 try
