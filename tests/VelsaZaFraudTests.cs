@@ -137,12 +137,12 @@ namespace Tests
             Run(bridge =>
             {
                 string account = NewAccount();
-                bridge.OrboFraudSendAsync("M1", Front, Front, Request(account, "49"));
+                bridge.OrboFraudSendAsync("M1", Front, Front, Request(account, "49.99"));
                 bridge.OrboFraudSendAsync("M2", Front, Front, Request(account, "120", "Deposit"));
 
                 // The same check, at MinAmount and of a type that names a check, is sent; had
                 // either item above reached the service, it would be a duplicate.
-                XmlDocument result = Within(() => bridge.OrboFraudSendSync("M3", Front, Front, Request(account, "50", "TravelersCheck")));
+                XmlDocument result = Within(() => bridge.OrboFraudSendSync("M3", Front, Front, Request(account, "50.25", "TravelersCheck")));
 
                 Assert.Equal("M3", Text(result, "//DocumentID"));
                 Assert.Equal("0", Text(result, "//Tests/Duplicate"));

@@ -764,10 +764,9 @@ namespace OrboMain
             if (!GlobalConfigFile.Enable_Fraud)
                 return false;
 
-            // int.Parse accepts only whole numbers, so an amount string such as "12.50" throws
-            // FormatException here. The amount is compared to MinAmount in the same units as the
-            // string.
-            if (FraudRequest[18] == null || int.Parse((string)FraudRequest[18]) < GlobalConfigFile.MinAmount)
+            // The amount may have cents, such as "12.50". It is compared to MinAmount in the same
+            // units as the string.
+            if (FraudRequest[18] == null || double.Parse((string)FraudRequest[18], CultureInfo.InvariantCulture) < GlobalConfigFile.MinAmount)
                 return false;
 
             if (!include)
