@@ -20,8 +20,9 @@ namespace Examples
                 case "ixvivik": return IxvivikExample.Run(rest);
                 case "fraud": return FraudExample.Run(rest);
                 case "recognize": return RecognizeExample.Run(rest);
+                case "usb": return UsbExample.Run(rest);
                 default:
-                    Console.Error.WriteLine("usage: Examples.exe micr|pagerduty|coreai|scan|ixvivik|fraud|recognize ARGS");
+                    Console.Error.WriteLine("usage: Examples.exe micr|pagerduty|coreai|scan|ixvivik|fraud|recognize|usb ARGS");
                     return 2;
             }
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Forms;
 using Vision.CheckImaging.Interface;
 using Vision.CheckImaging.Interface.MICR;
 using Xunit;
@@ -61,6 +62,16 @@ namespace Tests
         {
             var result = new CheckScanResult { CheckDimensions = dimensions, MICRLine = micr };
             Assert.Equal(eligible, result.IsEligibleForACHTruncation);
+        }
+
+        [Fact]
+        public void UsbNotificationRegistersAndUnregistersAFormsWindow()
+        {
+            using (var form = new Form())
+            {
+                UsbNotification.RegisterForUsbDeviceNotification(form.Handle);
+                UsbNotification.UnregisterForUsbDeviceNotification();
+            }
         }
     }
 }
