@@ -1,14 +1,17 @@
 /* Plain stand-in of the recognition engine's native library, which can't be had here: the build
  * makes it libA2iAProduct.so, which Mono loads for 001_BrivoMexCoreAI/src/ManagedWrapper.cs.
- * It holds only the exports that the jobs of 001 reach through its OOAPI classes, and follows the
- * wrapper's protocol: strings come in as UTF-16 and go out as malloc'd UTF-8 with a must-free flag,
- * ids are uint64, every CNA_ call returns NULL or an error object.
+ * It holds the exports that 001's Engine and OOAPI classes reach, but for SetEngineLibraryLocation
+ * and the marshalling self-tests (CNA_DummyForTest*), and follows the wrapper's protocol: strings
+ * come in as UTF-16 and go out as malloc'd UTF-8 with a must-free flag, ids are uint64, every CNA_
+ * call returns NULL or an error object.
  * It recognises nothing. A request's results are computed from what it holds when it is opened:
  * its document's values, echoed under "Output.", and for each page the image's format, pixel size,
  * byte size and Adler-32 checksum. Requests are done when opened, so GetResult never waits.
  * Identify refuses every password. A document table file holds one document name a line, the first
  * being the default; blank lines and lines starting with '#' are skipped. An image file holds one
- * image (PNG, BMP, JPEG, TIFF, or the "Byte" layout). */
+ * image (PNG, BMP, JPEG, TIFF, or the "Byte" layout); a relative image file name is looked up under
+ * the relative image search folder when one is set. A value read as a string is its plain text, or
+ * in the display forms its text as DumpAPI shows it. */
 #include <stdarg.h>
 #include <stddef.h>
 #include <stdint.h>
@@ -46,7 +49,7 @@ typedef struct Obj {
     int64_t state, times[4];
     struct Obj *next;
 } Obj;
-typedef struct { int ready, log; uint64_t next; Obj *objs; } Engine;
+typedef struct { int ready, log; uint64_t next; Obj *objs; char *imageDir; } Engine;
 typedef struct { int code; char text[512]; } Error;
 
 #define TRY(call) do { void *e_ = (call); if (e_) return e_; } while (0)
@@ -168,6 +171,7 @@ void *CNA_Close(void *inst)
 void delete_A2iAProductObject(void *inst)
 {
     CNA_Close(inst);
+    if (inst) free(((Engine *)inst)->imageDir);
     free(inst);
 }
 
@@ -247,13 +251,14 @@ static void *set(void *inst, uint64_t id, const uint16_t *path, int type, int64_
     return NULL;
 }
 
+/* The value at path, of the given type (-1: any). */
 static void *value(void *inst, uint64_t id, const uint16_t *path, int type, Value **out)
 {
     Obj *o;
     TRY(get(inst, id, VALUED, &o));
     char *p = utf8(path);
     Value *v = *out = find(o, p);
-    void *e = !v ? fail(E_PATH, "'%s'", p) : v->type != type ? fail(E_TYPE, "'%s'", p) : NULL;
+    void *e = !v ? fail(E_PATH, "'%s'", p) : type >= 0 && v->type != type ? fail(E_TYPE, "'%s'", p) : NULL;
     free(p);
     return e;
 }
@@ -289,6 +294,127 @@ void *CNA_GetBufferValue(void *inst, uint64_t id, const uint16_t *path, uint8_t 
     return NULL;
 }
 
+/* Writes a buffer value's bytes to the file. */
+void *CNA_WriteBufferToFile(void *inst, uint64_t id, const uint16_t *path, const uint16_t *outputFileName)
+{
+    Value *v;
+    TRY(value(inst, id, path, V_BUFFER, &v));
+    char *file = utf8(outputFileName);
+    FILE *f = fopen(file, "wb");
+    int ok = f && fwrite(v->data, 1, v->len, f) == v->len;
+    if (f && fclose(f)) ok = 0;
+    void *e = ok ? NULL : fail(E_FILE, "'%s'", file);
+    free(file);
+    return e;
+}
+
+/* ---- values as text ---- */
+
+/* A value as plain text (a string's or buffer's bytes, the character, the number; a float in the
+   fewest digits that read back to it) or as DumpAPI shows it (display). */
+static void show(FILE *f, const Value *v, int display)
+{
+    uint16_t c[2] = { v->num, 0 };
+    char *s = utf8(c), g[32];
+    int d = display ? 6 : 1;
+    do snprintf(g, sizeof g, "%.*g", d, v->f); while (!display && strtof(g, NULL) != v->f && d++ < 9);
+    switch (v->type) {
+    case V_NUM: fprintf(f, "%lld", (long long)v->num); break;
+    case V_FLOAT: fputs(g, f); break;
+    case V_STRING: fprintf(f, display ? "\"%s\"" : "%s", (char *)v->data); break;
+    case V_BUFFER: if (display) fprintf(f, "<%u bytes>", v->len); else fwrite(v->data, 1, v->len, f); break;
+    case V_CHAR: if (display) fprintf(f, "U+%04X", (unsigned)v->num); else fputs(s, f); break;
+    case V_COUNT: fprintf(f, display ? "[%lld items]" : "%lld", (long long)v->num); break;
+    }
+    free(s);
+}
+
+/* CP1252 bytes 0x80-0x9F in Unicode; the five it leaves undefined stand for themselves. */
+static const uint16_t cp1252[32] = { 0x20AC, 0x81, 0x201A, 0x192, 0x201E, 0x2026, 0x2020, 0x2021, 0x2C6, 0x2030,
+    0x160, 0x2039, 0x152, 0x8D, 0x17D, 0x8F, 0x90, 0x2018, 0x2019, 0x201C, 0x201D, 0x2022, 0x2013, 0x2014, 0x2DC,
+    0x2122, 0x161, 0x203A, 0x153, 0x9D, 0x17E, 0x178 };
+static const char *outputs[] = { "BufferRaw", "EscapeC", "EscapeXML", "BufferCP1252ToUTF8", "BufferUTF8ToCP1252",
+    "BufferCheckNotBinary", "BufferCheckUTF8", "BufferCheckCP1252" };     /* outputs[i] sets flag 1 << i */
+enum { O_C = 2, O_XML = 4, O_FROM1252 = 8, O_TO1252 = 16, O_TEXT = 32, O_UTF8 = 64, O_1252 = 128 };
+static const char xmlChars[] = "&<>\"'", *xmlNames[] = { "&amp;", "&lt;", "&gt;", "&quot;", "&apos;" };
+static const char cChars[] = "\a\b\f\n\r\t\v\\\"", cNames[] = "abfnrtv\\\"";
+
+/* The code point of the UTF-8 sequence at s (n bytes at most) and its length; -1 if it is none. */
+static int32_t decode(const uint8_t *s, size_t n, size_t *len)
+{
+    size_t k = *s < 0x80 ? 1 : *s < 0xC2 ? 0 : *s < 0xE0 ? 2 : *s < 0xF0 ? 3 : *s < 0xF5 ? 4 : 0;
+    int32_t c = k > 1 ? *s & 0x7F >> k : *s;
+    for (size_t i = 1; i < k; i++) {
+        if (i >= n || (s[i] & 0xC0) != 0x80) return -1;
+        c = c << 6 | (s[i] & 63);
+    }
+    *len = k;
+    return !k || (k == 3 && c < 0x800) || (k == 4 && c < 0x10000) || c > 0x10FFFF || (c >= 0xD800 && c < 0xE000) ? -1 : c;
+}
+
+/* The value's text under the output options named in option (StringOutput names, separated by
+   spaces, commas or '|'; the Buffer ones act on a buffer's bytes only), cut to max characters
+   unless max is 0. */
+static void *as_text(void *inst, uint64_t id, const uint16_t *path, int type, int display, const uint16_t *option, uint32_t max, char **out, int32_t *mustFree)
+{
+    Value *v;
+    TRY(value(inst, id, path, type, &v));
+    char *opt = utf8(option), *rest, *t, *r;
+    size_t n, m, len = 1;
+    int flags = 0;
+    void *e = NULL;
+    for (char *w = strtok_r(opt, " ,|", &rest); w && !e; w = strtok_r(NULL, " ,|", &rest)) {
+        int i = 0;
+        while (i < 8 && strcasecmp(w, outputs[i])) i++;
+        if (i < 8) flags |= 1 << i; else e = fail(E_ARG, "output option '%s'", w);
+    }
+    free(opt);
+    if (e) return e;
+    if (v->type != V_BUFFER || display) flags &= O_C | O_XML;
+    FILE *f = open_memstream(&t, &n);
+    show(f, v, display);
+    fclose(f);
+    f = open_memstream(&r, &m);
+    for (size_t i = 0; i < n && !e; i += len) {
+        const uint8_t *s = (uint8_t *)t + i;
+        int32_t c = flags & (O_UTF8 | O_TO1252) ? decode(s, n - i, &len) : (len = 1, *s), k = 0;
+        const char *pc = c > 0 && c < 0x80 ? strchr(cChars, c) : NULL, *px = c > 0 && c < 0x80 ? strchr(xmlChars, c) : NULL;
+        if (c < 0) e = fail(E_ARG, "byte %zu starts no UTF-8 character", i);
+        else if (!c && flags & (O_TEXT | O_UTF8 | O_1252)) e = fail(E_ARG, "byte %zu is 0", i);
+        else if (flags & O_1252 && c >= 0x80 && c < 0xA0 && cp1252[c - 0x80] == c) e = fail(E_ARG, "byte %zu is no CP1252", i);
+        else if (flags & O_FROM1252 && c >= 0x80) {
+            uint16_t u[2] = { c < 0xA0 ? cp1252[c - 0x80] : c, 0 };
+            char *x = utf8(u);
+            fputs(x, f);
+            free(x);
+        } else if (flags & O_TO1252 && c >= 0x80 && (c < 0xA0 || c > 0xFF)) {
+            while (k < 32 && cp1252[k] != c) k++;
+            if (k < 32) fputc(0x80 + k, f); else e = fail(E_ARG, "U+%04X is not in CP1252", (unsigned)c);
+        } else if (flags & O_TO1252 && c >= 0x80) fputc(c, f);
+        else if (flags & O_C && (pc || c < 0x20 || c == 0x7F)) pc ? fprintf(f, "\\%c", cNames[pc - cChars]) : fprintf(f, "\\%03o", (unsigned)c);
+        else if (flags & O_XML && (px || c < 0x20 || c == 0x7F)) px ? fputs(xmlNames[px - xmlChars], f) : fprintf(f, "&#x%X;", (unsigned)c);
+        else fwrite(s, 1, len, f);
+    }
+    fclose(f);
+    for (size_t i = 0, k = 0; max && i < m; i++)
+        if ((flags & O_TO1252 || (r[i] & 0xC0) != 0x80) && k++ == max) { r[i] = 0; break; }
+    free(t);
+    if (e) { free(r); return e; }
+    *out = r;
+    *mustFree = 1;
+    return NULL;
+}
+
+void *CNA_GetValueAsString(void *inst, uint64_t id, const uint16_t *path, char **s, int32_t *mustFree) { return as_text(inst, id, path, -1, 0, NULL, 0, s, mustFree); }
+void *CNA_GetValueAsDisplayString(void *inst, uint64_t id, const uint16_t *path, char **s, int32_t *mustFree) { return as_text(inst, id, path, -1, 1, NULL, 0, s, mustFree); }
+void *CNA_GetStringValueFormatted(void *inst, uint64_t id, const uint16_t *path, const uint16_t *option, char **s, int32_t *mustFree) { return as_text(inst, id, path, V_STRING, 0, option, 0, s, mustFree); }
+void *CNA_GetValueAsStringFormatted(void *inst, uint64_t id, const uint16_t *path, const uint16_t *option, char **s, int32_t *mustFree) { return as_text(inst, id, path, -1, 0, option, 0, s, mustFree); }
+
+void *CNA_GetValueAsDisplayStringFormatted(void *inst, uint64_t id, const uint16_t *path, const uint16_t *option, uint32_t maxLength, char **s, int32_t *mustFree)
+{
+    return as_text(inst, id, path, -1, 1, option, maxLength, s, mustFree);
+}
+
 /* The object's values whose path starts with apiPath, one "path = value" a line, written to
    outputFileName when one is given. */
 void *CNA_DumpAPI(void *inst, uint64_t id, const uint16_t *outputFileName, const uint16_t *apiPath, char **s, int32_t *mustFree)
@@ -301,14 +427,8 @@ void *CNA_DumpAPI(void *inst, uint64_t id, const uint16_t *outputFileName, const
     for (Value *v = o->values; v; v = v->next) {
         if (strncmp(v->path, prefix, strlen(prefix))) continue;
         fprintf(f, "%s = ", v->path);
-        switch (v->type) {
-        case V_NUM: fprintf(f, "%lld\n", (long long)v->num); break;
-        case V_FLOAT: fprintf(f, "%g\n", v->f); break;
-        case V_STRING: fprintf(f, "\"%s\"\n", (char *)v->data); break;
-        case V_BUFFER: fprintf(f, "<%u bytes>\n", v->len); break;
-        case V_CHAR: fprintf(f, "U+%04X\n", (unsigned)v->num); break;
-        case V_COUNT: fprintf(f, "[%lld items]\n", (long long)v->num); break;
-        }
+        show(f, v, 1);
+        fputc('\n', f);
     }
     fclose(f);
     FILE *out = *file ? fopen(file, "w") : NULL;
@@ -337,6 +457,11 @@ void *CNA_OpenChannelMode(void *inst, uint64_t paramId, int64_t timeOut, int64_t
     c->maxResponse = maxResponseTime;
     return NULL;
 }
+
+/* The plain opens: OpenChannel in FIFO order (legacy mode), OpenChannelWithParam in the mode form's
+   default mode; both with the time-outs picked by the API (0). */
+void *CNA_OpenChannel(void *inst, uint64_t *id) { return CNA_OpenChannelMode(inst, 0, 0, 0, 0, 0, id); }
+void *CNA_OpenChannelWithParam(void *inst, uint64_t paramId, int64_t timeOut, uint64_t *id) { return CNA_OpenChannelMode(inst, paramId, timeOut, 2, 0, 0, id); }
 
 /* Reads (out != NULL) or writes one setting of a channel, found at its offset in Obj. */
 static void *setting(void *inst, uint64_t id, size_t at, int64_t *out, int64_t v)
@@ -499,10 +624,13 @@ static void place(Obj *o, const Page *pg, int64_t at)
     o->pages[at] = *pg;
 }
 
-static void *image_file(const uint16_t *fileName, const uint16_t *imageType, int64_t imageIndex, Page *pg)
+static void *image_file(Engine *g, const uint16_t *fileName, const uint16_t *imageType, int64_t imageIndex, Page *pg)
 {
     uint32_t n;
-    char *file = utf8(fileName), *type = utf8(imageType);
+    char *name = utf8(fileName), *type = utf8(imageType), *dir = g->imageDir && *name != '/' ? g->imageDir : "";
+    char *file = malloc(strlen(dir) + strlen(name) + 2);
+    sprintf(file, "%s%s%s", dir, *dir ? "/" : "", name);
+    free(name);
     uint8_t *b = load(file, &n);
     void *e = imageIndex != 0 && imageIndex != -1 ? fail(E_ARG, "image index %lld, a file holds one image", (long long)imageIndex)
             : !b ? fail(E_FILE, "'%s'", file) : image(pg, b, n, type, file);
@@ -525,7 +653,7 @@ void *CNA_SetPageIFromFile(void *inst, uint64_t id, const uint16_t *fileName, co
     Obj *o;
     Page pg;
     TRY(get(inst, id, PAGED, &o));
-    TRY(image_file(fileName, imageType, imageIndex, &pg));
+    TRY(image_file(inst, fileName, imageType, imageIndex, &pg));
     place(o, &pg, targetPageIndex);
     return NULL;
 }
@@ -535,7 +663,7 @@ void *CNA_SetPagesFromFile(void *inst, uint64_t id, const uint16_t *fileName, co
     Obj *o;
     Page pg;
     TRY(get(inst, id, PAGED, &o));
-    TRY(image_file(fileName, imageType, imageStartIndex, &pg));
+    TRY(image_file(inst, fileName, imageType, imageStartIndex, &pg));
     o->npages = 0;
     place(o, &pg, 0);
     return NULL;
@@ -555,9 +683,15 @@ void *CNA_PageFromFile(void *inst, const uint16_t *fileName, const uint16_t *ima
 {
     Page pg;
     TRY(ready(inst));
-    TRY(image_file(fileName, imageType, imageIndex, &pg));
+    TRY(image_file(inst, fileName, imageType, imageIndex, &pg));
     place(add(inst, K_PAGES, id), &pg, 0);
     return NULL;
+}
+
+/* A file holds one image, so the range holds at most the one at imageStartIndex. */
+void *CNA_PagesFromFile(void *inst, const uint16_t *fileName, const uint16_t *imageType, int64_t imageStartIndex, int64_t imageEndIndex, uint64_t *id)
+{
+    return CNA_PageFromFile(inst, fileName, imageType, imageStartIndex, id);
 }
 
 void *CNA_PageFromBuffer(void *inst, const uint8_t *buffer, uint32_t size, const uint16_t *imageType, uint64_t *id)
@@ -570,6 +704,22 @@ void *CNA_PageFromBuffer(void *inst, const uint8_t *buffer, uint32_t size, const
 }
 
 void *CNA_ClosePages(void *inst, uint64_t id) { return close_obj(inst, id, K_PAGES); }
+
+void *CNA_SetRelativeImageSearchDir(void *inst, const uint16_t *dir)
+{
+    Engine *g = inst;
+    TRY(ready(g));
+    free(g->imageDir);
+    g->imageDir = utf8(dir);
+    return NULL;
+}
+
+void *CNA_GetRelativeImageSearchDir(void *inst, char **s, int32_t *mustFree)
+{
+    Engine *g = inst;
+    TRY(ready(g));
+    return text(g->imageDir ? g->imageDir : "", s, mustFree);
+}
 
 void *CNA_GetPageCount(void *inst, uint64_t id, uint32_t *count)
 {
@@ -697,5 +847,20 @@ void *CNA_GetRequestState(void *inst, uint64_t channelId, uint64_t id, int64_t *
     *stoppedAt = r->times[2];
     *returnedAt = r->times[3];
     *status = r->state;
+    return NULL;
+}
+
+/* The oldest request of the channel at least minRequestAgeMS old whose state holds every bit of
+   searchedStates (0: any state); 0 when there is none. */
+void *CNA_SearchOldRequest(void *inst, uint64_t channelId, int64_t minRequestAgeMS, int64_t searchedStates, uint64_t *id)
+{
+    Engine *g = inst;
+    Obj *c, *r = NULL;
+    TRY(get(g, channelId, 1 << K_CHANNEL, &c));
+    int64_t t = now();
+    for (Obj *o = g->objs; o; o = o->next)
+        if (o->kind == K_REQUEST && o->channel == channelId && t - o->times[0] >= minRequestAgeMS
+            && (o->state & searchedStates) == searchedStates && (!r || o->id < r->id)) r = o;
+    *id = r ? r->id : 0;
     return NULL;
 }
