@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using BrivoMex.CoreAI;
 using BrivoMex.CoreAI.OOAPI;
 using Xunit;
@@ -97,6 +98,16 @@ namespace Tests
             Assert.Equal(ThreadOption.CheckTimeoutInBackground, channel.GetBackgroundThreadConfig());
             channel.Close();
             parameters.Close();
+
+            var engine = new Engine();
+            engine.Init(dir);
+            ulong param = engine.CreateChannelParam(), plain = engine.OpenChannel(), withParam = engine.OpenChannelWithParam(param, 500);
+            Func<ulong, long[]> settings = c => new[] { engine.GetResultMode(c), engine.GetMaxProcessTime(c), engine.GetMaxResponseTime(c) };
+            Assert.Equal(new[] { Engine.ResultMode_FIFOLegacy, 0, 0 }, settings(plain));
+            engine.CloseChannelParam(param);
+            Assert.Equal(new object[] { Engine.ResultMode_AnyTimeout, 0L, 0L, typeof(APIException) },
+                settings(withParam).Cast<object>().Concat(new[] { Record.Exception(() => engine.OpenChannelWithParam(param, 500)).GetType() }));
+            engine.Dispose();
         }
 
         [Fact]
@@ -116,6 +127,21 @@ namespace Tests
             Assert.Equal('é', document.GetCharValue("Input.kind"));
             Assert.Equal(new byte[] { 0, 1, 2 }, document.GetBufferValue("Input.raw"));
             Assert.Equal(4u, document.GetItemCount("Input.items"));
+            string[] paths = { "Input.amount", "Input.rate", "Input.payee", "Input.kind", "Input.items" };
+            Assert.Equal(new[] { "1234", "1.5", "Zoë Ünal €", "é", "4" }, paths.Select(p => document.GetValueAsString(p)));
+            Assert.Equal(new[] { "1234", "1.5", "\"Zoë Ünal €\"", "U+00E9", "[4 items]", "<3 bytes>" },
+                paths.Concat(new[] { "Input.raw" }).Select(p => document.GetValueAsDisplayString(p)));
+            document.SetStringValue("Input.memo", "1 < 2\n");
+            Assert.Equal(new[] { "1 < 2\\n", "1 &lt; 2&#xA;" },
+                new[] { StringOutput.EscapeC, StringOutput.EscapeXML }.Select(o => document.GetStringValueFormatted("Input.memo", o)));
+            document.SetBufferValue("Input.note", new byte[] { (byte)'a', (byte)'<', 0x80 });
+            Assert.Equal(new[] { "a<€", "a&lt;€", "1234" }, new[] { document.GetValueAsStringFormatted("Input.note", StringOutput.BufferCP1252ToUTF8),
+                document.GetValueAsStringFormatted("Input.note", "BufferCP1252ToUTF8|EscapeXML"), document.GetValueAsStringFormatted("Input.amount", StringOutput.EscapeC) });
+            Assert.Equal(new[] { "\\\"Zoë Ünal €\\\"", "&quot;Zo" }, new[] { document.GetValueAsDisplayStringFormatted("Input.payee", StringOutput.EscapeC, 0),
+                document.GetValueAsDisplayStringFormatted("Input.payee", StringOutput.EscapeXML, 8) });
+            string written = Path.Combine(dir, "raw.bin");
+            document.WriteBufferToFile("Input.raw", written);
+            Assert.Equal(new byte[] { 0, 1, 2 }, File.ReadAllBytes(written));
 
             string png = ImageFile("page.png", 40, 30, ImageFormat.Png);
             document.SetPageIFromFile(png);
@@ -134,6 +160,15 @@ namespace Tests
             Assert.Equal(1u, other.GetPageCount());
             Assert.Equal(3u, fromFile.GetPageCount());
             Assert.Throws<APIException>(() => document.SetPageIFromFile(png, ImageType.BMP));
+
+            session.SetRelativeImageSearchDir(dir);
+            PagesSet range = session.PagesFromFile("page.png", ImageType.PNG, ImageIndex.First, ImageIndex.Max);
+            APIException notPng, notThere;
+            session.PagesFromFile("page.png", ImageType.BMP, ImageIndex.First, ImageIndex.Max, out notPng);
+            Assert.Equal(new object[] { 1u, true }, new object[] { range.GetPageCount(), notPng != null });
+            session.SetRelativeImageSearchDir(Path.Combine(dir, "elsewhere"));
+            session.PageFromFile("page.png", ImageType.PNG, 0, out notThere);
+            Assert.Equal(new object[] { Path.Combine(dir, "elsewhere"), true }, new object[] { session.GetRelativeImageSearchDir(), notThere != null });
         }
 
         [Fact]
@@ -169,7 +204,10 @@ namespace Tests
 
             Channel specific = session.OpenChannel(null, 0, ResultMode.SpecificTimeout);
             Request mine = specific.OpenRequest(document);
+            ulong unreturned = specific.SearchOldRequest(0, (long)RequestState.Processed), returnedBefore = specific.SearchOldRequest(0, RequestFlag.Returned);
             Assert.Equal(RequestState.Processed, mine.GetResult());
+            Assert.Equal(new[] { mine.GetID(), 0UL, mine.GetID(), 0UL }, new[] { unreturned, returnedBefore,
+                specific.SearchOldRequest(0, (long)RequestState.ProcessedReturned), specific.SearchOldRequest(60000, RequestStates.Any) });
             long created, started, stopped, returned;
             Assert.Equal(RequestState.ProcessedReturned, mine.GetState(out created, out started, out stopped, out returned));
             Assert.True(created > 0 && returned >= created);
