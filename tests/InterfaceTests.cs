@@ -1,4 +1,6 @@
 using System;
+using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Vision.CheckImaging.Interface;
 using Vision.CheckImaging.Interface.MICR;
@@ -8,6 +10,9 @@ namespace Tests
 {
     public class InterfaceTests
     {
+        [DllImport("user32.dll")]
+        private static extern bool UnregisterDeviceNotification(IntPtr handle);
+
         [Fact]
         public void MicrLineGivesItsFields()
         {
@@ -69,8 +74,12 @@ namespace Tests
         {
             using (var form = new Form())
             {
+                var notificationHandle = typeof(UsbNotification).GetField("_notificationHandle", BindingFlags.NonPublic | BindingFlags.Static);
                 UsbNotification.RegisterForUsbDeviceNotification(form.Handle);
+                var registration = (IntPtr)notificationHandle.GetValue(null);
+                Assert.NotEqual(IntPtr.Zero, registration);
                 UsbNotification.UnregisterForUsbDeviceNotification();
+                Assert.False(UnregisterDeviceNotification(registration));
             }
         }
     }
