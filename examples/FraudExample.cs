@@ -17,7 +17,7 @@ namespace Examples
         {
             if (args.Length < 3)
             {
-                Console.Error.WriteLine("usage: fraud <front image file> \"<MICR line>\" <amount in whole units>");
+                Console.Error.WriteLine("usage: fraud <front image file> \"<MICR line>\" <amount, such as 12.50>");
                 return 2;
             }
             byte[] front = File.ReadAllBytes(args[0]);
