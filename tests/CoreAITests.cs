@@ -212,6 +212,8 @@ namespace Tests
             Assert.Equal(RequestState.ProcessedReturned, mine.GetState(out created, out started, out stopped, out returned));
             Assert.True(created > 0 && returned >= created);
             Assert.Equal(0, mine.errorCode);
+            specific.Close();
+            mine.Close();
         }
 
         [Fact]

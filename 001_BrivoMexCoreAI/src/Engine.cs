@@ -2781,10 +2781,11 @@ namespace BrivoMex.CoreAI
                 if (ExceptionPtr != System.IntPtr.Zero) {
                     throw CreateAPIException(ExceptionPtr);
                 }
-                // Unpins only after the native call has returned successfully.
-                newValueByteArrayIntPtr.Free();
             } catch (System.EntryPointNotFoundException e) {
                 throw new APIException("This function could not be found. This may be due to using an old version of the engine.", e);
+            } finally {
+                // Unpins once the native call has returned, whether or not it failed.
+                newValueByteArrayIntPtr.Free();
             }
         }
 
@@ -2805,12 +2806,11 @@ namespace BrivoMex.CoreAI
                 System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.SetBufferValue(ThisPtr, objectId, valuePath, (System.IntPtr)newValueByteArrayIntPtr, newValueSize);
                 if (ExceptionPtr != System.IntPtr.Zero) {
                     errorStatus = CreateAPIException(ExceptionPtr);
-                } else {
-                    // Unpinning happens only on the success branch.
-                    newValueByteArrayIntPtr.Free();
                 }
             } catch (System.EntryPointNotFoundException e) {
                 throw new APIException("This function could not be found. This may be due to using an old version of the engine.", e);
+            } finally {
+                newValueByteArrayIntPtr.Free();
             }
         }
 
@@ -2996,10 +2996,11 @@ namespace BrivoMex.CoreAI
                 if (ExceptionPtr != System.IntPtr.Zero) {
                     throw CreateAPIException(ExceptionPtr);
                 }
-                // Releases the pin once the engine has taken the page.
-                bufferByteArrayIntPtr.Free();
             } catch (System.EntryPointNotFoundException e) {
                 throw new APIException("This function could not be found. This may be due to using an old version of the engine.", e);
+            } finally {
+                // Releases the pin once the engine has taken or refused the page.
+                bufferByteArrayIntPtr.Free();
             }
         }
 
@@ -3021,11 +3022,11 @@ namespace BrivoMex.CoreAI
                 System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.SetPageIFromBuffer(ThisPtr, documentOrPageSetId, (System.IntPtr)bufferByteArrayIntPtr, bufferSize, imageType, targetPageIndex);
                 if (ExceptionPtr != System.IntPtr.Zero) {
                     errorStatus = CreateAPIException(ExceptionPtr);
-                } else {
-                    bufferByteArrayIntPtr.Free();
                 }
             } catch (System.EntryPointNotFoundException e) {
                 throw new APIException("This function could not be found. This may be due to using an old version of the engine.", e);
+            } finally {
+                bufferByteArrayIntPtr.Free();
             }
         }
 
@@ -3325,10 +3326,12 @@ namespace BrivoMex.CoreAI
                 if (ExceptionPtr != System.IntPtr.Zero) {
                     throw CreateAPIException(ExceptionPtr);
                 }
-                // Unpinned after a successful call. PageId is valid from this point.
-                bufferByteArrayIntPtr.Free();
+                // PageId is valid from this point.
             } catch (System.EntryPointNotFoundException e) {
                 throw new APIException("This function could not be found. This may be due to using an old version of the engine.", e);
+            } finally {
+                // Unpinned once the native call has returned, whether or not it failed.
+                bufferByteArrayIntPtr.Free();
             }
             return PageId;
         }
@@ -3351,11 +3354,11 @@ namespace BrivoMex.CoreAI
                 System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.PageFromBuffer(ThisPtr, (System.IntPtr)bufferByteArrayIntPtr, bufferSize, imageType, out PageId);
                 if (ExceptionPtr != System.IntPtr.Zero) {
                     errorStatus = CreateAPIException(ExceptionPtr);
-                } else {
-                    bufferByteArrayIntPtr.Free();
                 }
             } catch (System.EntryPointNotFoundException e) {
                 throw new APIException("This function could not be found. This may be due to using an old version of the engine.", e);
+            } finally {
+                bufferByteArrayIntPtr.Free();
             }
             return PageId;
         }
@@ -3882,15 +3885,18 @@ namespace BrivoMex.CoreAI
             bool tmpMustFreeStr5_o;
             ByteArrayIntPtr buf1_iByteArrayIntPtr = this.NewByteArrayIntPtr(buf1_i);
             uint buf1_iSize = (uint)buf1_i.Length;
-            // Only the raw pointer is kept for the in/out buffers. It is passed by ref, so the
-            // engine may return a different pointer and size.
-            System.IntPtr buf2_ioPtr = this.NewByteArrayIntPtr(buf2_io).Ptr();
+            // Each in/out buffer's pointer is passed by ref, so the engine may return a different
+            // pointer and size.
+            ByteArrayIntPtr buf2_ioByteArrayIntPtr = this.NewByteArrayIntPtr(buf2_io);
+            System.IntPtr buf2_ioPtr = buf2_ioByteArrayIntPtr.Ptr();
             uint buf2_ioSize = (uint)buf2_io.Length;
             bool tmpMustFreeBuf2_io;
-            System.IntPtr buf3_ioPtr = this.NewByteArrayIntPtr(buf3_io).Ptr();
+            ByteArrayIntPtr buf3_ioByteArrayIntPtr = this.NewByteArrayIntPtr(buf3_io);
+            System.IntPtr buf3_ioPtr = buf3_ioByteArrayIntPtr.Ptr();
             uint buf3_ioSize = (uint)buf3_io.Length;
             bool tmpMustFreeBuf3_io;
-            System.IntPtr buf4_ioPtr = this.NewByteArrayIntPtr(buf4_io).Ptr();
+            ByteArrayIntPtr buf4_ioByteArrayIntPtr = this.NewByteArrayIntPtr(buf4_io);
+            System.IntPtr buf4_ioPtr = buf4_ioByteArrayIntPtr.Ptr();
             uint buf4_ioSize = (uint)buf4_io.Length;
             bool tmpMustFreeBuf4_io;
             // buf5_o stays null unless the native call succeeds.
@@ -3909,7 +3915,6 @@ namespace BrivoMex.CoreAI
                 str3_o = this.RetrieveAndFreeOutputString(str3_oPtr, tmpMustFreeStr3_o);
                 str4_o = this.RetrieveAndFreeOutputString(str4_oPtr, tmpMustFreeStr4_o);
                 str5_o = this.RetrieveAndFreeOutputString(str5_oPtr, tmpMustFreeStr5_o);
-                buf1_iByteArrayIntPtr.Free();
                 // The in/out buffers are rebuilt from the pointer and size the engine returned,
                 // not from the arrays passed in.
                 buf2_io = this.RetrieveAndFreeOutputBuffer(buf2_ioPtr, buf2_ioSize, tmpMustFreeBuf2_io);
@@ -3918,6 +3923,12 @@ namespace BrivoMex.CoreAI
                 buf5_o = this.RetrieveAndFreeOutputBuffer(buf5_oPtr, buf5_oSize, tmpMustFreeBuf5);
             } catch (System.EntryPointNotFoundException e) {
                 throw new APIException("This function could not be found. This may be due to using an old version of the engine.", e);
+            } finally {
+                // The pins are released once the outputs have been copied, or on failure.
+                buf1_iByteArrayIntPtr.Free();
+                buf2_ioByteArrayIntPtr.Free();
+                buf3_ioByteArrayIntPtr.Free();
+                buf4_ioByteArrayIntPtr.Free();
             }
             return buf5_o;
         }
@@ -3956,13 +3967,16 @@ namespace BrivoMex.CoreAI
             bool tmpMustFreeStr5_o;
             ByteArrayIntPtr buf1_iByteArrayIntPtr = this.NewByteArrayIntPtr(buf1_i);
             uint buf1_iSize = (uint)buf1_i.Length;
-            System.IntPtr buf2_ioPtr = this.NewByteArrayIntPtr(buf2_io).Ptr();
+            ByteArrayIntPtr buf2_ioByteArrayIntPtr = this.NewByteArrayIntPtr(buf2_io);
+            System.IntPtr buf2_ioPtr = buf2_ioByteArrayIntPtr.Ptr();
             uint buf2_ioSize = (uint)buf2_io.Length;
             bool tmpMustFreeBuf2_io;
-            System.IntPtr buf3_ioPtr = this.NewByteArrayIntPtr(buf3_io).Ptr();
+            ByteArrayIntPtr buf3_ioByteArrayIntPtr = this.NewByteArrayIntPtr(buf3_io);
+            System.IntPtr buf3_ioPtr = buf3_ioByteArrayIntPtr.Ptr();
             uint buf3_ioSize = (uint)buf3_io.Length;
             bool tmpMustFreeBuf3_io;
-            System.IntPtr buf4_ioPtr = this.NewByteArrayIntPtr(buf4_io).Ptr();
+            ByteArrayIntPtr buf4_ioByteArrayIntPtr = this.NewByteArrayIntPtr(buf4_io);
+            System.IntPtr buf4_ioPtr = buf4_ioByteArrayIntPtr.Ptr();
             uint buf4_ioSize = (uint)buf4_io.Length;
             bool tmpMustFreeBuf4_io;
             buf5_o = null;
@@ -3982,7 +3996,6 @@ namespace BrivoMex.CoreAI
                     str3_o = this.RetrieveAndFreeOutputString(ref errorStatus, str3_oPtr, tmpMustFreeStr3_o);
                     str4_o = this.RetrieveAndFreeOutputString(ref errorStatus, str4_oPtr, tmpMustFreeStr4_o);
                     str5_o = this.RetrieveAndFreeOutputString(ref errorStatus, str5_oPtr, tmpMustFreeStr5_o);
-                    buf1_iByteArrayIntPtr.Free();
                     buf2_io = this.RetrieveAndFreeOutputBuffer(ref errorStatus, buf2_ioPtr, buf2_ioSize, tmpMustFreeBuf2_io);
                     buf3_io = this.RetrieveAndFreeOutputBuffer(ref errorStatus, buf3_ioPtr, buf3_ioSize, tmpMustFreeBuf3_io);
                     buf4_io = this.RetrieveAndFreeOutputBuffer(ref errorStatus, buf4_ioPtr, buf4_ioSize, tmpMustFreeBuf4_io);
@@ -3990,6 +4003,11 @@ namespace BrivoMex.CoreAI
                 }
             } catch (System.EntryPointNotFoundException e) {
                 throw new APIException("This function could not be found. This may be due to using an old version of the engine.", e);
+            } finally {
+                buf1_iByteArrayIntPtr.Free();
+                buf2_ioByteArrayIntPtr.Free();
+                buf3_ioByteArrayIntPtr.Free();
+                buf4_ioByteArrayIntPtr.Free();
             }
             return buf5_o;
         }
@@ -4015,7 +4033,8 @@ namespace BrivoMex.CoreAI
             bool tmpMustFreeStrA41;
             // The buffer pointer is passed by ref, so after the call it may refer to memory the
             // engine allocated.
-            System.IntPtr bufferPtr = this.NewByteArrayIntPtr(buffer).Ptr();
+            ByteArrayIntPtr bufferByteArrayIntPtr = this.NewByteArrayIntPtr(buffer);
+            System.IntPtr bufferPtr = bufferByteArrayIntPtr.Ptr();
             uint bufferSize = (uint)buffer.Length;
             try {
                 bool tmpMustFreeBuffer;
@@ -4030,6 +4049,9 @@ namespace BrivoMex.CoreAI
                 buffer = this.RetrieveAndFreeOutputBuffer(bufferPtr, bufferSize, tmpMustFreeBuffer);
             } catch (System.EntryPointNotFoundException e) {
                 throw new APIException("This function could not be found. This may be due to using an old version of the engine.", e);
+            } finally {
+                // The pin is released once the output has been copied, or on failure.
+                bufferByteArrayIntPtr.Free();
             }
         }
 
@@ -4054,7 +4076,8 @@ namespace BrivoMex.CoreAI
             bool tmpMustFreeStrEncoded1;
             System.IntPtr strA41Ptr;
             bool tmpMustFreeStrA41;
-            System.IntPtr bufferPtr = this.NewByteArrayIntPtr(buffer).Ptr();
+            ByteArrayIntPtr bufferByteArrayIntPtr = this.NewByteArrayIntPtr(buffer);
+            System.IntPtr bufferPtr = bufferByteArrayIntPtr.Ptr();
             uint bufferSize = (uint)buffer.Length;
             try {
                 bool tmpMustFreeBuffer;
@@ -4068,6 +4091,8 @@ namespace BrivoMex.CoreAI
                 }
             } catch (System.EntryPointNotFoundException e) {
                 throw new APIException("This function could not be found. This may be due to using an old version of the engine.", e);
+            } finally {
+                bufferByteArrayIntPtr.Free();
             }
         }
 
@@ -4129,11 +4154,14 @@ namespace BrivoMex.CoreAI
             // Locking on this serializes a Dispose call from user code with one from the
             // finalizer, so the handle check and the delete cannot interleave.
             lock (this) {
-                Close();
                 System.Runtime.InteropServices.HandleRef ThisPtr = getCPtr(this);
                 // A handle that is already zero means the object was disposed before, so the
                 // native object is not touched again.
                 if (ThisPtr.Handle != System.IntPtr.Zero) {
+                    // An engine already closed, or never initialised, may report an error on this
+                    // close. It is not thrown, so the native object is still deleted below.
+                    APIException closeError;
+                    Close(out closeError);
                     // Guards against deleting the native object twice when Dispose is called more
                     // than once.
                     if (this._alive) {

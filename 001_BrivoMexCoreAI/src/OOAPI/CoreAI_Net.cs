@@ -365,14 +365,13 @@ namespace BrivoMex.CoreAI.OOAPI
         }
         #region CloseObject
         /// <summary>
-        /// The native channel is closed first and the request table is then dropped. After this
-        /// call, OpenRequest, GetResult and Request.Close on any child request hit a null table.
+        /// The native channel is closed first and the request table is then emptied. A request
+        /// opened on it can still be closed or aborted afterwards.
         /// </summary>
         public override void Close()
         {
             _API.CloseChannel(_handle);
             this.requests.Clear();
-            this.requests = null;
         }
 
         /// <summary>
@@ -490,9 +489,9 @@ namespace BrivoMex.CoreAI.OOAPI
             requestState = (RequestState)state;
             // Only requests opened through this channel's OpenRequest are in the table. Results
             // for any other ID give null.
-            if (requests.ContainsKey(reqID))
+            Request request;
+            if (requests.TryGetValue(reqID, out request))
             {
-                Request request = requests[reqID];
                 requestState = UpdateErrorAndState(request, state);
                 return request;
             }
@@ -1100,10 +1099,10 @@ namespace BrivoMex.CoreAI.OOAPI
             try
             {
                 _engine = new Engine();
-                // Init failures reported through errorStatus do not throw, so _isClosed becomes
-                // false even when initialisation failed.
+                // Init failures reported through errorStatus do not throw, so _isClosed stays
+                // true when initialisation failed.
                 _engine.Init(paramDir, engineLibPath, enginePath, out errorStatus);
-                _isClosed = false;
+                _isClosed = errorStatus != null;
             }
             catch (System.Exception)
             {

@@ -165,13 +165,15 @@ void *CNA_Close(void *inst)
         while (g->objs) drop(g, g->objs);
         g->ready = 0;
     }
-    return NULL;
+    return g ? NULL : fail(E_ARG, "no engine object");
 }
 
 void delete_A2iAProductObject(void *inst)
 {
-    CNA_Close(inst);
-    if (inst) free(((Engine *)inst)->imageDir);
+    if (inst) {
+        CNA_Close(inst);
+        free(((Engine *)inst)->imageDir);
+    }
     free(inst);
 }
 
