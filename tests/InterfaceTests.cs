@@ -41,6 +41,8 @@ namespace Tests
             Assert.Equal("0000012500", map.Amount);
             Assert.Equal("1001", map.SerialNumber);
             Assert.Equal("123456789", map.AccountNumber);
+            map = new MICRMap(":111000025: 123456789< 1001 0000012500;");
+            Assert.Equal(new[] { "0000012500", "1001", "123456789" }, new[] { map.Amount, map.SerialNumber, map.AccountNumber });
         }
 
         [Fact]
@@ -63,6 +65,7 @@ namespace Tests
         [InlineData("7.0 x 3.0", ":111000025: 123456789< 1001", false)]
         [InlineData("6.0 x 2.75", "1001 :111000025: 123456789<", false)]
         [InlineData(null, ":111000025: 123456789< 1001", false)]
+        [InlineData("6.0 x 2.75", null, false)]
         public void TruncationEligibilityFollowsWidthAndLeadingTransit(string dimensions, string micr, bool eligible)
         {
             var result = new CheckScanResult { CheckDimensions = dimensions, MICRLine = micr };

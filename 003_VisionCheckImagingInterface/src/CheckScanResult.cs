@@ -106,8 +106,9 @@ namespace Vision.CheckImaging.Interface
                 return false;
             }
 
-            // A leading ':' means nothing precedes the routing field on the left.
-            if (!MICRLine.Trim().StartsWith(":"))
+            // A leading ':' means nothing precedes the routing field on the left. A check with
+            // no MICR line read is not eligible.
+            if (string.IsNullOrWhiteSpace(MICRLine) || !MICRLine.Trim().StartsWith(":"))
             {
                 return false;
             }

@@ -68,6 +68,8 @@ namespace Vision.CheckImaging.Interface
             // A flags value of 0 means the recipient is a window handle, so notifications arrive
             // as window messages.
             _notificationHandle = RegisterDeviceNotification(windowHandle, deviceNotificationBroadcastPtr, 0);
+            // The filter is read during the call only, so its buffer is released here.
+            Marshal.FreeHGlobal(deviceNotificationBroadcastPtr);
         }
 
         public static void UnregisterForUsbDeviceNotification()

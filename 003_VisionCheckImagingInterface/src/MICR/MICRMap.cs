@@ -315,9 +315,12 @@ namespace Vision.CheckImaging.Interface.MICR
             {
                 if (_amountMap[0] == 0)
                 {
-                    // A single amount symbol at the right end means the amount runs up to the
-                    // first space or '>'. The -1 also drops the character just before it.
-                    _amount = _micrReversed.Substring(0, _micrReversed.IndexOfAny(new char[] { ' ', '>' }) - 1);
+                    // A single amount symbol at the right end means the amount runs from just
+                    // left of it up to the first space or '>'. That position is kept as the
+                    // amount's left end, as a second symbol would be, for on-us and the serial.
+                    int end = _micrReversed.IndexOfAny(new char[] { ' ', '>' });
+                    _amount = _micrReversed.Substring(1, end - 1);
+                    _amountMap.Add(end);
                 }
                 else
                 {
@@ -335,8 +338,8 @@ namespace Vision.CheckImaging.Interface.MICR
         {
             if (_amountMap.Count > 0)
             {
-                // On-us runs from the leftmost amount symbol, or else the first on-us symbol, up
-                // to the right routing ':'. This needs at least one ':' in the line.
+                // On-us runs from the amount's left end, or else the first on-us symbol, up to
+                // the right routing ':'. This needs at least one ':' in the line.
                 _onUs = _micrReversed.Substring(_amountMap[_amountMap.Count - 1] + 1, (_routingMap[0] - _amountMap[_amountMap.Count - 1] - 1));
             }
             else
