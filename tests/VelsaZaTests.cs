@@ -208,6 +208,27 @@ namespace Tests
         }
 
         [Fact]
+        public void RecvByDocID_TakesAnAsyncResultOutOfTheReceiveOrder()
+        {
+            VelsaZa bridge = Start();
+            try
+            {
+                bridge.OrboStartup(eEnvironment.eCentralized);
+                bridge.OrboSendAsync("B1", Check(), null, Request());
+                bridge.OrboSendAsync("B2", Check(), null, Request());
+                Assert.Equal("B1", DocId(XDocument.Parse(bridge.OrboRecvByDocID("B1"))));
+                Assert.Equal("B2", DocId(XDocument.Parse(bridge.OrboRecvAsync())));
+            }
+            finally
+            {
+                bridge.OrboShutdown();
+            }
+            // The next receive took B2 at once, not first the ID of the result already taken.
+            using (StreamReader reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                Assert.DoesNotContain("Couldn't get Results for DocID:B1", reader.ReadToEnd());
+        }
+
+        [Fact]
         public void SendAsyncFrontOnly_BothFormsReachTheEngineWithTheirReference()
         {
             VelsaZa bridge = Start();
@@ -329,6 +350,9 @@ namespace Tests
                 XDocument async = XDocument.Parse(bridge.OrboRecvAsync());
                 Assert.Equal("R2", DocId(async));
                 Assert.Equal("10099", ErrorCode(async));
+
+                bridge.OrboSendAsync("R3", Check(), null, Request());
+                Assert.Equal("R3", DocId(XDocument.Parse(bridge.OrboRecvByDocID("R3"))));
             }
             finally
             {

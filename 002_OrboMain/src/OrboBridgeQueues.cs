@@ -46,12 +46,12 @@ namespace OrboMain{
 			{
 				try
 				{
+						//Put the Result into the Queue
+					OutgoingHashQue.Add(docID,XMLOutput);
 					if(!bPushToFifo)
 					{
 						OutgoingQue.Enqueue(docID);
 					}
-						//Put the Result into the Queue
-					OutgoingHashQue.Add(docID,XMLOutput);
 				}
 				catch(Exception ex)
 				{
@@ -74,6 +74,17 @@ namespace OrboMain{
 						// bPushToFifo true never enter it, so they can only be fetched by their
 						// own ID.
 						docID=(String)OutgoingQue.Dequeue();
+					}
+					else if(OutgoingQue.Contains(docID))
+					{
+						// A result fetched by its own ID leaves the FIFO too, so that a later
+						// null fetch does not dequeue its stale ID.
+						Queue rest=new Queue();
+						foreach(String id in OutgoingQue)
+						{
+							if(id!=docID) rest.Enqueue(id);
+						}
+						OutgoingQue=rest;
 					}
 					
 					output=(XmlDocument)OutgoingHashQue[docID];

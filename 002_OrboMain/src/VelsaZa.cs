@@ -291,15 +291,11 @@ namespace OrboMain
             {
                 PrintThis(0, -1, (ex.Message + " " + ex.StackTrace));
             }
-            // After a connection failure, a result that already arrived is still returned. Only a
-            // missing result turns into the 10099 error.
+            // After a connection failure, a result that already arrived is still returned (taken
+            // below). Only a missing result turns into the 10099 error.
             if (FailedToConnect)
             {
-                if (IquaRecoQueues.HasResult(docID))
-                {
-                    returnString = IquaRecoQueues.GetResult(docID);
-                }
-                else
+                if (!IquaRecoQueues.HasResult(docID))
                 {
                     returnString = "<RecognitionResult><Request><DocID>" + docID + "</DocID><CarIcrSetId></CarIcrSetId><IqaSetId></IqaSetId></Request><Response Status=\"Error\"><GeneralInformation><Engine>Ixvivik</Engine><Country>USA</Country><ElapsedTimeInMsec>0</ElapsedTimeInMsec><ImageOrientationFeature>Normal</ImageOrientationFeature><ImageOrientation>Normal</ImageOrientation><ErrorCode>10099</ErrorCode><ErrorMessage>No Engine is not Available - Failed to Connect.</ErrorMessage></GeneralInformation><Fields /><ImageAnalysis Enabled=\"false\"><QualityTests Enabled=\"false\" /><UsabilityTests Enabled=\"false\" /></ImageAnalysis></Response></RecognitionResult>";
                     return returnString;
