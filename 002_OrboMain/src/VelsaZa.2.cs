@@ -45,7 +45,7 @@ namespace OrboMain
             // must be in place first.
             RecognizeRequest.Insert(0, docId);  
             RecognizeRequest.Insert(1, frontImage); 
-            RecognizeRequest.Insert(2, frontImage);  
+            RecognizeRequest.Insert(2, rearImage);  
             ParseRecoXmlInput(ref RecognizeRequest, doc, isSync);
 
             // Queue the request before checking the engine thread. A thread that is woken or
@@ -211,22 +211,23 @@ namespace OrboMain
                             // "9", RT "123", AN "456" and TC "7" give "X9XT123T456U7".
                             if (strMagnMicr == null)
                             {
-                                if (strAux != "")
+                                strMagnMicr = "";
+                                if (!String.IsNullOrEmpty(strAux))
                                 {
                                     strMagnMicr += "X" + strAux + "X";
                                 }
 
-                                if (strRt != "")
+                                if (!String.IsNullOrEmpty(strRt))
                                 {
                                     strMagnMicr += "T" + strRt + "T";
                                 }
 
-                                if (strAn != "")
+                                if (!String.IsNullOrEmpty(strAn))
                                 {
                                     strMagnMicr += strAn + "U";
                                 }
 
-                                if (strTc != "")
+                                if (!String.IsNullOrEmpty(strTc))
                                 {
                                     strMagnMicr += strTc;
                                 }

@@ -137,7 +137,7 @@ namespace OrboMain
             PrintThis(0, -1, ("Actual Inputfile = " + inputfile));
             int returnCode = 0;
             if ((inputfile == null) || inputfile == "")
-                returnCode = -1;
+                return -1;
             PrintThis(0, -1, ("PastInputCheck"));
             if (GlobalConfigFile.ManagedReco)
             {
@@ -148,7 +148,7 @@ namespace OrboMain
                     // The suffix appended to every entry carries the current branch and teller
                     // names. InternalFraudSend overwrites both from the request XML, so later
                     // updates use the values from the last fraud request.
-                    string finalize = " Wt=0 BN=" + sBranchName + " TN=" + sTellerName + "FN=car" + "\n";
+                    string finalize = " Wt=0 BN=" + sBranchName + " TN=" + sTellerName + " FN=car" + "\n";
                     string entry = null;
                     string myguid = System.Guid.NewGuid().ToString();
                     myguid = myguid.Replace("-", "");
@@ -793,8 +793,8 @@ namespace OrboMain
             RunningFraud();
 
             string myguid = System.Guid.NewGuid().ToString();
-            // The wait uses the caller's docId, but InternalFraudSend queues the request with the
-            // teller name in front of it.
+            // The wait uses the caller's docId: InternalFraudSend queues the request with the teller
+            // name in front of it, and ConvertFraudResult removes it from the result's name.
             InternalFraudSend_non_Car(docId, frontImage, rearImage, xmlParam, true);
 
             string returnResult = "";
@@ -947,15 +947,14 @@ namespace OrboMain
             InProcess = false;
             System.Threading.Thread.Sleep(250);
             // In distributed mode, engine-related processes left on this machine are killed before
-            // starting. The match is a name substring, so any process whose name contains "p_" is
-            // killed too.
+            // starting: those whose names begin with "ntcar", "A2iARCPg" or "p_".
             if (IsOrboDistributed(env))
             {
                 Process[] processes = Process.GetProcesses();
 
                 foreach (Process process in processes)
                 {
-                    if (process.ProcessName.Contains("ntcar"))
+                    if (process.ProcessName.StartsWith("ntcar"))
                     {
                         process.Kill();
                     }
@@ -964,11 +963,11 @@ namespace OrboMain
                 foreach (Process process in processes)
                 {
 
-                    if (process.ProcessName.Contains("A2iARCPg"))
+                    if (process.ProcessName.StartsWith("A2iARCPg"))
                     {
                         process.Kill();
                     }
-                    else if (process.ProcessName.Contains("p_"))
+                    else if (process.ProcessName.StartsWith("p_"))
                     {
                         process.Kill();
                     }
