@@ -357,7 +357,7 @@ namespace OrboMain
             s_OrboProxySend = new OrboProxy.OrboServiceProxy();
             OrboAPI.orb.OrboAPIType task1 = null;
             OrboAPI.orb.OrboAPIType doc = s_OrboProxySend.CreateRootType();
-            OrboAPI.OrboAPIDoc orboAPIDoc = null;
+            OrboAPI.OrboAPIDoc orboAPIDoc = new OrboAPI.OrboAPIDoc();
 
             //Set authentication
             int hResult = s_OrboProxySend.SetCredentials("APP_ID_PLACEHOLDER", G6BankName, "service_user", "PASSWORD_PLACEHOLDER", G6BranchOrSiteName);
@@ -445,14 +445,17 @@ namespace OrboMain
                                 break;
                             // For error 10, the deadline is widened by 5 seconds only while the
                             // input is re-parsed, then restored. duration_default is shared with
-                            // the receive loop, so the restore keeps later requests at the normal
-                            // deadline.
+                            // the receive loop, which widens it the same way under the same lock,
+                            // so the restore keeps later requests at the normal deadline.
                             case 10:
-                                //Update Alert Duration to past 5 seconds
-                                duration_default = duration_default.Add(new TimeSpan(0, 0, 0, 5));
-                                ParseFraudXmlInput(input, out doc);               //Re-parse the input parameters.
-                                task1 = SubmitTask(input, doc);             //Resend the XML again.
-                                duration_default = duration_default.Subtract(new TimeSpan(0, 0, 0, 5));
+                                lock (obj_duration_default)
+                                {
+                                    //Update Alert Duration to past 5 seconds
+                                    duration_default = duration_default.Add(new TimeSpan(0, 0, 0, 5));
+                                    ParseFraudXmlInput(input, out doc);               //Re-parse the input parameters.
+                                    task1 = SubmitTask(input, doc);             //Resend the XML again.
+                                    duration_default = duration_default.Subtract(new TimeSpan(0, 0, 0, 5));
+                                }
                                 break;
                             // These codes are not retried. The teller is alerted and the item
                             // comes back as a failed result carrying the code.
@@ -479,7 +482,7 @@ namespace OrboMain
                         }
                     }
                     // Wakes the receive thread if it is sleeping or waiting so that it polls for
-                    // the new task promptly, and starts it if it is not alive.
+                    // the new task promptly, and starts a new one if it has ended.
                     if (OrboFraudRecieveThread.IsAlive)
                     {
                         if ((OrboFraudRecieveThread.ThreadState.Equals(ThreadState.WaitSleepJoin))
@@ -490,6 +493,7 @@ namespace OrboMain
                     }
                     else
                     {
+                        OrboFraudRecieveThread = new Thread(new ThreadStart(this.OrboFraudRecieveLoop));
                         OrboFraudRecieveThread.Start();
                     }
                 }
@@ -585,23 +589,28 @@ namespace OrboMain
                         //First set the alert counter based on the duration.
                         if (task2.HasResponse())
                         {
-                            // TimeSpan.Milliseconds is only the 0 to 999 millisecond component,
-                            // not the total. A duration of 5.6 s gives 600 / 300 = 2 extra polls,
-                            // and any whole number of seconds gives 0.
-                            int alert_counter_set = duration_default.Milliseconds / 300;
+                            // One extra poll for every 300 ms of the deadline: 15 s gives 50.
+                            int alert_counter_set = (int)duration_default.TotalMilliseconds / 300;
 
-                            // Error 19 means no matching result yet. global_alert_counter is never
-                            // reset, so this poll budget is spent across the lifetime of the
-                            // thread rather than per request.
-                            while ((task2.Response.Error.Value.Value == 19) && (global_alert_counter < alert_counter_set))
+                            // Error 19 means no matching result yet. The poll budget is counted
+                            // afresh for each retrieve request; a resubmit that returns nothing,
+                            // or an answer without a Response, ends the polling.
+                            global_alert_counter = 0;
+                            while ((task2 != null) && task2.HasResponse() && (task2.Response.Error.Value.Value == 19) && (global_alert_counter < alert_counter_set))
                             {
                                 //no matching search result, resend ofac request.
-                                Thread.Sleep(350);                                          //Sleep for msec to allow Orbo to be finished.
+                                try
+                                {
+                                    Thread.Sleep(350);                                          //Sleep for msec to allow Orbo to be finished.
+                                }
+                                catch (ThreadInterruptedException)
+                                {
+                                }
                                 task2 = s_OrboProxyRecv.Submit(doc);
                                 ++global_alert_counter;                                     //Keep track.
                             }
                         }
-                        if (task2.HasFraudCheckResponse())
+                        if ((task2 != null) && task2.HasFraudCheckResponse())
                         {
                             if (task2.FraudCheckResponse.Error.Value.Value != 0)
                             {
@@ -616,12 +625,13 @@ namespace OrboMain
                                     case 21:
                                     case 22:
                                         // Resends the same retrieve request once for these error
-                                        // codes; the new response is not inspected on this pass.
+                                        // codes; only a new response of code 0 is converted below.
                                         task2 = s_OrboProxyRecv.Submit(doc);                                    //Resend ofac request
                                         break;
                                     // Error 10 removes the task from both the transit list and the
                                     // hash before re-parsing it with a deadline widened by 5
-                                    // seconds. The re-parsed document is not submitted here.
+                                    // seconds and resubmitting it, as the sender does; the new task
+                                    // enters transit in its place.
                                     case 10:
                                         //Some seconds are made up here
                                         FraudTransitList.Remove(task2.FraudCheckResponse.TaskID.Value);
@@ -629,9 +639,13 @@ namespace OrboMain
                                         ArrayList request_parameters = (ArrayList)FraudTransitHash[task2.FraudCheckResponse.TaskID.Value];
                                         FraudTransitHash.Remove(task2.FraudCheckResponse.TaskID.Value);
                                        
-                                        duration_default = duration_default.Add(new TimeSpan(0, 0, 0, 5));
-                                        ParseFraudXmlInput(request_parameters, out doc);             //Re-parse the input parameters.
-                                        duration_default = duration_default.Subtract(new TimeSpan(0, 0, 0, 5));
+                                        lock (obj_duration_default)
+                                        {
+                                            duration_default = duration_default.Add(new TimeSpan(0, 0, 0, 5));
+                                            ParseFraudXmlInput(request_parameters, out doc);             //Re-parse the input parameters.
+                                            SubmitTask(request_parameters, doc);                         //Resend the XML again.
+                                            duration_default = duration_default.Subtract(new TimeSpan(0, 0, 0, 5));
+                                        }
                                         break;
                                     // Code 1103 is converted as a result, like a success. The
                                     // batch id is renewed only when the sender has nothing queued,
@@ -643,7 +657,7 @@ namespace OrboMain
                                         break;
                                 }
                             }
-                            if (task2.FraudCheckResponse.Error.Value.Value == 0)
+                            if ((task2 != null) && task2.HasFraudCheckResponse() && (task2.FraudCheckResponse.Error.Value.Value == 0))
                             {
                                 ConvertFraudResult(task2);
                                 if (!FraudQueues.HasRequests())

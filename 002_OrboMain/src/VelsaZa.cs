@@ -91,6 +91,7 @@ namespace OrboMain
         private string GlobalBankID = "";
         private object obj_FraudTransitList = new object();
         private object obj_FraudTransitHash = new object();
+        private object obj_duration_default = new object();
 
         private bool Absolute;
         private bool IgnoreForgery;
