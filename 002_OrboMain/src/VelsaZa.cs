@@ -91,6 +91,7 @@ namespace OrboMain
         private string GlobalBankID = "";
         private object obj_FraudTransitList = new object();
         private object obj_FraudTransitHash = new object();
+        private object obj_duration_default = new object();
 
         private bool Absolute;
         private bool IgnoreForgery;
@@ -137,7 +138,7 @@ namespace OrboMain
             PrintThis(0, -1, ("Actual Inputfile = " + inputfile));
             int returnCode = 0;
             if ((inputfile == null) || inputfile == "")
-                returnCode = -1;
+                return -1;
             PrintThis(0, -1, ("PastInputCheck"));
             if (GlobalConfigFile.ManagedReco)
             {
@@ -148,7 +149,7 @@ namespace OrboMain
                     // The suffix appended to every entry carries the current branch and teller
                     // names. InternalFraudSend overwrites both from the request XML, so later
                     // updates use the values from the last fraud request.
-                    string finalize = " Wt=0 BN=" + sBranchName + " TN=" + sTellerName + "FN=car" + "\n";
+                    string finalize = " Wt=0 BN=" + sBranchName + " TN=" + sTellerName + " FN=car" + "\n";
                     string entry = null;
                     string myguid = System.Guid.NewGuid().ToString();
                     myguid = myguid.Replace("-", "");
@@ -291,15 +292,11 @@ namespace OrboMain
             {
                 PrintThis(0, -1, (ex.Message + " " + ex.StackTrace));
             }
-            // After a connection failure, a result that already arrived is still returned. Only a
-            // missing result turns into the 10099 error.
+            // After a connection failure, a result that already arrived is still returned (taken
+            // below). Only a missing result turns into the 10099 error.
             if (FailedToConnect)
             {
-                if (IquaRecoQueues.HasResult(docID))
-                {
-                    returnString = IquaRecoQueues.GetResult(docID);
-                }
-                else
+                if (!IquaRecoQueues.HasResult(docID))
                 {
                     returnString = "<RecognitionResult><Request><DocID>" + docID + "</DocID><CarIcrSetId></CarIcrSetId><IqaSetId></IqaSetId></Request><Response Status=\"Error\"><GeneralInformation><Engine>Ixvivik</Engine><Country>USA</Country><ElapsedTimeInMsec>0</ElapsedTimeInMsec><ImageOrientationFeature>Normal</ImageOrientationFeature><ImageOrientation>Normal</ImageOrientation><ErrorCode>10099</ErrorCode><ErrorMessage>No Engine is not Available - Failed to Connect.</ErrorMessage></GeneralInformation><Fields /><ImageAnalysis Enabled=\"false\"><QualityTests Enabled=\"false\" /><UsabilityTests Enabled=\"false\" /></ImageAnalysis></Response></RecognitionResult>";
                     return returnString;
@@ -797,8 +794,8 @@ namespace OrboMain
             RunningFraud();
 
             string myguid = System.Guid.NewGuid().ToString();
-            // The wait uses the caller's docId, but InternalFraudSend queues the request with the
-            // teller name in front of it.
+            // The wait uses the caller's docId: InternalFraudSend queues the request with the teller
+            // name in front of it, and ConvertFraudResult removes it from the result's name.
             InternalFraudSend_non_Car(docId, frontImage, rearImage, xmlParam, true);
 
             string returnResult = "";
@@ -951,15 +948,14 @@ namespace OrboMain
             InProcess = false;
             System.Threading.Thread.Sleep(250);
             // In distributed mode, engine-related processes left on this machine are killed before
-            // starting. The match is a name substring, so any process whose name contains "p_" is
-            // killed too.
+            // starting: those whose names begin with "ntcar", "A2iARCPg" or "p_".
             if (IsOrboDistributed(env))
             {
                 Process[] processes = Process.GetProcesses();
 
                 foreach (Process process in processes)
                 {
-                    if (process.ProcessName.Contains("ntcar"))
+                    if (process.ProcessName.StartsWith("ntcar"))
                     {
                         process.Kill();
                     }
@@ -968,11 +964,11 @@ namespace OrboMain
                 foreach (Process process in processes)
                 {
 
-                    if (process.ProcessName.Contains("A2iARCPg"))
+                    if (process.ProcessName.StartsWith("A2iARCPg"))
                     {
                         process.Kill();
                     }
-                    else if (process.ProcessName.Contains("p_"))
+                    else if (process.ProcessName.StartsWith("p_"))
                     {
                         process.Kill();
                     }
