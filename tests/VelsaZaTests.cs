@@ -124,6 +124,27 @@ namespace Tests
         }
 
         [Fact]
+        public void Lifecycle_ARequestAfterShutdownLeavesNoEngineThreadRunning()
+        {
+            VelsaZa bridge = Start();
+            bridge.OrboStartup(eEnvironment.eCentralized);
+            Assert.True(WaitFor(bridge.OrboIsEngineAlive));
+            bridge.OrboShutdown();
+            Assert.True(EngineThread(bridge).Join(5000));
+            try
+            {
+                // The stop holds until the next OrboStartup: the engine thread that wakes for
+                // this request ends with it still queued.
+                bridge.OrboSendAsync("S1", Check(), Check(), Request());
+                Assert.True(EngineThread(bridge).Join(10000));
+            }
+            finally
+            {
+                bridge.OrboShutdown();
+            }
+        }
+
+        [Fact]
         public void SendSync_ReturnsTheRecognitionResultOfThatDocument()
         {
             VelsaZa bridge = Start();
@@ -200,6 +221,27 @@ namespace Tests
                 }
                 Assert.Equal(new[] { "A1", "A2", "A3" }, received.OrderBy(d => d));
                 Assert.Equal("10055", ErrorCode(XDocument.Parse(bridge.OrboRecvAsync())));
+            }
+            finally
+            {
+                bridge.OrboShutdown();
+            }
+        }
+
+        [Fact]
+        public void SendAsync_ARequestWithoutDocIdIsDroppedAndTheNextIsRecognised()
+        {
+            VelsaZa bridge = Start();
+            try
+            {
+                bridge.OrboStartup(eEnvironment.eCentralized);
+                bridge.OrboSendAsync(null, Check(), Check(), Request());
+                Assert.True(EngineThread(bridge).Join(5000));
+
+                bridge.OrboSendAsync("N2", Check(), Check(), Request());
+                XDocument result = XDocument.Parse(bridge.OrboRecvAsync());
+                Assert.Equal("N2", DocId(result));
+                Assert.Equal("0", ErrorCode(result));
             }
             finally
             {

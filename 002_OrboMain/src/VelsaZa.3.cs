@@ -29,8 +29,9 @@ namespace OrboMain
         private void OrboEngineMain()
         {
             // Outer loop: one pass opens the engine connection, runs the send/receive loop, then
-            // closes. It only ends when both request and result queues and TransitHash are empty;
-            // otherwise the connection is closed and the whole open sequence runs again.
+            // closes. It ends on an emergency stop, or when both request and result queues and
+            // TransitHash are empty; otherwise the connection is closed and the whole open
+            // sequence runs again.
             while (true)
             {
 
@@ -117,9 +118,8 @@ namespace OrboMain
                             {
 
                                 PrintThis(3, -1, "Attempting to start Orbocar_Open");
-                                // orbocar_open returns 0 on success. If it throws, rc keeps its
-                                // earlier value of 0, so the code after this block treats the open
-                                // as successful.
+                                // orbocar_open returns 0 on success. If it throws, rc is set to -1
+                                // below, so the open counts as failed and the retry loop runs.
                                 rc = OnlineOrboInst.orbocar_open(GlobalConfigFile.ServerName,         GlobalConfigFile.Port,         GlobalConfigFile.Username,         GlobalConfigFile.Password,         GlobalConfigFile.Version);
                                 PrintThis(4, -1, "Came out from Orbocar_Open with rc = " + rc);
 
@@ -128,6 +128,7 @@ namespace OrboMain
                             {
 
                                 PrintThis(0, rc, "Orbocar_Open RC or Exception, 00.000 " + e);
+                                rc = -1;
 
                             }
 
@@ -197,6 +198,7 @@ namespace OrboMain
 
                                                 //set the final result too the StreamReader contents
                                                 string Final_api_xml_string = sr_apixml.ReadToEnd();
+                                                sr_apixml.Close();
 
                                                 // Only a real-time api.xml (real_time sv="1") leads
                                                 // to killing local engine processes and probing the
@@ -208,10 +210,9 @@ namespace OrboMain
                                                     foreach (Process p in pa)
                                                     {
                                                         {
-                                                            // This is a substring match, so any process whose
-                                                            // name contains ntcar is killed, not only an exact
-                                                            // name.
-                                                            if (p.ProcessName.Contains("ntcar"))
+                                                            // The name is matched at its start, so only the
+                                                            // engine's own processes (ntcar...) are killed.
+                                                            if (p.ProcessName.StartsWith("ntcar"))
                                                             {
                                                                 p.Kill();
                                                             }
@@ -224,13 +225,13 @@ namespace OrboMain
                                                     foreach (Process p in pa)
                                                     {
                                                         {
-                                                            // The "p_" match is very broad: it kills any process
-                                                            // whose name contains p_ anywhere.
-                                                            if (p.ProcessName.Contains("A2iARCPg"))
+                                                            // Names are matched at their start, as above, so a
+                                                            // process with p_ elsewhere in its name is left alone.
+                                                            if (p.ProcessName.StartsWith("A2iARCPg"))
                                                             {
                                                                 p.Kill();
                                                             }
-                                                            else if (p.ProcessName.Contains("p_"))
+                                                            else if (p.ProcessName.StartsWith("p_"))
                                                             {
                                                                 p.Kill();
                                                             }
@@ -312,6 +313,8 @@ namespace OrboMain
                                         {
 
                                             PrintThis(0, rc, "Orbocar_Open RC or Exception, 00.000 " + e);
+                                            // The open did not succeed, whatever code rc still holds.
+                                            rc = -1;
 
                                         }
 
@@ -434,8 +437,8 @@ namespace OrboMain
 
                         PrintThis(5, -1, "Entering Main Loop");
 
-                        // Set on every loop pass. Only the sleep-and-close path below clears it,
-                        // and that is what lets the loop break at the bottom.
+                        // Set on every loop pass. Within the loop only the sleep-and-close path
+                        // below clears it, and that is what lets the loop break at the bottom.
                         InProcess = true;
 
                         #region Get DPM on Orbo,  to Set Current HWM and LWM to keep count
@@ -626,31 +629,28 @@ namespace OrboMain
 
                         #region Process Items in Ixvivik Incoming Work area that werent pu into Transit until exiting criteria
 
-                        // Does one more receive only when the engine still holds work and there is
-                        // something in transit. This is a single pass, not a loop.
+                        // Does one more receive whenever the engine still holds work, also work
+                        // that is no longer in transit (ProcessResult drops what it does not know),
+                        // so the watermark can fall. This is a single pass, not a loop.
                         try
                         {
-                            /* Check and if needed Dispatch Items from our own Transit tracking area */
+                            /* Check and if needed Dispatch Items from the engine's work area */
 
                             if (CurrentWM != 0)
                             {
 
-                                if (TransitHash.Count > 0)
-                                {
 
 
-
-                                    PrintThis(5, -1, "Entering do recieve loop");
-
-
-                                    PrintThis(5, -1, "Current WM = " + CurrentWM + " TransitQueue has " + TransitHash.Count + " Before Second Process");
-                                    ProcessResult();
+                                PrintThis(5, -1, "Entering do recieve loop");
 
 
-                                    PrintThis(6, -1, "Current WM = " + CurrentWM + " TransitQueue has " + TransitHash.Count + " After First Process");
+                                PrintThis(5, -1, "Current WM = " + CurrentWM + " TransitQueue has " + TransitHash.Count + " Before Second Process");
+                                ProcessResult();
 
 
-                                }
+                                PrintThis(6, -1, "Current WM = " + CurrentWM + " TransitQueue has " + TransitHash.Count + " After First Process");
+
+
                             }
 
                             if (EmergencyStop)
@@ -857,6 +857,7 @@ namespace OrboMain
                                                 {
 
                                                     PrintThis(0, rc, "Orbocar_Open RC or Exception, 00.000 " + e);
+                                                    rc = -1;
 
                                                 }
 
@@ -908,6 +909,7 @@ namespace OrboMain
 
                                                             //set the final result too the StreamReader contents
                                                             string Final_api_xml_string = sr_apixml.ReadToEnd();
+                                                            sr_apixml.Close();
 
                                                             if (Final_api_xml_string.Contains("real_time sv=\"1\""))
                                                             {
@@ -918,7 +920,7 @@ namespace OrboMain
                                                                 foreach (Process p in pa)
                                                                 {
                                                                     {
-                                                                        if (p.ProcessName.Contains("ntcar"))
+                                                                        if (p.ProcessName.StartsWith("ntcar"))
                                                                         {
                                                                             p.Kill();
                                                                         }
@@ -929,11 +931,11 @@ namespace OrboMain
                                                                 foreach (Process p in pa)
                                                                 {
                                                                     {
-                                                                        if (p.ProcessName.Contains("A2iARCPg"))
+                                                                        if (p.ProcessName.StartsWith("A2iARCPg"))
                                                                         {
                                                                             p.Kill();
                                                                         }
-                                                                        else if (p.ProcessName.Contains("p_"))
+                                                                        else if (p.ProcessName.StartsWith("p_"))
                                                                         {
                                                                             p.Kill();
                                                                         }
@@ -1099,6 +1101,9 @@ namespace OrboMain
                 }
                 //Once outside of the while 2 loop, falls through-to-here, prepare to cleanup and close
             Cleanup:
+                // Leaving the main loop ends this pass's connection, so the next pass or the next
+                // engine thread opens its new instance.
+                InProcess = false;
 
             #endregion
 
@@ -1152,7 +1157,8 @@ namespace OrboMain
                 //Try to gracefully exit by waiting until Interprocess communicaitons with OrboCAR are able to close
 
                 //Make sure the outgoing, incoming and queue of results that are waiting to be sent back are all empty before we close orbo
-                if ((IquaRecoQueues.HasRequests() == false) && (IquaRecoQueues.HasResults() == false) && (TransitHash.Count <= 0))
+                // An emergency stop ends the thread whatever is left.
+                if (EmergencyStop || ((IquaRecoQueues.HasRequests() == false) && (IquaRecoQueues.HasResults() == false) && (TransitHash.Count <= 0)))
                 {
                     break;
                 }
