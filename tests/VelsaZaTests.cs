@@ -315,6 +315,47 @@ namespace Tests
         }
 
         [Fact]
+        public void IqaProfile_AReferenceThatIsNoAmountLeavesTheProfileOfLaterItems()
+        {
+            VelsaZa bridge = Start();
+            try
+            {
+                bridge.OrboStartup(eEnvironment.eCentralized);
+                bridge.OrboSendAsync("T1", Check(), Check(), "<Request>" + Micr + "<Reference>on file</Reference></Request>");
+                bridge.OrboSendAsync("T2", Check(), Check(), Request());
+
+                Dictionary<string, XDocument> results = new Dictionary<string, XDocument>();
+                for (int i = 0; i < 2; i++)
+                {
+                    XDocument result = XDocument.Parse(bridge.OrboRecvAsync());
+                    results.Add(DocId(result), result);
+                }
+                Assert.Equal(MicrAsSent, (string)Field(results["T2"], "ACR_Codeline1")?.Element("Value"));
+                Assert.Equal("Passed", Test(results["T2"], "QualityTests", "MinSize"));
+            }
+            finally
+            {
+                bridge.OrboShutdown();
+            }
+        }
+
+        [Fact]
+        public void IqaProfile_AProfileNameIsNotSentAsTheReference()
+        {
+            VelsaZa bridge = Start();
+            try
+            {
+                bridge.OrboStartup(eEnvironment.eCentralized);
+                XDocument result = XDocument.Parse(bridge.OrboSendSync("R7", Check(), null, "<Request>" + Micr + "<IqaSetId>7</IqaSetId></Request>"));
+                Assert.Equal("", (string)Field(result, "Amount")?.Element("Value"));
+            }
+            finally
+            {
+                bridge.OrboShutdown();
+            }
+        }
+
+        [Fact]
         public void UpdatePortalRef_HandsTheEntriesToTheEngineAndReturnsItsCode()
         {
             VelsaZa bridge = Start();

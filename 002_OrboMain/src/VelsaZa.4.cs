@@ -33,10 +33,9 @@ namespace OrboMain
 
 			try
 			{
-				// CodeBase of the calling assembly gives the assembly file path, so the
-				// "\orbocapi.dll" appended here is looked for beside that file name rather than in
-				// its folder; when that misses, the fallbacks below are used.
-				string sPath = new System.Uri(System.Reflection.Assembly.GetCallingAssembly().CodeBase).LocalPath;
+				// The folder of the calling assembly (from its CodeBase) is searched first for
+				// "\orbocapi.dll"; when that misses, the fallbacks below are used.
+				string sPath = System.IO.Path.GetDirectoryName(new System.Uri(System.Reflection.Assembly.GetCallingAssembly().CodeBase).LocalPath);
 				if (System.IO.File.Exists(sPath + @"\orbocapi.dll"))
 				{
 					System.Diagnostics.FileVersionInfo fileVersionInfo = System.Diagnostics.FileVersionInfo.GetVersionInfo(sPath + @"\orbocapi.dll");
@@ -57,9 +56,9 @@ namespace OrboMain
 					{
 						string sPathVar = System.Environment.GetEnvironmentVariable("PATH");
 						// The loop does not stop at the first hit, so the last PATH folder holding
-						// the library wins. If none holds it, sPath keeps the assembly path and
-						// the version read below may throw, which the empty catch swallows,
-						// leaving the flag false.
+						// the library wins. If none holds it, sPath keeps the assembly's folder and
+						// the version read below throws, which the empty catch swallows, leaving
+						// the flag false.
 						foreach (string sDir in sPathVar.Split(';'))
 						{
 							string fullPath = System.IO.Path.Combine(sDir, "orbocapi.dll");
@@ -206,12 +205,12 @@ namespace OrboMain
 						PrintThis(0,-1,"Exception Caught at 01.020 " + ex.Message);
 					}
 						
-					// Without IQA the default profile is rebuilt with IQA mode 0, but it is then
-					// replaced by a fresh empty AiqaDocConfig, so the stored default is the empty
-					// one.
+					// Without IQA the default profile is rebuilt, on a fresh AiqaDocConfig, with IQA
+					// mode 0, and that is the stored default.
 					if (engine_info.iqa_enabled != 1)
 					{
 						PrintThis(5,-1,"Detected no IQUA, for DefaultInternalProfile");
+						DefaultProfile = new AiqaDocConfig();
 						rc = OnlineOrboInst.SetAiqadocByParameters(
 							DefaultProfile,
 							filter,
@@ -221,7 +220,6 @@ namespace OrboMain
 							(e_IQAField)9,
 							(e_IQAField)1010,
 							detector);
-						DefaultProfile = new AiqaDocConfig();
 					}
 
 					try
@@ -431,11 +429,10 @@ namespace OrboMain
 
 				if ( LocalProfile != null)
 				{
-					sRefNum = (string)TransferArray[8];
-					if (this.ProfilesHash.Contains(sRefNum))
+					if (this.ProfilesHash.Contains(LocalProfile))
 					{
-						AiqaConfig = (AiqaDocConfig) this.ProfilesHash[sRefNum];
-						PrintThis(3,-1,"IQUA Profile Loaded, IQUA Profile = " + sRefNum);
+						AiqaConfig = (AiqaDocConfig) this.ProfilesHash[LocalProfile];
+						PrintThis(3,-1,"IQUA Profile Loaded, IQUA Profile = " + LocalProfile);
 					}
 					else if (this.ProfilesHash.Contains(0.ToString()))
 					{
@@ -510,9 +507,8 @@ namespace OrboMain
 				// ProfilesHash is not changed.
 				AiqaConfig = AiqaConfig.Non_Reference_Copy();
 				iPos = 0;
-				// iPos ends as the count of used (non-zero) field slots before the first empty
-				// one, i.e. where MICR is appended; -1 means MICR is already in the profile. The
-				// write below expects fields_buf to have a free slot at that index.
+				// iPos ends as the count of used (non-zero) field slots; -1 means MICR is already
+				// in the profile.
 				foreach (s_aiqa_field_cnfg fieldConfig in AiqaConfig.fields_buf)
 				{
 					if (fieldConfig.field_type == (e_IQAField)8)
@@ -528,6 +524,12 @@ namespace OrboMain
 							iPos++;
 						}
 					}
+				}
+				// The count is the first empty slot only when no used slot follows a gap, so
+				// MICR goes into the first empty slot found; with none free (-1) it is not added.
+				if (iPos >= 0)
+				{
+					iPos = Array.FindIndex(AiqaConfig.fields_buf, f => f.field_type == (e_IQAField)0);
 				}
 				
 				if (iPos >= 0)
@@ -573,11 +575,11 @@ namespace OrboMain
 					PrintThis(3, -1, "Final Reference Value = " + sRefNum);
 					
 					bool bIsNumber = double.TryParse(sRefNum, out dblNum);
-					// A non-numeric reference changes the chosen profile in place with IQA mode 0;
-					// when no copy was made above, this changes the profile shared through
-					// ProfilesHash.
+					// A non-numeric reference rebuilds the chosen profile with IQA mode 0, on a
+					// copy so the profile shared through ProfilesHash is not changed.
 					if (!bIsNumber)
 					{
+						AiqaConfig = AiqaConfig.Non_Reference_Copy();
 						s_aiqa_filter filter = new s_aiqa_filter();
 
 						filter.iqa_threshold = 50;	/*	Recommended default = 50	*/
