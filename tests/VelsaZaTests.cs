@@ -315,6 +315,29 @@ namespace Tests
         }
 
         [Fact]
+        public void IqaProfile_QualityBeforeUsabilityFieldsKeepsBoth()
+        {
+            string profiles = "velsaza-profiles-" + Guid.NewGuid().ToString("N");
+            Directory.CreateDirectory(profiles);
+            VelsaZa bridge = Start("IQUAProfiles:" + profiles);
+            File.WriteAllText(Path.Combine(profiles, "First.xml"),
+                "<Profile><Quality><Detector n=\"too_dark\" auto=\"True\"><metric_threshold1>40</metric_threshold1></Detector></Quality>"
+                + "<UsabilityFields><Field n=\"car\"><Threshold>50</Threshold></Field></UsabilityFields></Profile>");
+            try
+            {
+                bridge.OrboStartup(eEnvironment.eCentralized);
+                XDocument result = XDocument.Parse(bridge.OrboSendSync("Q1", Check(paper: 90), null, Request("<IqaSetId>First</IqaSetId>")));
+                Assert.Equal("Failed", Test(result, "QualityTests", "FrontTooDark"));
+                Assert.Equal(new[] { "CourtesyAmount" }, result.Descendants("UsabilityTests").Elements("Test").Select(t => (string)t.Attribute("Name")));
+            }
+            finally
+            {
+                bridge.OrboShutdown();
+                Directory.Delete(profiles, true);
+            }
+        }
+
+        [Fact]
         public void IqaProfile_AReferenceThatIsNoAmountLeavesTheProfileOfLaterItems()
         {
             VelsaZa bridge = Start();

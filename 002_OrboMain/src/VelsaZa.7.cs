@@ -36,11 +36,13 @@ namespace OrboMain
 				OrboInfra.Results.AiqaDocConfig iqastruc = new OrboInfra.Results.AiqaDocConfig();
 				XmlDocument profileDoc = new XmlDocument();
 
-				XmlTextReader reader = new XmlTextReader(@file.FullName);
-				// With no resolver, the reader does not fetch external DTDs or entities that the
-				// profile file refers to.
-				reader.XmlResolver = null;
-				profileDoc.Load(reader);
+				using (XmlTextReader reader = new XmlTextReader(@file.FullName))
+				{
+					// With no resolver, the reader does not fetch external DTDs or entities that the
+					// profile file refers to.
+					reader.XmlResolver = null;
+					profileDoc.Load(reader);
+				}
 				// minTer starts at the global minimum and is replaced only by a top-level
 				// Min_Dollar_Amount element. Quality detectors read minTer as they are parsed. A
 				// Min_Dollar_Amount that comes after Quality in the file therefore has no effect
@@ -56,9 +58,8 @@ namespace OrboMain
 				// are switched on in iqa_field_mask.
 				iqastruc.iqa_reco_disabled_mask = e_IQAField.RAW_CAR | e_IQAField.RAW_LAR | e_IQAField.RAW_MICR | e_IQAField.RAW_PAYEE | e_IQAField.RAW_PAYER | e_IQAField.RAW_SIGNATURE | e_IQAField.QUALITY | e_IQAField.GRAB_DATE | e_IQAField.GRAB_ENDORSEMENT; //turn off all recognition and sets flag to AKG 
 
-				// ii is the next free slot in fields_buf. Only usability fields advance it.
-				// Quality writes into the slot at the current ii and leaves ii unchanged, so the
-				// result depends on where Quality sits relative to UsabilityFields.
+				// ii is the next free slot in fields_buf. Each usability field and each Quality
+				// element takes the slot at the current ii and advances it.
 				int ii = 0;
 
 				//read in XML qaProfile 
@@ -75,9 +76,7 @@ namespace OrboMain
 					{
 						case ("Quality"):
 							j = 0; //index for the detector type strucutre array
-							iqastruc.iqa_field_mask += (int)e_IQAField.QUALITY;
-							// The Quality field shares fields_buf[ii] with the next usability
-							// field written, because ii is not advanced here.
+							iqastruc.iqa_field_mask |= e_IQAField.QUALITY;
 							iqastruc.fields_buf[ii].field_type = e_IQAField.QUALITY;
 							iqastruc.fields_buf[ii].perf_mode = e_IQAPerformanceMode.PPM_DEFAULT;
 
@@ -87,6 +86,9 @@ namespace OrboMain
 							{
 								foreach (XmlNode optionNode in node.ChildNodes)
 								{
+									// Comments and other non-element nodes carry no detector.
+									if (optionNode.NodeType != XmlNodeType.Element)
+										continue;
 									// Attributes[0] holds the detector name and Attributes[1] its
 									// auto flag. An element with fewer attributes throws an index
 									// exception, which aborts the whole profile.
@@ -955,6 +957,7 @@ namespace OrboMain
 							// name and min_size gives j = 3. If Quality has no children, j is 0,
 							// yet QUALITY was already added to the field mask.
 							iqastruc.fields_buf[ii].num_active_detectors = j; // counts the quality detectors that are on
+							ii++;
 							break;
 						case ("Min_Dollar_Amount"):
 							if (node.Attributes.Count > 0)
@@ -973,6 +976,9 @@ namespace OrboMain
 							{
 								foreach (XmlNode subNode in node.ChildNodes)
 								{
+									// Comments and other non-element nodes carry no field.
+									if (subNode.NodeType != XmlNodeType.Element)
+										continue;
 									// Usability entries are chosen by their first attribute, not
 									// their element name. An entry with no attributes throws and
 									// aborts the profile. Unknown names leave ii unchanged.
