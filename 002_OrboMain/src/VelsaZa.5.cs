@@ -137,9 +137,8 @@ namespace OrboMain
                 string docName = "";
 
                 // The paper name is cut out of the reserved text. It starts 4 characters after
-                // "Ppr", which skips the marker and one separator, and runs up to the next space.
-                // For example "x Ppr:Std y" gives "Std". A space must follow the name: if IndexOf
-                // finds none it returns -1, Remove throws, and the catch logs it. If "Ppr" is
+                // "Ppr", which skips the marker and one separator, and runs up to the next space
+                // or the end of the text. For example "x Ppr:Std y" gives "Std". If "Ppr" is
                 // absent, Paper_Name stays empty.
                 string docNameString = BufRes[0].reserved;
                 int docNamePPR;
@@ -148,7 +147,8 @@ namespace OrboMain
                     docNamePPR = docNameString.IndexOf("Ppr");
                     docName = docNameString.Substring(docNamePPR + 4);
                     docNamePPR = docName.IndexOf(" ");
-                    docName = docName.Remove(docNamePPR);
+                    if (docNamePPR >= 0)
+                        docName = docName.Remove(docNamePPR);
                 }
 
                 XmlText TextNode;
@@ -453,11 +453,10 @@ namespace OrboMain
 
                 if (File.Exists(configPath))
                 {
-                    StreamReader configFile = new StreamReader(configPath);
-
                     // A numeric value that fails Int32.Parse throws. That ends parsing at that
                     // line and skips the LogFile refresh below, but the settings read before it
-                    // are kept.
+                    // are kept. The reader is closed when the loop ends either way.
+                    using (StreamReader configFile = new StreamReader(configPath))
                     while ((configLine = configFile.ReadLine()) != null)
                     {
                         // StackSize and SetCWD are separate checks, outside the else-if chain that
@@ -641,7 +640,7 @@ namespace OrboMain
                             int indexOfTemp = 0;
                             indexOfTemp = configLine.IndexOf(":", 0);
                             this.thresh[9] = Int32.Parse(configLine.Substring(indexOfTemp + 1));
-                            GlobalConfigFile.Travelerscheck = Int32.Parse(configLine.Substring(indexOfTemp + 1));
+                            GlobalConfigFile.PNV = Int32.Parse(configLine.Substring(indexOfTemp + 1));
                         }
                         else if (configLine.StartsWith("Engine_Unkown", true, null))
                         {
@@ -814,7 +813,6 @@ namespace OrboMain
 
                         }
                     }
-                    configFile.Close();
 
 
                     PrintThis(2, -1, "Finished ConfigLocation and file parsing at " + configPath);

@@ -31,6 +31,7 @@ namespace OrboMain
 		public int General=40;
 		public int Travelerscheck=50;
 		public int MoneyOrders=50;
+		public int PNV=50;
 		public int Micr=20;
 		public bool XMLOutput=false;
 		public bool Engine_Suspect=true;
