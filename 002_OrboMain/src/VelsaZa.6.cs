@@ -378,6 +378,7 @@ namespace OrboMain
                     RegisterProcess.WaitForExit();
                     System.Threading.Thread.Sleep(100);
                 }
+                RegisterProcess.Close();
                 OnlineOrboInst.GetAiqadocConfiguration(inputprof);
                 ReadRegistry(inputprof);
                 string profilename = file.Name;

@@ -38,6 +38,8 @@ namespace OrboMain
                 aiqaconfig.iqa_reco_disabled_mask = (Types.e_IQAField)ReadRootIqDiag(rootKey, "iqa_reco_disabled_mask");
                 aiqaconfig.iqa_mode = (Types.e_IQAMode)ReadRootIqDiag(rootKey, "iqa_mode");
                 aiqaconfig.flags = ReadRootIqDiag(rootKey, "iqa_config_flags");
+                if (rootKey != null)
+                    rootKey.Close();
 
                 //Amount
                 if ((aiqaconfig.iqa_field_mask & Types.e_IQAField.IQA_FIELD_AMOUNT) == Types.e_IQAField.IQA_FIELD_AMOUNT)
@@ -122,6 +124,8 @@ namespace OrboMain
 
                 aiqaconfig.fields_buf[field].high_amount_threshold = ReadRootIqDiagnotHex(rootKey, "iqa_high_dollar_amount");
                 aiqaconfig.fields_buf[field].perf_mode = (Types.e_IQAPerformanceMode)ReadRootIqDiag(rootKey, "perf_mode");
+                if (rootKey != null)
+                    rootKey.Close();
 
                 if (aiqaconfig.fields_buf[field].field_type != Types.e_IQAField.IQA_FIELD_DOCUMENT)
                 {
@@ -433,6 +437,12 @@ namespace OrboMain
             {
                 PrintThis(0, -1, "Exception Caught at 10.000 " + e);
             }
+            finally
+            {
+                // Each detector key is opened for this one read, so it is closed here.
+                if (regkey != null)
+                    regkey.Close();
+            }
         }
 
         /// <summary>
@@ -656,7 +666,7 @@ namespace OrboMain
                 {
                     Task = s_OrboProxy.Submit(Task_Info_StringType);
 
-                    if (null != Task || 0 == Task.BatchCreateResponse.Error.Value.Value)
+                    if (null != Task && 0 == Task.BatchCreateResponse.Error.Value.Value)
                     {
                         CurrentBatchId = Task.BatchCreateResponse.BatchID.Value.ToString();
                         if (null != CurrentBatchId)
@@ -666,14 +676,14 @@ namespace OrboMain
                             return;
                         }
                     }
-                    else if (0 == Task.BatchInfoResponse.Error.Value.Value)
+                    else if (null != Task && 0 == Task.BatchInfoResponse.Error.Value.Value)
                     {
                         if (Task.BatchInfoResponse.BatchInfo.BatchStatus.Value.Equals("Open"))
                         {
                             BatchName = Task.BatchInfoResponse.BatchInfo.BatchName.ToString();
                             CurrentBatchId = Task.BatchInfoResponse.BatchInfo.BatchID.ToString();
 
-                            if (DesiredBatchName.Equals(DesiredBatchName))
+                            if (BatchName.Equals(DesiredBatchName))
                             {
                                 CurrentBatchID = CurrentBatchId;
                                 CurrentBatchName = BatchName;
@@ -683,8 +693,8 @@ namespace OrboMain
                     }
                     else
                     {
-                        // Reached when the retry returns an error for both the create and info
-                        // responses. Submissions stay blocked.
+                        // Reached when the retry returns nothing, or an error for both the create
+                        // and info responses. Submissions stay blocked.
                         CurrentBatchID = "0";
                         return;
                     }
