@@ -124,6 +124,27 @@ namespace Tests
         }
 
         [Fact]
+        public void Lifecycle_ARequestAfterShutdownLeavesNoEngineThreadRunning()
+        {
+            VelsaZa bridge = Start();
+            bridge.OrboStartup(eEnvironment.eCentralized);
+            Assert.True(WaitFor(bridge.OrboIsEngineAlive));
+            bridge.OrboShutdown();
+            Assert.True(EngineThread(bridge).Join(5000));
+            try
+            {
+                // The stop holds until the next OrboStartup: the engine thread that wakes for
+                // this request ends with it still queued.
+                bridge.OrboSendAsync("S1", Check(), Check(), Request());
+                Assert.True(EngineThread(bridge).Join(10000));
+            }
+            finally
+            {
+                bridge.OrboShutdown();
+            }
+        }
+
+        [Fact]
         public void SendSync_ReturnsTheRecognitionResultOfThatDocument()
         {
             VelsaZa bridge = Start();
@@ -229,6 +250,27 @@ namespace Tests
         }
 
         [Fact]
+        public void SendAsync_ARequestWithoutDocIdIsDroppedAndTheNextIsRecognised()
+        {
+            VelsaZa bridge = Start();
+            try
+            {
+                bridge.OrboStartup(eEnvironment.eCentralized);
+                bridge.OrboSendAsync(null, Check(), Check(), Request());
+                Assert.True(EngineThread(bridge).Join(5000));
+
+                bridge.OrboSendAsync("N2", Check(), Check(), Request());
+                XDocument result = XDocument.Parse(bridge.OrboRecvAsync());
+                Assert.Equal("N2", DocId(result));
+                Assert.Equal("0", ErrorCode(result));
+            }
+            finally
+            {
+                bridge.OrboShutdown();
+            }
+        }
+
+        [Fact]
         public void SendAsyncFrontOnly_BothFormsReachTheEngineWithTheirReference()
         {
             VelsaZa bridge = Start();
@@ -290,6 +332,70 @@ namespace Tests
             {
                 bridge.OrboShutdown();
                 Directory.Delete(profiles, true);
+            }
+        }
+
+        [Fact]
+        public void IqaProfile_QualityBeforeUsabilityFieldsKeepsBoth()
+        {
+            string profiles = "velsaza-profiles-" + Guid.NewGuid().ToString("N");
+            Directory.CreateDirectory(profiles);
+            VelsaZa bridge = Start("IQUAProfiles:" + profiles);
+            File.WriteAllText(Path.Combine(profiles, "First.xml"),
+                "<Profile><Quality><Detector n=\"too_dark\" auto=\"True\"><metric_threshold1>40</metric_threshold1></Detector></Quality>"
+                + "<UsabilityFields><Field n=\"car\"><Threshold>50</Threshold></Field></UsabilityFields></Profile>");
+            try
+            {
+                bridge.OrboStartup(eEnvironment.eCentralized);
+                XDocument result = XDocument.Parse(bridge.OrboSendSync("Q1", Check(paper: 90), null, Request("<IqaSetId>First</IqaSetId>")));
+                Assert.Equal("Failed", Test(result, "QualityTests", "FrontTooDark"));
+                Assert.Equal(new[] { "CourtesyAmount" }, result.Descendants("UsabilityTests").Elements("Test").Select(t => (string)t.Attribute("Name")));
+            }
+            finally
+            {
+                bridge.OrboShutdown();
+                Directory.Delete(profiles, true);
+            }
+        }
+
+        [Fact]
+        public void IqaProfile_AReferenceThatIsNoAmountLeavesTheProfileOfLaterItems()
+        {
+            VelsaZa bridge = Start();
+            try
+            {
+                bridge.OrboStartup(eEnvironment.eCentralized);
+                bridge.OrboSendAsync("T1", Check(), Check(), "<Request>" + Micr + "<Reference>on file</Reference></Request>");
+                bridge.OrboSendAsync("T2", Check(), Check(), Request());
+
+                Dictionary<string, XDocument> results = new Dictionary<string, XDocument>();
+                for (int i = 0; i < 2; i++)
+                {
+                    XDocument result = XDocument.Parse(bridge.OrboRecvAsync());
+                    results.Add(DocId(result), result);
+                }
+                Assert.Equal(MicrAsSent, (string)Field(results["T2"], "ACR_Codeline1")?.Element("Value"));
+                Assert.Equal("Passed", Test(results["T2"], "QualityTests", "MinSize"));
+            }
+            finally
+            {
+                bridge.OrboShutdown();
+            }
+        }
+
+        [Fact]
+        public void IqaProfile_AProfileNameIsNotSentAsTheReference()
+        {
+            VelsaZa bridge = Start();
+            try
+            {
+                bridge.OrboStartup(eEnvironment.eCentralized);
+                XDocument result = XDocument.Parse(bridge.OrboSendSync("R7", Check(), null, "<Request>" + Micr + "<IqaSetId>7</IqaSetId></Request>"));
+                Assert.Equal("", (string)Field(result, "Amount")?.Element("Value"));
+            }
+            finally
+            {
+                bridge.OrboShutdown();
             }
         }
 
