@@ -261,6 +261,7 @@ namespace Tests
         {
             File.WriteAllText(Path.Combine(_images, "9_CheckFront.tif"), string.Empty);
             File.WriteAllText(Path.Combine(_images, "10_CheckFront.tif"), string.Empty);
+            File.WriteAllText(Path.Combine(_images, "archive_CheckFront.tif"), string.Empty);
             Feed("1", Micr);
             Initialized(Config()).ScanCheck();
             Assert.Equal("11_CheckFront.tif", Next<CheckScannedEventArgs>().CheckScanResult.ImageInfos[0].ImageName);
@@ -329,6 +330,22 @@ namespace Tests
             State(ScannerControllerState.Initialized);
             Assert.DoesNotContain(_events, e => e is CheckScannedEventArgs);
             Assert.True(File.Exists(Path.Combine(_feeder, "b.micr")));
+        }
+
+        [Fact]
+        public void CancelDuringASingleScanReturnsToInitialized()
+        {
+            Feed("a", Micr);
+            Feed("b", Micr);
+            ICheckScannerController controller = Initialized(Config());
+            controller.CheckScanned += (sender, e) => controller.CancelScan();
+
+            controller.ScanCheck();
+            State(ScannerControllerState.CancelScanning);
+            Assert.Equal("Check scan cancelled", State(ScannerControllerState.Initialized).Message);
+            controller.ScanCheck();
+            State(ScannerControllerState.Scanning);
+            Next<CheckScannedEventArgs>();
         }
 
         [Fact]

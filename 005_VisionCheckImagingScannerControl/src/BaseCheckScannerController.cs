@@ -76,7 +76,7 @@ namespace Vision.CheckImaging.ScannerController
 
         /// <summary>
         /// Returns the highest id found among .tif and .bmp files directly in the image folder. It returns 1
-        /// when there are none, when parsing fails or when any exception is thrown, so callers
+        /// when there are none, when none is numbered or when any exception is thrown, so callers
         /// never see 0.
         /// </summary>
         protected int TryFindLastId()
@@ -90,11 +90,12 @@ namespace Vision.CheckImaging.ScannerController
                     return 1;
                 }
 
-                // Names sort by the length of the number before '_' and then by name, so numeric
-                // order holds without parsing every file: "9_x.tif" and "10_x.tif" put "10_x.tif"
-                // first after Reverse.
-                files = files.OrderBy(f => f.Name.Split('_')[0].Length).ThenBy(f => f.Name).Reverse().ToArray();
-                // A prefix that does not parse leaves lastId at 0, which falls back to 1 below.
+                // Only names whose part before '_' is a number count. They sort by the length of
+                // that number and then by name, so numeric order holds: "9_x.tif" and "10_x.tif"
+                // put "10_x.tif" first after Reverse.
+                files = files.Where(f => int.TryParse(f.Name.Split('_')[0], out _)).OrderBy(f => f.Name.Split('_')[0].Length).ThenBy(f => f.Name).Reverse().ToArray();
+                // With no numbered name left, files[0] throws and the catch gives 1; a prefix of 0
+                // leaves lastId at 0, which falls back to 1 below.
                 int.TryParse(files[0].Name.Split('_')[0], out int lastId);
                 return lastId == 0 ? 1 : lastId;
             }
@@ -137,9 +138,15 @@ namespace Vision.CheckImaging.ScannerController
             var taskLimit = 3;
             lock (_taskQueueLock)
             {
-                while (_taskQueue.Count > 0 && --taskLimit > -1)
+                while (HasQueuedTasks() && --taskLimit > -1)
                 {
-                    var task = _taskQueue.Dequeue();
+                    ControllerTask task;
+                    // The queue itself is locked as QueueTask locks it, so a task queued from
+                    // another thread meanwhile cannot corrupt it.
+                    lock (_taskQueue)
+                    {
+                        task = _taskQueue.Dequeue();
+                    }
                     // Tasks run while the lock is held, so a task that throws leaves the remaining
                     // tasks queued.
                     task();

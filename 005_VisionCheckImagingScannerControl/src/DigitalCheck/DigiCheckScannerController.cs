@@ -81,8 +81,14 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
             {
                 // Each task runs on the timer thread while the lock is held. A task that queues
                 // another task only adds it, and the new task runs after the ones already waiting.
-                while (_taskQueue.Count > 0 && --tasksToProcess > -1)
-                    _taskQueue.Dequeue().Invoke();
+                // The queue itself is locked for each dequeue, as QueueTask locks it.
+                while (HasQueuedTasks() && --tasksToProcess > -1)
+                {
+                    ControllerTask task;
+                    lock (_taskQueue)
+                        task = _taskQueue.Dequeue();
+                    task.Invoke();
+                }
             }
         }
         private bool HasQueuedTasks()
@@ -472,12 +478,12 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
         public void ScanCheck(Guid? key = null)
         {
             // Scan a single check
-            SetScannerMode(ScannerBatchTypeCode.Check);
             ControllerTask task = new ControllerTask(() =>
             {
 
                 try
                 {
+                    SetScannerMode(ScannerBatchTypeCode.Check);
                     DCCAPI.BUICSetParam(160, 0);
                     // ensure state is intialized and scan has not been recently canceled
                     if (State == ScannerControllerState.Initialized)
@@ -512,6 +518,9 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
                         OnStateChange(ScannerControllerState.Initialized,
                             "Check scan completed");
                     }
+                    else if (State == ScannerControllerState.CancelScanning)
+                        OnStateChange(ScannerControllerState.Initialized,
+                            "Check scan cancelled");
                 }
             });
             QueueTask(task);
@@ -698,13 +707,12 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
 
         public void ScanEnvelope(Guid? key)
         {
-            // Stubber mode is applied at queue time, in the same way as in ScanCheck.
-            SetScannerMode(ScannerBatchTypeCode.Envelope);
-
             ControllerTask task = new ControllerTask(() =>
             {
                 try
                 {
+                    // Stubber mode is applied when the task runs, in the same way as in ScanCheck.
+                    SetScannerMode(ScannerBatchTypeCode.Envelope);
                     DCCAPI.BUICSetParam(160, 0);
 
                     if (State == ScannerControllerState.Initialized)
@@ -738,6 +746,9 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
                         OnStateChange(ScannerControllerState.Initialized,
                             "Envelope scan completed");
                     }
+                    else if (State == ScannerControllerState.CancelScanning)
+                        OnStateChange(ScannerControllerState.Initialized,
+                            "Envelope scan cancelled");
                 }
             });
 

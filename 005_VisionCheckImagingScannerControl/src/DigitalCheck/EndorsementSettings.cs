@@ -73,7 +73,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
             }
             else if (mode == EndorsementMode.Print)
             {
-                // Physical prints on the paper: 17-high unrotated text at offset 0,1. Both modes
+                // Print prints on the paper: 17-high unrotated text at offset 0,1. Both modes
                 // share the back side, bold Courier and colour 0,0,0.
                 p = new EndorsementSettings
                 {
@@ -94,7 +94,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
             }
             else
             {
-                // Any mode other than Virtual or Physical, including an undefined value cast to
+                // Any mode other than Virtual or Print, including an undefined value cast to
                 // EndorsementMode, ends here, so there is never a default for it.
                 throw new ArgumentException($"Encountered unknown EndorsementMode: {mode}");
             }
