@@ -153,6 +153,40 @@ namespace Tests
         }
 
         [Fact]
+        public void CancelDuringASingleScanLetsTheNextScanRun()
+        {
+            var controller = Connect();
+            Load("1", Micr, 60);
+            Load("2", Micr, 60);
+            controller.CheckScanned += (sender, e) => controller.CancelScan();
+
+            controller.ScanCheck(null);
+            Assert.Equal("Check scan cancelled", Until(ScannerControllerState.Initialized).Last().Message);
+            controller.ScanCheck(null);
+            Until(ScannerControllerState.Initialized);
+            Assert.Equal(2, _results.Count);
+        }
+
+        [Fact]
+        public void AnEnvelopeAndACheckQueuedTogetherKeepTheirOwnKeysAndEvents()
+        {
+            var controller = Connect();
+            Load("1", null, 90);
+            Load("2", Micr, 60);
+            Guid envelopeKey = Guid.NewGuid(), checkKey = Guid.NewGuid();
+            ScanResult envelope = null;
+            controller.EnvelopeScanned += (sender, e) => envelope = e.EnvelopeScanResult;
+
+            controller.ScanEnvelope(envelopeKey);
+            controller.ScanCheck(checkKey);
+
+            Until(ScannerControllerState.Initialized);
+            Until(ScannerControllerState.Initialized);
+            Assert.Equal(envelopeKey, envelope?.Key);
+            Assert.Equal(new[] { envelopeKey, checkKey }, _results.Select(result => result.Key));
+        }
+
+        [Fact]
         public void EmptyFeederScansNothingAndKeepsTheScanner()
         {
             var controller = Connect();

@@ -159,10 +159,12 @@ namespace Vision.CheckImaging.ScannerController.Epson
 
             errorCode = _scanner.SCNMICRSetStatusBack();
             // EXC_Processing counts as success here, as it does in IsCheckScannerConnected; any
-            // other non-success code aborts construction.
+            // other non-success code closes the device and aborts construction.
             if (errorCode != ErrorCode.SUCCESS && errorCode != ErrorCode.EXC_Processing)
             {
                 ErrorMessage = "Error checking scanner status";
+                _scanner.SCNMICRStatusCallback -= this.OnScannerStatusChange;
+                _scanner.CloseMonPrinter();
                 throw new Exception(ErrorMessage);
             }
 
@@ -437,11 +439,6 @@ namespace Vision.CheckImaging.ScannerController.Epson
 
         public void ScanCheck(Guid? key)
         {
-            // These fields are set on the caller's thread, before the queued task runs. A second
-            // scan request queued behind this one overwrites the key and envelope flag for both.
-            _isEnvelope = false;
-            _key = key;
-
             ControllerTask t = () =>
             {
                 try
@@ -458,6 +455,10 @@ namespace Vision.CheckImaging.ScannerController.Epson
                         return;
                     }
 
+                    // These fields are set when this scan starts, so a scan request queued behind
+                    // it does not change the key and envelope flag its result is given.
+                    _isEnvelope = false;
+                    _key = key;
                     var errCode = _scanner.SCNMICRFunctionPostPrint();
                     if (errCode != ErrorCode.SUCCESS)
                         throw new Exception("Could not scan check");
@@ -469,10 +470,12 @@ namespace Vision.CheckImaging.ScannerController.Epson
                 }
                 finally
                 {
-                    // The task returns to Initialized only if nothing moved the state away from
-                    // Scanning, such as an error or a cancel.
+                    // The task returns to Initialized after a finish or a cancel; an error leaves
+                    // the state at Error.
                     if (State == ScannerControllerState.Scanning)
                         OnStateChange(ScannerControllerState.Initialized, "Check scan completed");
+                    else if (State == ScannerControllerState.CancelScanning)
+                        OnStateChange(ScannerControllerState.Initialized, "Check scan cancelled");
 
                 }
             };
@@ -487,8 +490,6 @@ namespace Vision.CheckImaging.ScannerController.Epson
 
         public void ScanAllLoadedChecks()
         {
-            _isEnvelope = false;
-
             ControllerTask t = () =>
             {
                 try
@@ -500,6 +501,8 @@ namespace Vision.CheckImaging.ScannerController.Epson
                         ThrowFeedback(string.Format("Cannot start check scanning unless State == Initialized.  Current state is: {0}", State));
                         return;
                     }
+
+                    _isEnvelope = false;
 
                     // One call feeds every loaded check. Each check is reported through
                     // OnScannerStatusChange, not through this return value.
@@ -526,9 +529,6 @@ namespace Vision.CheckImaging.ScannerController.Epson
 
         public void ScanEnvelope(Guid? key)
         {
-            _isEnvelope = true;
-            _key = key;
-
             ControllerTask t = () =>
             {
                 try
@@ -543,6 +543,8 @@ namespace Vision.CheckImaging.ScannerController.Epson
                         return;
                     }
 
+                    _isEnvelope = true;
+                    _key = key;
                     var errCode = _scanner.SCNMICRFunctionPostPrint();
                     if (errCode != ErrorCode.SUCCESS)
                         throw new Exception("Could not scan check");
@@ -556,6 +558,8 @@ namespace Vision.CheckImaging.ScannerController.Epson
                 {
                     if (State == ScannerControllerState.Scanning)
                         OnStateChange(ScannerControllerState.Initialized, "Check scan completed");
+                    else if (State == ScannerControllerState.CancelScanning)
+                        OnStateChange(ScannerControllerState.Initialized, "Check scan cancelled");
 
                 }
             };
@@ -572,8 +576,8 @@ namespace Vision.CheckImaging.ScannerController.Epson
                 var errorCode = _scanner.SCNMICRCancelFunction(MfEjectType.EJECT_TYPE_FRONT);
                 if (errorCode != ErrorCode.SUCCESS)
                     OnStateChange(ScannerControllerState.Error, "Could not cancel scan");
-
-                OnStateChange(ScannerControllerState.CancelScanning, null);
+                else
+                    OnStateChange(ScannerControllerState.CancelScanning, null);
             }                
             else
                 ThrowFeedback("Cancel request ignored. Scanning is not in progress.");
@@ -699,8 +703,8 @@ namespace Vision.CheckImaging.ScannerController.Epson
             var imageSideFront = ImageSide.CheckFront;
             var imageSideBack = ImageSide.CheckBack;
 
-            // _isEnvelope is read when the scan finishes, not when it starts. A ScanCheck or
-            // ScanEnvelope call made in between decides which side names and which event are used.
+            // _isEnvelope is read when the scan finishes. The scan task that started the scan set it,
+            // and it decides which side names and which event are used.
             if (_isEnvelope)
             {
                 imageSideFront = ImageSide.EnvelopeFront;
