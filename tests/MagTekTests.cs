@@ -101,6 +101,19 @@ namespace Tests
         }
 
         [Fact]
+        public void InitializeFailsWhenTheScannerCannotBeOpened()
+        {
+            using (var controller = new MagTekImageSafeCheckScannerController(_config))
+            {
+                Environment.SetEnvironmentVariable("MAGTEK_FEEDER", null);
+                controller.TryConnectScanner(true);
+                WaitFor(() => controller.State == ScannerControllerState.Initialized || controller.State == ScannerControllerState.Error);
+                Assert.Equal(ScannerControllerState.Error, controller.State);
+                Assert.StartsWith("Unable to open your scanner.", controller.ErrorMessage);
+            }
+        }
+
+        [Fact]
         public void ScanCheckRaisesTheNormalisedMicrAndWritesBothSides()
         {
             Feed("1", "<1001< :111000025: 12=3456789< ;0000012500;");

@@ -383,7 +383,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
             if (returnValue != (int)MagTekStatus.Success)
             {
                 this.ErrorMessage = "Unable to open your scanner.\n\n";
-
+                throw new Exception(this.ErrorMessage);
             }
             return returnValue;
         }
@@ -445,6 +445,12 @@ namespace Vision.CheckImaging.ScannerController.MagTek
                         if (returnValue != (int) MagTekStatus.Success)
                         {
                             this.ErrorMessage = "Unable to extract the MICR";
+                            throw new Exception(this.ErrorMessage);
+                        }
+                        // The device's own return code for the scan; anything but Success is a failed scan.
+                        if (processResult.ToString() != ((int) MagTekStatus.Success).ToString())
+                        {
+                            this.ErrorMessage = "Unable to scan check";
                             throw new Exception(this.ErrorMessage);
                         }
 
@@ -842,8 +848,8 @@ namespace Vision.CheckImaging.ScannerController.MagTek
             // The bytes are decoded with System.Drawing and saved as TIFF under the given file
             // name, whatever encoding the device sent.
             using (var ms = new MemoryStream(imageBuffer))
+            using (System.Drawing.Image img = Image.FromStream(ms))
             {
-                System.Drawing.Image img = Image.FromStream(ms);
                 SaveAsTiff(img, fileName);
             }
         }
