@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The 001 jobs through the OOAPI classes, against the engine stand-in (stubs/native/A2iAProduct).
+    /// The BrivoMex.CoreAI jobs through the OOAPI classes, against the engine stand-in (stubs/native/A2iAProduct).
     /// </summary>
     public class CoreAITests : IDisposable
     {

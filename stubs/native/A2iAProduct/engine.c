@@ -1,6 +1,6 @@
 /* Plain stand-in of the recognition engine's native library, which can't be had here: the build
- * makes it libA2iAProduct.so, which Mono loads for 001_BrivoMexCoreAI/src/ManagedWrapper.cs.
- * It holds the exports that 001's Engine and OOAPI classes reach, but for SetEngineLibraryLocation
+ * makes it libA2iAProduct.so, which Mono loads for BrivoMex.CoreAI/ManagedWrapper.cs.
+ * It holds the exports that BrivoMex.CoreAI's Engine and OOAPI classes reach, but for SetEngineLibraryLocation
  * and the marshalling self-tests (CNA_DummyForTest*), and follows the wrapper's protocol: strings
  * come in as UTF-16 and go out as malloc'd UTF-8 with a must-free flag, ids are uint64, every CNA_
  * call returns NULL or an error object.
