@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The fraud jobs of VelsaZa (002) against the stand-in fraud service. Every check is of an
+    /// The fraud jobs of VelsaZa against the stand-in fraud service. Every check is of an
     /// account of its own, so no other test's check counts as a duplicate.
     /// </summary>
     [Collection("VelsaZa")]

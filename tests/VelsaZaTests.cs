@@ -14,7 +14,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The recognition jobs of 002 (VelsaZa) against the engine stand-in (stubs/OrboInfra), with the
+    /// The recognition jobs of VelsaZa against the engine stand-in (stubs/OrboInfra), with the
     /// config.txt of VelsaZaConfig and a log of each test's own.
     /// </summary>
     [Collection("VelsaZa")]

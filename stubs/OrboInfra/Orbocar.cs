@@ -1,5 +1,5 @@
 // Stand-in for the recognition engine's client (OrboInfra.Orbocar), written from its callers in
-// 002 (VelsaZa): a plain stand-in of a whole engine, in-process, not the real one. It opens only
+// VelsaZa: a plain stand-in of a whole engine, in-process, not the real one. It opens only
 // for a server that is this machine. Items sent with orbocar_aiqa_send_with_micr are recognised
 // (Recognition.cs) and wait in this client until orbocar_receive takes them; the watermark is the
 // number it holds.

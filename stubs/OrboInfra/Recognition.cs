@@ -1,4 +1,4 @@
-// Stand-in for the recognition engine behind OrboInfra.Orbocar (stubs/OrboInfra, used by 002
+// Stand-in for the recognition engine behind OrboInfra.Orbocar (stubs/OrboInfra, used by
 // VelsaZa): a plain stand-in of a whole engine, not the real one. It reads no characters. It
 // measures the front image with System.Drawing (size, brightness, ink in each field's area), takes
 // the MICR and the reference amount it was given as the values read, and judges the measures

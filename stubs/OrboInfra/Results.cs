@@ -1,5 +1,5 @@
 // Stand-in for the recognition engine's client library (OrboInfra.Results): the IQA profile that
-// 002 (VelsaZa) hands the engine, what the engine reports about itself, and the results of one
+// VelsaZa hands the engine, what the engine reports about itself, and the results of one
 // finished item as Orbocar.orbocar_receive gives them back.
 using OrboInfra.Structs;
 using OrboInfra.Types;

@@ -1,5 +1,5 @@
 // Stand-in for the recognition engine's client library (OrboInfra.Structs): the parts of an IQA
-// profile (AiqaDocConfig) and the APEX settings, with the members 002 (VelsaZa) uses. Each part
+// profile (AiqaDocConfig) and the APEX settings, with the members VelsaZa uses. Each part
 // allocates its arrays, so a new profile can be indexed down to every threshold at once.
 using OrboInfra.Types;
 

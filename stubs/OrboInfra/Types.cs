@@ -1,5 +1,5 @@
 // Stand-in for the recognition engine's client library (OrboInfra.Types): the enums and constant
-// sets that 002 (VelsaZa) passes to the engine, with the members 002 uses. Field bits: the default
+// sets that VelsaZa passes to the engine, with the members VelsaZa uses. Field bits: the default
 // profile asks for 1019 (every field but the amount bit 4) and disables 1010 (all but CAR and MICR).
 namespace OrboInfra.Types
 {

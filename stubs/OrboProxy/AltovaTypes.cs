@@ -1,5 +1,5 @@
 // Stand-in for the value types of the fraud service's client library (Altova.Types), written from
-// their uses in 002 (VelsaZa): each holds one value, and its text is that value's.
+// their uses in VelsaZa: each holds one value, and its text is that value's.
 using System;
 using System.Globalization;
 

@@ -1,5 +1,5 @@
 // Stand-in for the fraud service's object model (OrboAPI, OrboAPI.orb), written from its uses in
-// 002 (VelsaZa): one OrboAPIType carries requests to the service and its answers back, each part
+// VelsaZa: one OrboAPIType carries requests to the service and its answers back, each part
 // made with NewX() and added with AddX() or set, and read with XCount / GetXAt(i) / HasX().
 // It is an in-memory model only: nothing here is written as XML.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for the fraud service's client (OrboProxy.OrboServiceProxy), written from its callers
-// in 002 (VelsaZa): a small working replacement of the fraud service, which can't be had. This
+// in VelsaZa: a small working replacement of the fraud service, which can't be had. This
 // client serves in-process, and every proxy instance reaches the same service (static state). It
 // keeps a batch id per batch name and a bank id per bank, and checks each item as it is submitted:
 // Duplicate counts the earlier checks of the same MICR line, MaxAmountThreshold weighs the amount
