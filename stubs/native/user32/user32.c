@@ -1,4 +1,4 @@
-/* Plain stand-in of the two user32.dll calls that 003's UsbNotification makes, which this platform lacks:
+/* Plain stand-in of the two user32.dll calls that UsbNotification makes, which this platform lacks:
  * the build makes it libuser32.so, which Mono loads for "user32.dll". A registration is a handle to
  * release and nothing more: no device arrives here, so no WM_DEVICECHANGE message is ever sent. */
 #include <stdint.h>
