@@ -1,5 +1,4 @@
 using Flurl.Http;
-using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -39,8 +38,6 @@ namespace Vision.PagerDuty.Client
                 Payload = payload, RoutingKey = routingKey,
                 Identifier = identifier
             };
-
-            string json = JsonConvert.SerializeObject(pagerDutyEvent);
 
             // The events URL is the PagerDutyEventsUrl app setting, or the public endpoint without it.
             // AllowAnyHttpStatus stops Flurl from throwing on error codes, so the reply body can
