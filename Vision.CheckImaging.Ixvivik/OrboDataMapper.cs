@@ -100,7 +100,7 @@ namespace Vision.CheckImaging.Ixvivik
                     // but its confidence and Accepted flag are still copied.
                     payorAddress.PoBox.Value = poBox.Confidence > 0 ? poBox.Value : string.Empty;
                     payorAddress.PoBox.Confidence = poBox.Confidence;
-                    payorAddress.PoBox.Accepted = bool.Parse(poBox.Accepted); ;
+                    payorAddress.PoBox.Accepted = bool.Parse(poBox.Accepted);
                 }
 
                 if (street != null)
