@@ -178,46 +178,46 @@ namespace Vision.CheckImaging.Ixvivik
                     // A flag is true when a test is present and its value is anything other than
                     // the exact text "Passed", so "passed" or an empty value counts as a failure.
                     // A test that is absent reads as passed.
-                    qualityOutput.FrontTooDark = test != null ? test.Value != "Passed" : false;
+                    qualityOutput.FrontTooDark = test != null && test.Value != "Passed";
 
                     test = qualityTests.Find(t => t.Name == "FrontTooLight");
-                    qualityOutput.FrontTooLight = test != null ? test.Value != "Passed" : false;
+                    qualityOutput.FrontTooLight = test != null && test.Value != "Passed";
 
                     test = qualityTests.Find(t => t.Name == "PiggyBack");
-                    qualityOutput.PiggyBack = test != null ? test.Value != "Passed" : false;
+                    qualityOutput.PiggyBack = test != null && test.Value != "Passed";
 
                     test = qualityTests.Find(t => t.Name == "MinSize");
-                    qualityOutput.MinSize = test != null ? test.Value != "Passed" : false;
+                    qualityOutput.MinSize = test != null && test.Value != "Passed";
 
                     test = qualityTests.Find(t => t.Name == "MaxSize");
-                    qualityOutput.MaxSize = test != null ? test.Value != "Passed" : false;
+                    qualityOutput.MaxSize = test != null && test.Value != "Passed";
 
                     test = qualityTests.Find(t => t.Name == "FrontExcessiveSkew");
-                    qualityOutput.FrontExcessiveSkew = test != null ? test.Value != "Passed" : false;
+                    qualityOutput.FrontExcessiveSkew = test != null && test.Value != "Passed";
 
                     test = qualityTests.Find(t => t.Name == "FrontStreak");
-                    qualityOutput.FrontStreak = test != null ? test.Value != "Passed" : false;
+                    qualityOutput.FrontStreak = test != null && test.Value != "Passed";
 
                     test = qualityTests.Find(t => t.Name == "UpsideDown");
-                    qualityOutput.UpsideDown = test != null ? test.Value != "Passed" : false;
+                    qualityOutput.UpsideDown = test != null && test.Value != "Passed";
 
                     test = qualityTests.Find(t => t.Name == "DogsEar");
-                    qualityOutput.DogsEar = test != null ? test.Value != "Passed" : false;
+                    qualityOutput.DogsEar = test != null && test.Value != "Passed";
 
                     test = qualityTests.Find(t => t.Name == "TornEdges");
-                    qualityOutput.TornEdges = test != null ? test.Value != "Passed" : false;
+                    qualityOutput.TornEdges = test != null && test.Value != "Passed";
 
                     test = qualityTests.Find(t => t.Name == "FramingError");
-                    qualityOutput.FramingError = test != null ? test.Value != "Passed" : false;
+                    qualityOutput.FramingError = test != null && test.Value != "Passed";
 
                     test = qualityTests.Find(t => t.Name == "FrontExcessiveSpot");
-                    qualityOutput.FrontExcessiveSpot = test != null ? test.Value != "Passed" : false;
+                    qualityOutput.FrontExcessiveSpot = test != null && test.Value != "Passed";
 
                     test = qualityTests.Find(t => t.Name == "FrontBelowMinimumSize");
-                    qualityOutput.FrontBelowMinimumSize = test != null ? test.Value != "Passed" : false;
+                    qualityOutput.FrontBelowMinimumSize = test != null && test.Value != "Passed";
 
                     test = qualityTests.Find(t => t.Name == "FrontAboveMaximumSize");
-                    qualityOutput.FrontAboveMaximumSize = test != null ? test.Value != "Passed" : false;
+                    qualityOutput.FrontAboveMaximumSize = test != null && test.Value != "Passed";
                 }
 
                 if (usabilityAnalysisEnabled)
@@ -227,31 +227,31 @@ namespace Vision.CheckImaging.Ixvivik
                     List<RecognitionResultResponseImageAnalysisUsabilityTestsTest> usabilityTests = orboOutput.Response.ImageAnalysis.UsabilityTests.Test.ToList();
 
                     RecognitionResultResponseImageAnalysisUsabilityTestsTest test = usabilityTests.Find(t => t.Name == "IntegrityTest");
-                    usabilityOutput.IntegrityTest = test != null ? test.Value != "Passed" : false;
+                    usabilityOutput.IntegrityTest = test != null && test.Value != "Passed";
 
                     test = usabilityTests.Find(t => t.Name == "MICRLine");
-                    usabilityOutput.MICRLine = test != null ? test.Value != "Passed" : false;
+                    usabilityOutput.MICRLine = test != null && test.Value != "Passed";
 
                     test = usabilityTests.Find(t => t.Name == "Payee");
-                    usabilityOutput.Payee = test != null ? test.Value != "Passed" : false;
+                    usabilityOutput.Payee = test != null && test.Value != "Passed";
 
                     test = usabilityTests.Find(t => t.Name == "PayorNameAndAddress");
-                    usabilityOutput.PayorNameAndAddress = test != null ? test.Value != "Passed" : false;
+                    usabilityOutput.PayorNameAndAddress = test != null && test.Value != "Passed";
 
                     test = usabilityTests.Find(t => t.Name == "Signature");
-                    usabilityOutput.Signature = test != null ? test.Value != "Passed" : false;
+                    usabilityOutput.Signature = test != null && test.Value != "Passed";
 
                     test = usabilityTests.Find(t => t.Name == "Date");
-                    usabilityOutput.Date = test != null ? test.Value != "Passed" : false;
+                    usabilityOutput.Date = test != null && test.Value != "Passed";
 
                     test = usabilityTests.Find(t => t.Name == "Endorsement");
-                    usabilityOutput.Endorsement = test != null ? test.Value != "Passed" : false;
+                    usabilityOutput.Endorsement = test != null && test.Value != "Passed";
 
                     test = usabilityTests.Find(t => t.Name == "CourtesyAmount");
-                    usabilityOutput.CourtesyAmount = test != null ? test.Value != "Passed" : false;
+                    usabilityOutput.CourtesyAmount = test != null && test.Value != "Passed";
 
                     test = usabilityTests.Find(t => t.Name == "LegalAmount");
-                    usabilityOutput.LegalAmount = test != null ? test.Value != "Passed" : false;
+                    usabilityOutput.LegalAmount = test != null && test.Value != "Passed";
                 }
             }
 
