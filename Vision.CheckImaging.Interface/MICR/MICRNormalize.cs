@@ -7,7 +7,7 @@ namespace Vision.CheckImaging.Interface.MICR
     {
         private const string StandardizedDashDelimiter = "=";
         private const string StandardizedTransitDelimiter = ":";
-        private const string StandardizedOnUsDelmiter = "<";
+        private const string StandardizedOnUsDelimiter = "<";
         private const string StandardizedAmountDelimiter = ";";
 
         /// <summary>
@@ -18,7 +18,7 @@ namespace Vision.CheckImaging.Interface.MICR
         {
             micr = micr.Replace(amountDelimiter, StandardizedAmountDelimiter);
             micr = micr.Replace(dashDelimiter, StandardizedDashDelimiter);
-            micr = micr.Replace(onUsDelimiter, StandardizedOnUsDelmiter);
+            micr = micr.Replace(onUsDelimiter, StandardizedOnUsDelimiter);
             micr = micr.Replace(transitDelimiter, StandardizedTransitDelimiter);
 
             return micr;
