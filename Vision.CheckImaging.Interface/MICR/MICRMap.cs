@@ -215,10 +215,10 @@ namespace Vision.CheckImaging.Interface.MICR
                 else if (_onUs.Contains('='))
                 {
                     int index = _onUs.IndexOf('=');
-                    int idx1 = _onUs.IndexOf('<');
-                    if (idx1 > 0 && idx1 < index)
+                    int onUsSymbolIndex = _onUs.IndexOf('<');
+                    if (onUsSymbolIndex > 0 && onUsSymbolIndex < index)
                     {
-                        index = idx1;
+                        index = onUsSymbolIndex;
                     }
                     _serial = _onUs.Substring(0, index);
                     _serial = _serial.Trim();
@@ -274,10 +274,10 @@ namespace Vision.CheckImaging.Interface.MICR
         {
             for (int i = 0; i < _micrReversed.Length; i++)
             {
-                char temp = _micrReversed[i];
-                if (delims.Contains(temp))
+                char c = _micrReversed[i];
+                if (delims.Contains(c))
                 {
-                    switch (temp)
+                    switch (c)
                     {
                         case ';':
                             _amountMap.Add(i);
