@@ -68,7 +68,7 @@ namespace BrivoMex.CoreAI
         public const string StringOutput_EscapeXML = @"EscapeXML";
 
         // No trunkation
-        public const uint StringOutput_NoMaxLength = (uint)0;
+        public const uint StringOutput_NoMaxLength = 0;
 
         // No character set/content conversion: The buffer is copied 'as is'
         public const string StringOutput_BufferRaw = @"BufferRaw";
@@ -98,105 +98,105 @@ namespace BrivoMex.CoreAI
         /// The default end index for the multi-page loaders. PageIndex_New below uses the same
         /// value, 1000.
         /// </summary>
-        public const long ImageIndex_Max = (long)1000; // Maximal image index
+        public const long ImageIndex_Max = 1000; // Maximal image index
 
-        public const long ImageIndex_First = (long)0; // First image index
+        public const long ImageIndex_First = 0; // First image index
         /// <summary>
         /// -1 selects the last item, so indices are signed even though valid positions start at 0.
         /// </summary>
-        public const long ImageIndex_Last = (long)-1; // Last image index
+        public const long ImageIndex_Last = -1; // Last image index
 
-        public const long PageIndex_First = (long)0; // First page index
-        public const long PageIndex_Last = (long)-1; // Last page index
+        public const long PageIndex_First = 0; // First page index
+        public const long PageIndex_Last = -1; // Last page index
         /// <summary>
         /// 1000 is one past the last allowed page position and means "append a page".
         /// </summary>
-        public const long PageIndex_New = (long)1000; // One after last page index
+        public const long PageIndex_New = 1000; // One after last page index
 
         /// <summary>
         /// 0 lets the engine pick the time-out. It is the default for maxProcessTime and
         /// maxResponseTime throughout this class.
         /// </summary>
-        public const long Timeout_Default = (long)0; // Time-out value picked by the API
-        public const long Timeout_100Ms = (long)100; // 100 milliseconds Time-out
-        public const long Timeout_1Sec = (long)1000; // 1000 milliseconds Time-out = 1 second
-        public const long Timeout_2Sec = (long)2000; // 2000 milliseconds Time-out = 2 seconds
-        public const long Timeout_3Sec = (long)3000; // 3000 milliseconds Time-out = 3 seconds
-        public const long Timeout_4Sec = (long)4000; // 4000 milliseconds Time-out = 4 seconds
-        public const long Timeout_5Sec = (long)5000; // 5000 milliseconds Time-out = 5 seconds
+        public const long Timeout_Default = 0; // Time-out value picked by the API
+        public const long Timeout_100Ms = 100; // 100 milliseconds Time-out
+        public const long Timeout_1Sec = 1000; // 1000 milliseconds Time-out = 1 second
+        public const long Timeout_2Sec = 2000; // 2000 milliseconds Time-out = 2 seconds
+        public const long Timeout_3Sec = 3000; // 3000 milliseconds Time-out = 3 seconds
+        public const long Timeout_4Sec = 4000; // 4000 milliseconds Time-out = 4 seconds
+        public const long Timeout_5Sec = 5000; // 5000 milliseconds Time-out = 5 seconds
 
         // Default timeout values
-        public const long WaitTime_GetResultDefault = (long)5000; // default wait time in ms for GetResult API
+        public const long WaitTime_GetResultDefault = 5000; // default wait time in ms for GetResult API
         /// <summary>
         /// One day plus one second in milliseconds: 1000 * (60*60*24 + 1) = 1000 * 86401 =
         /// 86,401,000.
         /// </summary>
-        public const long WaitTime_GetSpecificResultDefault = (long)(Timeout_1Sec * ((60 * 60 * 24) + 1)); // default wait time in ms for a specific result (one day and one second)
+        public const long WaitTime_GetSpecificResultDefault = Timeout_1Sec * ((60 * 60 * 24) + 1); // default wait time in ms for a specific result (one day and one second)
 
         // Bit masks for the request completion states (for CoreAIEngineApi_GetRequestState)
-        public const long RequestFlag_EngineError = (long)1;
+        public const long RequestFlag_EngineError = 1;
         /// <summary>
         /// The Finished bit (16) is part of every final state below. For example, Processed 24 = 16
         /// | 8, and ProcessedWithError 25 = 24 | EngineError 1.
         /// </summary>
-        public const long RequestFlag_Finished = (long)16;
+        public const long RequestFlag_Finished = 16;
         /// <summary>
         /// The Returned bit (128) is added once the result has been handed out. For example, 152 =
         /// 24 | 128 and 153 = 25 | 128.
         /// </summary>
-        public const long RequestFlag_Returned = (long)128;
+        public const long RequestFlag_Returned = 128;
 
         // Request completion states (for CoreAIEngineApi_GetRequestState)
-        public const long RequestState_NoRequest = (long)0; // Request is no longer known by the engine. Default state if not available.
+        public const long RequestState_NoRequest = 0; // Request is no longer known by the engine. Default state if not available.
         /// <summary>
         /// 2 and 4 have neither the Finished bit nor the Returned bit, so (state &amp;
         /// RequestFlag_Finished) == 0 identifies a request still in progress.
         /// </summary>
-        public const long RequestState_WaitingProcessor = (long)2; // Request is waiting for a free CPU to be processed
-        public const long RequestState_Processing = (long)4; // Request is being processed maximum time per request not reached
-        public const long RequestState_Processed = (long)24; // Request has been successfully processed
-        public const long RequestState_ProcessedWithError = (long)25; // A problem occurred with this request (device down, I/O error, error_Encrypted_document, etc.). See result for more information
+        public const long RequestState_WaitingProcessor = 2; // Request is waiting for a free CPU to be processed
+        public const long RequestState_Processing = 4; // Request is being processed maximum time per request not reached
+        public const long RequestState_Processed = 24; // Request has been successfully processed
+        public const long RequestState_ProcessedWithError = 25; // A problem occurred with this request (device down, I/O error, error_Encrypted_document, etc.). See result for more information
         /// <summary>
         /// 48 = 32 | 16, meaning a process-time timeout also carries the Finished bit.
         /// </summary>
-        public const long RequestState_TimeoutProcessTime = (long)48; // Request timed out, it still might be processing
+        public const long RequestState_TimeoutProcessTime = 48; // Request timed out, it still might be processing
         /// <summary>
         /// 80 = 64 | 16, a response-time timeout with the Finished bit set.
         /// </summary>
-        public const long RequestState_TimeoutResponseTime = (long)80;
-        public const long RequestState_ProcessedReturned = (long)152;
-        public const long RequestState_ProcessedWithErrorReturned = (long)153;
+        public const long RequestState_TimeoutResponseTime = 80;
+        public const long RequestState_ProcessedReturned = 152;
+        public const long RequestState_ProcessedWithErrorReturned = 153;
         /// <summary>
         /// 176 = 48 | 128, the process-time timeout after the result was returned.
         /// </summary>
-        public const long RequestState_TimeoutProcessTimeReturned = (long)176;
+        public const long RequestState_TimeoutProcessTimeReturned = 176;
         /// <summary>
         /// 208 = 80 | 128, the response-time timeout after the result was returned.
         /// </summary>
-        public const long RequestState_TimeoutResponseTimeReturned = (long)208;
+        public const long RequestState_TimeoutResponseTimeReturned = 208;
 
         /// <summary>
         /// It shares the value 0 with RequestState_NoRequest. In a search call, 0 means "any state"
         /// rather than "no request".
         /// </summary>
-        public const long RequestStates_Any = (long)0; // a state constant allowing a request to be in any state - for use with CoreAIEngineApi_SearchOldRequest only
+        public const long RequestStates_Any = 0; // a state constant allowing a request to be in any state - for use with CoreAIEngineApi_SearchOldRequest only
 
         // Result return modes (for CoreAIEngineApi_SetResultMode)
-        public const long ResultMode_FIFOLegacy = (long)0; // Custom timeout given as _API engine_ parameter and request processing in First In First Out order
+        public const long ResultMode_FIFOLegacy = 0; // Custom timeout given as _API engine_ parameter and request processing in First In First Out order
         /// <summary>
         /// The modes have the values 0, 1, 2 and 4, so each non-legacy mode is a single bit.
         /// </summary>
-        public const long ResultMode_FIFOTimeout = (long)1; // Custom timeout given as _channel_ parameter and request processing in First In First Out order
-        public const long ResultMode_AnyTimeout = (long)2; // Custom timeout given as _channel_ parameter and results are always processed and returned (no timeout).
-        public const long ResultMode_SpecificTimeout = (long)4; // Custom timeout given as _channel_ parameter and a custom timeout is given for individual requests for maximum processing time and maximum response answer time.
+        public const long ResultMode_FIFOTimeout = 1; // Custom timeout given as _channel_ parameter and request processing in First In First Out order
+        public const long ResultMode_AnyTimeout = 2; // Custom timeout given as _channel_ parameter and results are always processed and returned (no timeout).
+        public const long ResultMode_SpecificTimeout = 4; // Custom timeout given as _channel_ parameter and a custom timeout is given for individual requests for maximum processing time and maximum response answer time.
 
         // Various thread concurrency options for the Background Thread feature
-        public const long ThreadOption_CheckTimeoutInBackground = (long)10; // Some actions can be taken before or after processing
+        public const long ThreadOption_CheckTimeoutInBackground = 10; // Some actions can be taken before or after processing
         /// <summary>
         /// 0 keeps all time-out checking inside GetResult. This is the default used by
         /// SetBackgroundThreadConfig.
         /// </summary>
-        public const long ThreadOption_CheckTimeoutInGetResult = (long)0; // all timeout control is in CoreAIEngineApi_GetResult
+        public const long ThreadOption_CheckTimeoutInGetResult = 0; // all timeout control is in CoreAIEngineApi_GetResult
 
         #endregion
 
@@ -650,7 +650,7 @@ namespace BrivoMex.CoreAI
         /// @ param maxResponseTime=0, the result time out will be set to the maxProcessTime.</param>
         /// <returns>New (unique) channel identifier. Zero if an error occurred.</returns>
         /// <exception cref="BrivoMex.CoreAI.APIException">If any error occurs.</exception>
-        public ulong OpenChannelMode(ulong channelParamId, long timeOut, long resultMode = (long)ResultMode_AnyTimeout, long maxProcessTime = (long)Timeout_Default, long maxResponseTime = (long)Timeout_Default) {
+        public ulong OpenChannelMode(ulong channelParamId, long timeOut, long resultMode = ResultMode_AnyTimeout, long maxProcessTime = Timeout_Default, long maxResponseTime = Timeout_Default) {
             System.Runtime.InteropServices.HandleRef ThisPtr = getCPtr(this);
             ulong NewChannelId;
             try {
@@ -1573,7 +1573,7 @@ namespace BrivoMex.CoreAI
         /// <param name="valuePath">Value/path of the value to set. Depends on the type (and it's state).</param>
         /// <param name="defaultValue">Default value to be returned in case of errors.</param>
         /// <returns>Value expected or default value specified.</returns>
-        public long GetNumValue(ulong objectId, string valuePath, long defaultValue = (long)0) {
+        public long GetNumValue(ulong objectId, string valuePath, long defaultValue = 0) {
             System.Runtime.InteropServices.HandleRef ThisPtr = getCPtr(this);
             long OutputValue;
             try {
@@ -1668,7 +1668,7 @@ namespace BrivoMex.CoreAI
         /// <param name="valuePath">Value/path of the value to set. Depends on the type (and it's state).</param>
         /// <param name="defaultValue">Default value to be returned in case of errors.</param>
         /// <returns>Value expected or default value specified.</returns>
-        public float GetFloatValue(ulong objectId, string valuePath, float defaultValue = (float)0) {
+        public float GetFloatValue(ulong objectId, string valuePath, float defaultValue = 0) {
             System.Runtime.InteropServices.HandleRef ThisPtr = getCPtr(this);
             float OutputValue;
             try {
@@ -2777,7 +2777,7 @@ namespace BrivoMex.CoreAI
             // count.
             uint newValueSize = (uint)newValue.Length;
             try {
-                System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.SetBufferValue(ThisPtr, objectId, valuePath, (System.IntPtr)newValueByteArrayIntPtr, newValueSize);
+                System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.SetBufferValue(ThisPtr, objectId, valuePath, newValueByteArrayIntPtr, newValueSize);
                 if (ExceptionPtr != System.IntPtr.Zero) {
                     throw CreateAPIException(ExceptionPtr);
                 }
@@ -2803,7 +2803,7 @@ namespace BrivoMex.CoreAI
             ByteArrayIntPtr newValueByteArrayIntPtr = this.NewByteArrayIntPtr(newValue);
             uint newValueSize = (uint)newValue.Length;
             try {
-                System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.SetBufferValue(ThisPtr, objectId, valuePath, (System.IntPtr)newValueByteArrayIntPtr, newValueSize);
+                System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.SetBufferValue(ThisPtr, objectId, valuePath, newValueByteArrayIntPtr, newValueSize);
                 if (ExceptionPtr != System.IntPtr.Zero) {
                     errorStatus = CreateAPIException(ExceptionPtr);
                 }
@@ -2992,7 +2992,7 @@ namespace BrivoMex.CoreAI
             ByteArrayIntPtr bufferByteArrayIntPtr = this.NewByteArrayIntPtr(buffer);
             uint bufferSize = (uint)buffer.Length;
             try {
-                System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.SetPageIFromBuffer(ThisPtr, documentOrPageSetId, (System.IntPtr)bufferByteArrayIntPtr, bufferSize, imageType, targetPageIndex);
+                System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.SetPageIFromBuffer(ThisPtr, documentOrPageSetId, bufferByteArrayIntPtr, bufferSize, imageType, targetPageIndex);
                 if (ExceptionPtr != System.IntPtr.Zero) {
                     throw CreateAPIException(ExceptionPtr);
                 }
@@ -3019,7 +3019,7 @@ namespace BrivoMex.CoreAI
             ByteArrayIntPtr bufferByteArrayIntPtr = this.NewByteArrayIntPtr(buffer);
             uint bufferSize = (uint)buffer.Length;
             try {
-                System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.SetPageIFromBuffer(ThisPtr, documentOrPageSetId, (System.IntPtr)bufferByteArrayIntPtr, bufferSize, imageType, targetPageIndex);
+                System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.SetPageIFromBuffer(ThisPtr, documentOrPageSetId, bufferByteArrayIntPtr, bufferSize, imageType, targetPageIndex);
                 if (ExceptionPtr != System.IntPtr.Zero) {
                     errorStatus = CreateAPIException(ExceptionPtr);
                 }
@@ -3322,7 +3322,7 @@ namespace BrivoMex.CoreAI
             ByteArrayIntPtr bufferByteArrayIntPtr = this.NewByteArrayIntPtr(buffer);
             uint bufferSize = (uint)buffer.Length;
             try {
-                System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.PageFromBuffer(ThisPtr, (System.IntPtr)bufferByteArrayIntPtr, bufferSize, imageType, out PageId);
+                System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.PageFromBuffer(ThisPtr, bufferByteArrayIntPtr, bufferSize, imageType, out PageId);
                 if (ExceptionPtr != System.IntPtr.Zero) {
                     throw CreateAPIException(ExceptionPtr);
                 }
@@ -3351,7 +3351,7 @@ namespace BrivoMex.CoreAI
             ByteArrayIntPtr bufferByteArrayIntPtr = this.NewByteArrayIntPtr(buffer);
             uint bufferSize = (uint)buffer.Length;
             try {
-                System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.PageFromBuffer(ThisPtr, (System.IntPtr)bufferByteArrayIntPtr, bufferSize, imageType, out PageId);
+                System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.PageFromBuffer(ThisPtr, bufferByteArrayIntPtr, bufferSize, imageType, out PageId);
                 if (ExceptionPtr != System.IntPtr.Zero) {
                     errorStatus = CreateAPIException(ExceptionPtr);
                 }
@@ -3905,7 +3905,7 @@ namespace BrivoMex.CoreAI
                 System.IntPtr buf5_oPtr;
                 uint buf5_oSize;
                 bool tmpMustFreeBuf5;
-                System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.DummyForTest2(ThisPtr, str1_i, out str2_oPtr, out tmpMustFreeStr2_o, out str3_oPtr, out tmpMustFreeStr3_o, out str4_oPtr, out tmpMustFreeStr4_o, out str5_oPtr, out tmpMustFreeStr5_o, (System.IntPtr)buf1_iByteArrayIntPtr, buf1_iSize, ref buf2_ioPtr, ref buf2_ioSize, out tmpMustFreeBuf2_io, ref buf3_ioPtr, ref buf3_ioSize, out tmpMustFreeBuf3_io, ref buf4_ioPtr, ref buf4_ioSize, out tmpMustFreeBuf4_io, out errorCode, out buf5_oPtr, out buf5_oSize, out tmpMustFreeBuf5);
+                System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.DummyForTest2(ThisPtr, str1_i, out str2_oPtr, out tmpMustFreeStr2_o, out str3_oPtr, out tmpMustFreeStr3_o, out str4_oPtr, out tmpMustFreeStr4_o, out str5_oPtr, out tmpMustFreeStr5_o, buf1_iByteArrayIntPtr, buf1_iSize, ref buf2_ioPtr, ref buf2_ioSize, out tmpMustFreeBuf2_io, ref buf3_ioPtr, ref buf3_ioSize, out tmpMustFreeBuf3_io, ref buf4_ioPtr, ref buf4_ioSize, out tmpMustFreeBuf4_io, out errorCode, out buf5_oPtr, out buf5_oSize, out tmpMustFreeBuf5);
                 if (ExceptionPtr != System.IntPtr.Zero) {
                     throw CreateAPIException(ExceptionPtr);
                 }
@@ -3984,7 +3984,7 @@ namespace BrivoMex.CoreAI
                 System.IntPtr buf5_oPtr;
                 uint buf5_oSize;
                 bool tmpMustFreeBuf5;
-                System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.DummyForTest2(ThisPtr, str1_i, out str2_oPtr, out tmpMustFreeStr2_o, out str3_oPtr, out tmpMustFreeStr3_o, out str4_oPtr, out tmpMustFreeStr4_o, out str5_oPtr, out tmpMustFreeStr5_o, (System.IntPtr)buf1_iByteArrayIntPtr, buf1_iSize, ref buf2_ioPtr, ref buf2_ioSize, out tmpMustFreeBuf2_io, ref buf3_ioPtr, ref buf3_ioSize, out tmpMustFreeBuf3_io, ref buf4_ioPtr, ref buf4_ioSize, out tmpMustFreeBuf4_io, out errorCode, out buf5_oPtr, out buf5_oSize, out tmpMustFreeBuf5);
+                System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.DummyForTest2(ThisPtr, str1_i, out str2_oPtr, out tmpMustFreeStr2_o, out str3_oPtr, out tmpMustFreeStr3_o, out str4_oPtr, out tmpMustFreeStr4_o, out str5_oPtr, out tmpMustFreeStr5_o, buf1_iByteArrayIntPtr, buf1_iSize, ref buf2_ioPtr, ref buf2_ioSize, out tmpMustFreeBuf2_io, ref buf3_ioPtr, ref buf3_ioSize, out tmpMustFreeBuf3_io, ref buf4_ioPtr, ref buf4_ioSize, out tmpMustFreeBuf4_io, out errorCode, out buf5_oPtr, out buf5_oSize, out tmpMustFreeBuf5);
                 if (ExceptionPtr != System.IntPtr.Zero) {
                     // On failure none of the outputs are read, so the out strings remain "" and
                     // buf5_o remains null.
