@@ -5,38 +5,38 @@ namespace BrivoMex.CoreAI.OOAPI {
 /// ProcessedWithErrorReturned = 0x01 + 0x80 + 0x18 = 0x99.
 /// </summary>
 public enum RequestState : long {
- NoRequest = (long)0x0,
- WaitingProcessor = (long)0x02,
- Processing = (long)0x04,
+ NoRequest = 0x0,
+ WaitingProcessor = 0x02,
+ Processing = 0x04,
  /// <summary>
  /// Every finished state carries the Finished bit 0x10, so one mask finds all completed requests,
  /// whether they succeeded or timed out.
  /// </summary>
- Processed = (long)0x08 + RequestFlag.Finished,
+ Processed = 0x08 + RequestFlag.Finished,
  ProcessedWithError = RequestFlag.EngineError + Processed,
- TimeoutProcessTime = (long)0x020 + RequestFlag.Finished,
- TimeoutResponseTime = (long)0x040 + RequestFlag.Finished,
+ TimeoutProcessTime = 0x020 + RequestFlag.Finished,
+ TimeoutResponseTime = 0x040 + RequestFlag.Finished,
  ProcessedReturned = RequestFlag.Returned + Processed,
  ProcessedWithErrorReturned = RequestFlag.EngineError + ProcessedReturned,
  TimeoutProcessTimeReturned = RequestFlag.Returned + TimeoutProcessTime,
  TimeoutResponseTimeReturned = RequestFlag.Returned + TimeoutResponseTime,
 } // public enum RequestState : long {
 public static class RequestStates {
- public const long Any = (long)0;
+ public const long Any = 0;
 } // public static class RequestStates {
 public enum ResultMode : long {
- FIFOLegacy = (long)0x00,
- FIFOTimeout = (long)0x01,
- AnyTimeout = (long)0x02,
- SpecificTimeout = (long)0x04,
+ FIFOLegacy = 0x00,
+ FIFOTimeout = 0x01,
+ AnyTimeout = 0x02,
+ SpecificTimeout = 0x04,
 } // public enum ResultMode : long {
 /// <summary>
 /// These bit values must not collide with the base state values 0x02 through 0x40 above.
 /// </summary>
 public static class RequestFlag {
- public const long EngineError = (long)0x01;
- public const long Finished = (long)0x010;
- public const long Returned = (long)0x080;
+ public const long EngineError = 0x01;
+ public const long Finished = 0x010;
+ public const long Returned = 0x080;
 } // public static class RequestFlag {
 public static class ThreadOption {
  public const long CheckTimeoutInGetResult = 0;
@@ -62,12 +62,12 @@ public static class WaitTime {
  public const long GetSpecificResultDefault = ((Timeout.t_1Sec * 60) * 60) * 24 + Timeout.t_1Sec;
 } // public static class WaitTime {
 public static class Timeout {
- public const long Default = (long)0;
- public const long t_100Ms = (long)100;
- public const long t_1Sec = (long)1000;
- public const long t_2Sec = Timeout.t_1Sec * (long)2;
- public const long t_3Sec = Timeout.t_1Sec * (long)3;
- public const long t_4Sec = Timeout.t_1Sec * (long)4;
- public const long t_5Sec = Timeout.t_1Sec * (long)5;
+ public const long Default = 0;
+ public const long t_100Ms = 100;
+ public const long t_1Sec = 1000;
+ public const long t_2Sec = Timeout.t_1Sec * 2;
+ public const long t_3Sec = Timeout.t_1Sec * 3;
+ public const long t_4Sec = Timeout.t_1Sec * 4;
+ public const long t_5Sec = Timeout.t_1Sec * 5;
 } // public static class Timeout {
 } // namespace BrivoMex.CoreAI.OOAPI {
