@@ -126,7 +126,7 @@ namespace BrivoMex.CoreAI
         public const long Timeout_5Sec = 5000; // 5000 milliseconds Time-out = 5 seconds
 
         // Default timeout values
-        public const long WaitTime_GetResultDefault = 5000; // default wait time in ms for GetResult API
+        public const long WaitTime_GetResultDefault = Timeout_5Sec; // default wait time in ms for GetResult API
         /// <summary>
         /// One day plus one second in milliseconds: 1000 * (60*60*24 + 1) = 1000 * 86401 =
         /// 86,401,000.

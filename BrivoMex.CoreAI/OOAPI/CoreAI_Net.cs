@@ -314,7 +314,7 @@ namespace BrivoMex.CoreAI.OOAPI
             return _API.GetValueAsStringFormatted(this._handle, valuePath, outputOption, defaultValue, out errorStatus);
         }
 
-        public string GetValueAsDisplayStringFormatted(string valuePath, string outputOption = "", uint maxLength = 0)
+        public string GetValueAsDisplayStringFormatted(string valuePath, string outputOption = "", uint maxLength = StringOutput.NoMaxLength)
         {
             return _API.GetValueAsDisplayStringFormatted(this._handle, valuePath, outputOption, maxLength);
         }
@@ -407,7 +407,7 @@ namespace BrivoMex.CoreAI.OOAPI
         #endregion SetResultMode
          
         #region SetMaxProcessTime
-        public void SetMaxProcessTime(long maxProcessTime = 0)
+        public void SetMaxProcessTime(long maxProcessTime = Timeout.Default)
         {
             _API.SetMaxProcessTime(_handle, maxProcessTime);
         }
@@ -427,7 +427,7 @@ namespace BrivoMex.CoreAI.OOAPI
         #endregion SetMaxProcessTime
 
         #region SetMaxResponseTime
-        public void SetMaxResponseTime(long maxResponseTime = 0)
+        public void SetMaxResponseTime(long maxResponseTime = Timeout.Default)
         {
             _API.SetMaxResponseTime(_handle, maxResponseTime);
         }
@@ -448,7 +448,7 @@ namespace BrivoMex.CoreAI.OOAPI
 
         #region OpenRequest
         public Request OpenRequest(Document doc ,
-                                   long maxProcessTime = 0,long maxResponseTime = 0)
+                                   long maxProcessTime = Timeout.Default,long maxResponseTime = Timeout.Default)
         {
             // The document is passed by ID only. The Document object is not kept, so closing it is
             // left to the caller.
@@ -514,7 +514,7 @@ namespace BrivoMex.CoreAI.OOAPI
         /// The default wait of 86401000 is one day plus one second, if the unit is milliseconds
         /// (86400000 + 1000).
         /// </summary>
-        public RequestState GetResult(Request request, long maxWaitTime = 86401000)
+        public RequestState GetResult(Request request, long maxWaitTime = WaitTime.GetSpecificResultDefault)
         {
             // Waiting on one named request is allowed only in SpecificTimeout mode. In any other
             // mode the engine returns results in its own order, so this wait could hand back a
@@ -552,7 +552,7 @@ namespace BrivoMex.CoreAI.OOAPI
         #region SearchOldRequest
 
         public ulong SearchOldRequest(long minRequestAgeMS = 0, 
-                                      long searchedStates = 0)
+                                      long searchedStates = RequestStates.Any)
         {
             return _API.SearchOldRequest(_handle, minRequestAgeMS, searchedStates);
         }
@@ -566,7 +566,7 @@ namespace BrivoMex.CoreAI.OOAPI
 
         #region SetBackgroundThreadConfig
 
-        public void SetBackgroundThreadConfig(long backgroundThreadOptions = 0)
+        public void SetBackgroundThreadConfig(long backgroundThreadOptions = ThreadOption.CheckTimeoutInGetResult)
         {
             _API.SetBackgroundThreadConfig(_handle, backgroundThreadOptions);
         }
@@ -627,7 +627,7 @@ namespace BrivoMex.CoreAI.OOAPI
             // error context and code are read from "Output.statusContext" and "Output.status"
             // before the flag is cleared, so the details reach the caller even though the returned
             // state no longer carries bit 0.
-            if ((reqState & (long)1) == 1)
+            if ((reqState & RequestFlag.EngineError) == RequestFlag.EngineError)
             {
                 request.errorContext = request.GetStringValue("Output.statusContext");
                 request.errorCode = request.GetNumValue("Output.status");
@@ -713,7 +713,7 @@ namespace BrivoMex.CoreAI.OOAPI
         /// Reading a single image from a file picks its format by file extension by default, while
         /// buffers default to sniffing the content.
         /// </summary>
-        public void SetPageIFromFile(string imageFileName, string imageType = ImageType.FromExtension, long targetPageIndex = 0, long imageIndex = 0)
+        public void SetPageIFromFile(string imageFileName, string imageType = ImageType.FromExtension, long targetPageIndex = PageIndex.First, long imageIndex = ImageIndex.First)
         {
             _API.SetPageIFromFile(this._handle, imageFileName, imageType, targetPageIndex, imageIndex);
         }
@@ -727,7 +727,7 @@ namespace BrivoMex.CoreAI.OOAPI
         /// The image type defaults to FromContent because a buffer has no file name to take an
         /// extension from.
         /// </summary>
-        public void SetPageIFromBuffer(Byte[] buffer , string imageType = ImageType.FromContent, long targetPageIndex = 0 )
+        public void SetPageIFromBuffer(Byte[] buffer , string imageType = ImageType.FromContent, long targetPageIndex = PageIndex.First )
         {
             _API.SetPageIFromBuffer(this._handle, buffer, imageType, targetPageIndex);
         }
@@ -739,7 +739,7 @@ namespace BrivoMex.CoreAI.OOAPI
         /// <summary>
         /// The default range ends at ImageIndex.Max, so every image in the file is loaded.
         /// </summary>
-        public void SetPagesFromFile(string imageFileName, string imageType = ImageType.FromExtension, long imageStartIndex = 0, long imageEndIndex = ImageIndex.Max )
+        public void SetPagesFromFile(string imageFileName, string imageType = ImageType.FromExtension, long imageStartIndex = ImageIndex.First, long imageEndIndex = ImageIndex.Max )
         {
             _API.SetPagesFromFile(this._handle, imageFileName, imageType, imageStartIndex, imageEndIndex);
         }
@@ -765,7 +765,7 @@ namespace BrivoMex.CoreAI.OOAPI
         {
             _API.SetPagesFrom(this._handle, document.GetID(), out errorStatus);
         }
-        public void SetPageIFrom(PagesSet pagesSet, long targetPageIndex = 0)
+        public void SetPageIFrom(PagesSet pagesSet, long targetPageIndex = PageIndex.First)
         {
             _API.SetPageIFrom(this._handle, pagesSet.GetID(), targetPageIndex);
         }
@@ -775,7 +775,7 @@ namespace BrivoMex.CoreAI.OOAPI
             _API.SetPageIFrom(this._handle, pagesSet.GetID(), targetPageIndex, out errorStatus);
         }
         
-        public void SetPageIFrom(Document document, long targetPageIndex = 0)
+        public void SetPageIFrom(Document document, long targetPageIndex = PageIndex.First)
         {
             _API.SetPageIFrom(this._handle, document.GetID(), targetPageIndex);
         }
@@ -1039,7 +1039,7 @@ namespace BrivoMex.CoreAI.OOAPI
                                      out errorStatus));
             return state;
         }
-        public RequestState GetResult(Int64 maxWaitTime = 86401000)
+        public RequestState GetResult(Int64 maxWaitTime = WaitTime.GetSpecificResultDefault)
         {
             return _channel.GetResult(this, maxWaitTime);
         }
@@ -1058,9 +1058,9 @@ namespace BrivoMex.CoreAI.OOAPI
             if (state.HasFlag(RequestState.TimeoutProcessTime) ||
                 state.HasFlag(RequestState.TimeoutResponseTime))
             {
-                // ~1L clears only bit 0 across the full 64-bit width. Every other flag in the
-                // native state is kept.
-                state = (RequestState)(reqState & ~1L);
+                // ~RequestFlag.EngineError clears only bit 0 across the full 64-bit width. Every
+                // other flag in the native state is kept.
+                state = (RequestState)(reqState & ~RequestFlag.EngineError);
             }
             return state;
         }
@@ -1175,7 +1175,7 @@ namespace BrivoMex.CoreAI.OOAPI
         public Channel OpenChannel(ChannelParameters channelParams = null,
                                  Int64 timeout = 0,
                                  ResultMode resultMode = ResultMode.AnyTimeout,
-                                 Int64 maxProcessTime = 0, Int64 maxResponseTime = 0)
+                                 Int64 maxProcessTime = Timeout.Default, Int64 maxResponseTime = Timeout.Default)
         {
             // A null parameter set is passed to the engine as handle 0.
             ulong param = channelParams != null ? channelParams.GetID() : 0;
@@ -1219,7 +1219,7 @@ namespace BrivoMex.CoreAI.OOAPI
             return new PagesSet(this._engine, this._engine.PageFromBuffer(buffer, imageType, out errorStatus));
         }
 
-        public PagesSet PageFromFile(string imageFileName, string imageType = ImageType.FromExtension, Int64 imageIndex = 0)
+        public PagesSet PageFromFile(string imageFileName, string imageType = ImageType.FromExtension, Int64 imageIndex = ImageIndex.First)
         {
             return new PagesSet(this._engine, this._engine.PageFromFile(imageFileName, imageType, imageIndex));
         }
@@ -1229,7 +1229,7 @@ namespace BrivoMex.CoreAI.OOAPI
             return new PagesSet(this._engine, this._engine.PageFromFile(imageFileName, imageType, imageIndex, out errorStatus));
         }
 
-        public PagesSet PagesFromFile(string imageFileName, string imageType = ImageType.FromExtension, Int64 imageStartIndex = 0, Int64 imageEndIndex = ImageIndex.Max)
+        public PagesSet PagesFromFile(string imageFileName, string imageType = ImageType.FromExtension, Int64 imageStartIndex = ImageIndex.First, Int64 imageEndIndex = ImageIndex.Max)
         {
             return new PagesSet(this._engine, this._engine.PagesFromFile(imageFileName, imageType, imageStartIndex, imageEndIndex));
         }
