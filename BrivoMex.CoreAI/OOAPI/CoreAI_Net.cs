@@ -525,7 +525,7 @@ namespace BrivoMex.CoreAI.OOAPI
             }
             long state = 0;
             // The returned ID is ignored. The state is applied to the request that was passed in.
-            ulong reqID = _API.GetResult(_handle, out state, maxWaitTime, request.GetID());
+            _API.GetResult(_handle, out state, maxWaitTime, request.GetID());
             return UpdateErrorAndState(request, state);
         }
 
@@ -1179,9 +1179,8 @@ namespace BrivoMex.CoreAI.OOAPI
         {
             // A null parameter set is passed to the engine as handle 0.
             ulong param = channelParams != null ? channelParams.GetID() : 0;
-            // The unary + on timeout has no effect on the value.
             return new Channel(this._engine,
-                               this._engine.OpenChannelMode(param, + timeout,
+                               this._engine.OpenChannelMode(param, timeout,
                                                        (Int64)resultMode,
                                                        maxProcessTime, maxResponseTime));
         }
@@ -1193,7 +1192,7 @@ namespace BrivoMex.CoreAI.OOAPI
         {
             ulong param = channelParams != null ? channelParams.GetID() : 0;
             return new Channel(this._engine,
-                               this._engine.OpenChannelMode(param, + timeout,
+                               this._engine.OpenChannelMode(param, timeout,
                                                        (Int64)resultMode,
                                                        maxProcessTime, maxResponseTime,
                                                        out errorStatus));
