@@ -3674,19 +3674,19 @@ namespace BrivoMex.CoreAI
         /// <exception cref="BrivoMex.CoreAI.APIException">If any error occurs.</exception>
         public string DumpAPI(ulong documentId, string outputFileName, string apiPath = "") {
             System.Runtime.InteropServices.HandleRef ThisPtr = getCPtr(this);
-            string errOut1;
+            string SampleCode;
             try {
-                System.IntPtr errOut1Ptr;
-                bool tmpMustFreeErrOut1;
-                System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.DumpAPI(ThisPtr, documentId, outputFileName, apiPath, out errOut1Ptr, out tmpMustFreeErrOut1);
+                System.IntPtr sampleCodePtr;
+                bool mustFreeSampleCode;
+                System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.DumpAPI(ThisPtr, documentId, outputFileName, apiPath, out sampleCodePtr, out mustFreeSampleCode);
                 if (ExceptionPtr != System.IntPtr.Zero) {
                     throw CreateAPIException(ExceptionPtr);
                 }
-                errOut1 = this.RetrieveAndFreeOutputString(errOut1Ptr, tmpMustFreeErrOut1);
+                SampleCode = this.RetrieveAndFreeOutputString(sampleCodePtr, mustFreeSampleCode);
             } catch (System.EntryPointNotFoundException e) {
                 throw new APIException("This function could not be found. This may be due to using an old version of the engine.", e);
             }
-            return errOut1;
+            return SampleCode;
         }
 
         /// <summary>
@@ -3702,21 +3702,21 @@ namespace BrivoMex.CoreAI
         public string DumpAPI(ulong documentId, string outputFileName, string apiPath, out APIException errorStatus) {
             errorStatus = null;
             System.Runtime.InteropServices.HandleRef ThisPtr = getCPtr(this);
-            string errOut1;
+            string SampleCode;
             try {
-                System.IntPtr errOut1Ptr;
-                bool tmpMustFreeErrOut1;
-                System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.DumpAPI(ThisPtr, documentId, outputFileName, apiPath, out errOut1Ptr, out tmpMustFreeErrOut1);
+                System.IntPtr sampleCodePtr;
+                bool mustFreeSampleCode;
+                System.IntPtr ExceptionPtr = BrivoMex.CoreAI.ManagedWrapper.DumpAPI(ThisPtr, documentId, outputFileName, apiPath, out sampleCodePtr, out mustFreeSampleCode);
                 if (ExceptionPtr != System.IntPtr.Zero) {
                     errorStatus = CreateAPIException(ExceptionPtr);
-                    errOut1 = "";
+                    SampleCode = "";
                 } else {
-                    errOut1 = this.RetrieveAndFreeOutputString(ref errorStatus, errOut1Ptr, tmpMustFreeErrOut1);
+                    SampleCode = this.RetrieveAndFreeOutputString(ref errorStatus, sampleCodePtr, mustFreeSampleCode);
                 }
             } catch (System.EntryPointNotFoundException e) {
                 throw new APIException("This function could not be found. This may be due to using an old version of the engine.", e);
             }
-            return errOut1;
+            return SampleCode;
         }
 
         /// <summary>

@@ -258,7 +258,7 @@ namespace BrivoMex.CoreAI
         public static extern IntPtr EventLog(HandleRef instance, string yesOrNo);
 
         [DllImport("A2iAProduct", EntryPoint="CNA_DumpAPI", CharSet=CharSet.Unicode, CallingConvention=CallingConvention.Cdecl)]
-        public static extern IntPtr DumpAPI(HandleRef instance, ulong documentId, string outputFileName, string apiPath, out IntPtr errorMessage, out bool errorMessageMustFree);
+        public static extern IntPtr DumpAPI(HandleRef instance, ulong documentId, string outputFileName, string apiPath, out IntPtr sampleCode, out bool sampleCodeMustFree);
 
         /// <summary>
         /// These test entry points exercise every marshaling shape the bridge uses: by-value, ref
