@@ -238,14 +238,14 @@ namespace Vision.CheckImaging.ScannerController.MagTek
             // The first lookup only decides whether to search at all. The loop asks for context 1
             // again because of the post-increment, then 2, 3 and so on, until a device name
             // contains "imagesafe" (case-insensitive) or the SDK reports DeviceNotFound.
-            int returnValue = (int)MTMICRGetDevice(dwDeviceContext, deviceName);
+            int returnValue = MTMICRGetDevice(dwDeviceContext, deviceName);
 
             if (returnValue != (int)MagTekStatus.DeviceNotFound)
             {
                 bool found = false;
                 while (found == false && returnValue != (int)MagTekStatus.DeviceNotFound)
                 {
-                    returnValue = (int)MTMICRGetDevice(dwDeviceContext++, deviceName);
+                    returnValue = MTMICRGetDevice(dwDeviceContext++, deviceName);
                     if (deviceName.ToString().ToLower().Contains("imagesafe"))
                     {
                         _scannerName = deviceName.ToString();
@@ -269,7 +269,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
 
         private int InitializeScannerParameters(ref StringBuilder scannerOptions, int scannerOptionsLength)
         {
-            int returnValue = (int)MTMICRSetValue(scannerOptions, "Application", "Transfer", "HTTP", ref scannerOptionsLength);
+            int returnValue = MTMICRSetValue(scannerOptions, "Application", "Transfer", "HTTP", ref scannerOptionsLength);
             if (returnValue != (int)MagTekStatus.Success)
             {
                 this.ErrorMessage = "Unable to initialize your scanner.\n\n";
@@ -277,7 +277,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
             }
 
             //Set the document units
-            returnValue = (int)MTMICRSetValue(scannerOptions, "Application", "DocUnits", "ENGLISH", ref scannerOptionsLength);
+            returnValue = MTMICRSetValue(scannerOptions, "Application", "DocUnits", "ENGLISH", ref scannerOptionsLength);
             if (returnValue != (int)MagTekStatus.Success)
             {
                 this.ErrorMessage = "Unable to initialize your scanner.\n\n";
@@ -289,7 +289,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
         private int InitializeOperationalParameters(ref StringBuilder scannerOptions, int scannerOptionsLength)
         {
             //Set the document timeout to 10 seconds 
-            int returnValue = (int)MTMICRSetValue(scannerOptions, "ProcessOptions", "DocFeedTimeout", "10000", ref scannerOptionsLength);
+            int returnValue = MTMICRSetValue(scannerOptions, "ProcessOptions", "DocFeedTimeout", "10000", ref scannerOptionsLength);
             if (returnValue != (int)MagTekStatus.Success)
             {
                 this.ErrorMessage = "Unable to set the document feed timeout your scanner.\n\n";
@@ -297,14 +297,14 @@ namespace Vision.CheckImaging.ScannerController.MagTek
             }
 
             //Set the docfeed to manual
-            returnValue = (int)MTMICRSetValue(scannerOptions, "ProcessOptions", "DocFeed", "MANUAL", ref scannerOptionsLength);
+            returnValue = MTMICRSetValue(scannerOptions, "ProcessOptions", "DocFeed", "MANUAL", ref scannerOptionsLength);
             if (returnValue != (int)MagTekStatus.Success)
             {
                 this.ErrorMessage = "Unable to set the document feed timeout your scanner.\n\n";
                 throw new Exception(this.ErrorMessage);
             }
 
-            returnValue = (int)MTMICRSetValue(scannerOptions, "ProcessOptions", "ReadMICR", "E13B", ref scannerOptionsLength);
+            returnValue = MTMICRSetValue(scannerOptions, "ProcessOptions", "ReadMICR", "E13B", ref scannerOptionsLength);
             if (returnValue != (int)MagTekStatus.Success)
             {
                 this.ErrorMessage = "Unable to set image parameters for your scanner.\n\n";
@@ -312,7 +312,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
             }
 
             //Set the E13B formatting code
-            returnValue = (int)MTMICRSetValue(scannerOptions, "ProcessOptions", "MICRFmtCode", "6200", ref scannerOptionsLength);
+            returnValue = MTMICRSetValue(scannerOptions, "ProcessOptions", "MICRFmtCode", "6200", ref scannerOptionsLength);
             if (returnValue != (int)MagTekStatus.Success)
             {
                 this.ErrorMessage = "Unable to set image parameters for your scanner.\n\n";
@@ -329,7 +329,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
             int imageNumber = imageSide == ImageSide.CheckFront ? 1 : 2;
             string strImageSide = imageSide == ImageSide.CheckFront ? "FRONT" : "BACK";
 
-            int returnValue = (int)MTMICRSetValue(scannerOptions, "ImageOptions", "Number", imageNumber.ToString(), ref scannerOptionsLength);
+            int returnValue = MTMICRSetValue(scannerOptions, "ImageOptions", "Number", imageNumber.ToString(), ref scannerOptionsLength);
             if (returnValue != (int)MagTekStatus.Success)
             {
                 this.ErrorMessage = "Unable to set image parameters for your scanner.\n\n";
@@ -337,21 +337,21 @@ namespace Vision.CheckImaging.ScannerController.MagTek
             }
 
 
-            returnValue = (int)MTMICRSetIndexValue(scannerOptions, "ImageOptions", "ImageSide", imageNumber, strImageSide, ref scannerOptionsLength);
+            returnValue = MTMICRSetIndexValue(scannerOptions, "ImageOptions", "ImageSide", imageNumber, strImageSide, ref scannerOptionsLength);
             if (returnValue != (int)MagTekStatus.Success)
             {
                 this.ErrorMessage = "Unable to set image parameters for your scanner.\n\n";
                 throw new Exception(this.ErrorMessage);
             }
 
-            returnValue = (int)MTMICRSetIndexValue(scannerOptions, "ImageOptions", "ImageColor", imageNumber, "GRAY8", ref scannerOptionsLength);
+            returnValue = MTMICRSetIndexValue(scannerOptions, "ImageOptions", "ImageColor", imageNumber, "GRAY8", ref scannerOptionsLength);
             if (returnValue != (int)MagTekStatus.Success)
             {
                 this.ErrorMessage = "Unable to set image parameters for your scanner.\n\n";
                 throw new Exception(this.ErrorMessage);
             }
 
-            returnValue = (int)MTMICRSetIndexValue(scannerOptions, "ImageOptions", "Resolution", imageNumber, "200x200", ref scannerOptionsLength);
+            returnValue = MTMICRSetIndexValue(scannerOptions, "ImageOptions", "Resolution", imageNumber, "200x200", ref scannerOptionsLength);
             if (returnValue != (int)MagTekStatus.Success)
             {
                 this.ErrorMessage = "Unable to set image parameters for your scanner.\n\n";
@@ -361,14 +361,14 @@ namespace Vision.CheckImaging.ScannerController.MagTek
 
             // The device delivers JPEG data. GetDocumentSide decodes it and saves it again as
             // TIFF.
-            returnValue = (int)MTMICRSetIndexValue(scannerOptions, "ImageOptions", "Compression", imageNumber, "JPEG", ref scannerOptionsLength);
+            returnValue = MTMICRSetIndexValue(scannerOptions, "ImageOptions", "Compression", imageNumber, "JPEG", ref scannerOptionsLength);
             if (returnValue != (int)MagTekStatus.Success)
             {
                 this.ErrorMessage = "Unable to set image parameters for your scanner.\n\n";
                 throw new Exception(this.ErrorMessage);
             }
 
-            returnValue = (int)MTMICRSetIndexValue(scannerOptions, "ImageOptions", "FileType", imageNumber, "JPG", ref scannerOptionsLength);
+            returnValue = MTMICRSetIndexValue(scannerOptions, "ImageOptions", "FileType", imageNumber, "JPG", ref scannerOptionsLength);
             if (returnValue != (int)MagTekStatus.Success)
             {
                 this.ErrorMessage = "Unable to set image parameters for your scanner.\n\n";
@@ -379,7 +379,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
 
         private int OpenScanner()
         {
-            int returnValue = (int)MTMICROpenDevice(_scannerName);
+            int returnValue = MTMICROpenDevice(_scannerName);
             if (returnValue != (int)MagTekStatus.Success)
             {
                 this.ErrorMessage = "Unable to open your scanner.\n\n";
@@ -427,7 +427,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
                     StringBuilder processResult = new StringBuilder();
                     processResult.Capacity = 4096;
 
-                    int returnValue = (int) MTMICRProcessCheck(_scannerName, _scannerOptions, processResult, ref processResultLength);
+                    int returnValue = MTMICRProcessCheck(_scannerName, _scannerOptions, processResult, ref processResultLength);
 
                     if (returnValue == (int) MagTekStatus.Success)
                     {
@@ -441,7 +441,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
                             key = Guid.NewGuid();
                         }
 
-                        returnValue = (int) MTMICRGetValue(resultSet, "CommandStatus", "ReturnCode", processResult, ref processResultLength);
+                        returnValue = MTMICRGetValue(resultSet, "CommandStatus", "ReturnCode", processResult, ref processResultLength);
                         if (returnValue != (int) MagTekStatus.Success)
                         {
                             this.ErrorMessage = "Unable to extract the MICR";
@@ -460,7 +460,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
                         // read into the previous builder.
                         processResult = new StringBuilder(256);
                         processResultLength = processResult.Capacity;
-                        returnValue = (int) MTMICRGetValue(resultSet, "DocInfo", "MICRRaw", processResult, ref processResultLength);
+                        returnValue = MTMICRGetValue(resultSet, "DocInfo", "MICRRaw", processResult, ref processResultLength);
                         if (returnValue != (int) MagTekStatus.Success)
                         {
                             this.ErrorMessage = "Unable to extract the raw MICR";
@@ -593,7 +593,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
                     StringBuilder processResult = new StringBuilder();
                     processResult.Capacity = 4096;
 
-                    int returnValue = (int) MTMICRProcessCheck(_scannerName, _scannerOptions, processResult, ref processResultLength);
+                    int returnValue = MTMICRProcessCheck(_scannerName, _scannerOptions, processResult, ref processResultLength);
 
                     if (returnValue == (int) MagTekStatus.Success)
                     {
@@ -814,7 +814,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
 
             response = new StringBuilder(256);
             responseLength = response.Capacity;
-            int returnValue = (int)MTMICRGetIndexValue(documentInfo, "ImageInfo", "ImageSize", side, response, ref responseLength);
+            int returnValue = MTMICRGetIndexValue(documentInfo, "ImageInfo", "ImageSize", side, response, ref responseLength);
             if (returnValue != (int)MagTekStatus.Success)
             {
                 this.ErrorMessage = "Unable to get the front side of the document";
@@ -828,7 +828,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
             //Get URL
             string url = string.Empty;
             responseLength = response.Capacity;
-            returnValue = (int)MTMICRGetIndexValue(documentInfo, "ImageInfo", "ImageURL", side, response, ref responseLength);
+            returnValue = MTMICRGetIndexValue(documentInfo, "ImageInfo", "ImageURL", side, response, ref responseLength);
             if (returnValue != (int)MagTekStatus.Success)
             {
                 this.ErrorMessage = "Unable to get the front side of the document";
@@ -838,7 +838,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
 
             //Get Image File
             byte[] imageBuffer = new byte[imageSize];
-            returnValue = (int)MTMICRGetImage(_scannerName, url, imageBuffer, ref imageSize);
+            returnValue = MTMICRGetImage(_scannerName, url, imageBuffer, ref imageSize);
             if (returnValue != (int)MagTekStatus.Success)
             {
                 this.ErrorMessage = "Unable to get the front side of the document";
@@ -854,8 +854,8 @@ namespace Vision.CheckImaging.ScannerController.MagTek
             }
         }
         /// <summary>
-        /// Return codes of the mtxmlmcr functions; every call is cast to int and compared against
-        /// these values, so the numbers must stay as they are.
+        /// Return codes of the mtxmlmcr functions; every call's result is compared against these
+        /// values cast to int, so the numbers must stay as they are.
         /// </summary>
         public enum MagTekStatus
         {
