@@ -113,7 +113,7 @@ namespace Vision.CheckImaging.ScannerController
         {
             var myEncoder = System.Drawing.Imaging.Encoder.Compression;
             var myEncoderParameters = new EncoderParameters(1);
-            var myEncoderParameter = new EncoderParameter(myEncoder, (long)4);
+            var myEncoderParameter = new EncoderParameter(myEncoder, (long)EncoderValue.CompressionCCITT4);
             myEncoderParameters.Param[0] = myEncoderParameter;
             var codecs = ImageCodecInfo.GetImageEncoders().ToList();
             // Find returns null if no encoder reports the "image/tiff" MIME type.

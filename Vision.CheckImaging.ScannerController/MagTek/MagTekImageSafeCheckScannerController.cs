@@ -725,7 +725,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
 
                     // Any result other than 0 (Success) from closing counts as a failure and
                     // leaves the state in Error.
-                    if (MTMICRCloseDevice(_scannerName) != 0)
+                    if (MTMICRCloseDevice(_scannerName) != (int)MagTekStatus.Success)
                     {
                         throw new Exception("Unable to close scanner");
                     }
