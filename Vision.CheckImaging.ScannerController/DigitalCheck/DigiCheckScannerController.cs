@@ -186,8 +186,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
             // The ini path is built next to the executing assembly, and it must be set before the
             // init call.
             DCCAPI.BUICSetParamString(135, path);
-            int result = DCCAPI.BUICInit();
-            if (result < 0)
+            if (DCCAPI.BUICInit() < 0)
             {
                 throw new ScannerNotFoundException("Unable to connect to your scanner.\n\nEnsure that driver is installed correctly\nand scanner is powered on");
             }
@@ -1037,8 +1036,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
 
         private bool IsFeederLoaded()
         {
-            int result = DCCAPI.BUICStatus();
-            return result != 0;
+            return DCCAPI.BUICStatus() != 0;
         }
         private int TryFindLastId()
         {
