@@ -105,7 +105,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
         #region Methods
         public void TryConnectScanner(bool initializeIfDetected)
         {
-            // The connect attempt only forces the state back to Uninitialized, so the state check
+            // The connect attempt only forces the state to PendingInitialization, so the state check
             // inside Initialize passes. Initialize then queues its own task, which runs after
             // anything already waiting.
             ControllerTask connectTask = new ControllerTask(() =>
@@ -129,7 +129,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
                 {
                     ThrowFeedback("Attempting scanner initialization.");
 
-                    // Initialization is accepted only from Uninitialized. From any other state it
+                    // Initialization is accepted only from PendingInitialization. From any other state it
                     // reports Error and applies no settings.
                     if (_currentState != ScannerControllerState.PendingInitialization)
                     {
@@ -431,7 +431,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
                     // scanner reports 0.
                     while (FeederIsLoaded)
                     {
-                        // Cancelling is set from another thread by CancelScan. It is checked only
+                        // CancelScanning is set from another thread by CancelScan. It is checked only
                         // between checks, so the check being scanned always finishes.
                         if (State == ScannerControllerState.CancelScanning)
                         {
@@ -651,8 +651,8 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
                     ImagePath = shouldSaveFile ? imgFileFrontGS : null
                 };
 
-                // Image bytes are attached only when DataInEvents is set. ImagePath is null unless
-                // File is set.
+                // Image bytes are attached only when Memory is set. ImagePath is null unless
+                // Disk is set.
                 if (shouldIncludeData)
                     imageInfo.SetImageData(jpgImgFrontData);
 
@@ -710,7 +710,7 @@ namespace Vision.CheckImaging.ScannerController.DigitalCheck
             {
                 try
                 {
-                    // Stubber mode is applied when the task runs, in the same way as in ScanCheck.
+                    // Envelope mode is applied when the task runs, in the same way as in ScanCheck.
                     SetScannerMode(ScannerBatchTypeCode.Envelope);
                     DCCAPI.BUICSetParam(160, 0);
 

@@ -816,7 +816,7 @@ namespace Vision.CheckImaging.ScannerController.Epson
                 OnStateChange(ScannerControllerState.PendingInitialization, null);
 
                 // Initialization is queued as a separate task behind this one, so it runs after
-                // the Connected state is set.
+                // the PendingInitialization state is set.
                 if(initializeIfDetected)
                     Initialize();
             };

@@ -170,7 +170,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
                     //Check for a valid state before initializing
                     ThrowFeedback("Attempting scanner initialization.");
 
-                    //If the scanner isn't in the detecting state, this is an invalid call
+                    //If the scanner isn't in the PendingInitialization state, this is an invalid call
                     if (this._currentState != ScannerControllerState.PendingInitialization)
                     {
                         this.OnStateChange(ScannerControllerState.Error, string.Format("Attempted scanner initialization.  Current state of scan controller is: {0}", this.State.ToString()));
@@ -737,8 +737,8 @@ namespace Vision.CheckImaging.ScannerController.MagTek
                 }
                 finally
                 {
-                    // Disconnected is set only when the close did not fail. Dispose relies on
-                    // Disconnected to skip a second release.
+                    // Released is set only when the close did not fail. Dispose relies on
+                    // Released to skip a second release.
                     if (this.State != ScannerControllerState.Error)
                         this.OnStateChange(ScannerControllerState.Released, "Scanner released");
                 }
@@ -784,7 +784,7 @@ namespace Vision.CheckImaging.ScannerController.MagTek
         }
 
         /// <summary>
-        /// Setting Detecting first is what allows Initialize to proceed. Initialize queues its own
+        /// Setting PendingInitialization first is what allows Initialize to proceed. Initialize queues its own
         /// task, so it runs after this one completes.
         /// </summary>
         public void TryConnectScanner(bool initializeIfDetected)
