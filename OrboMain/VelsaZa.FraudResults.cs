@@ -38,7 +38,7 @@ namespace OrboMain
 
                 orb.FraudCheckResponseType frdcresp = result.GetFraudCheckResponseAt(i);
                 // Each response is matched to its pending entry by its own TaskID.
-                string sTransit = ((SchemaString) frdcresp.TaskID).Value;
+                string sTransit = frdcresp.TaskID.Value;
                 // original Document name for backup purposes
                 string sDocName = frdcresp.DocumentName.ToString();
 
@@ -63,8 +63,8 @@ namespace OrboMain
                 XmlText t_Country = newXmlDocBridge.CreateTextNode("USA");
                 // The error code and message are copied as the engine returned them; a nonzero
                 // code does not stop the item from being built and sent.
-                XmlText t_ErrorCode = newXmlDocBridge.CreateTextNode(((orb.Response)frdcresp).Error.Value.Value.ToString());
-                XmlText t_ErrorMessage = newXmlDocBridge.CreateTextNode(((orb.Response)frdcresp).Error.Description.ToString());
+                XmlText t_ErrorCode = newXmlDocBridge.CreateTextNode(frdcresp.Error.Value.Value.ToString());
+                XmlText t_ErrorMessage = newXmlDocBridge.CreateTextNode(frdcresp.Error.Description.ToString());
 
                 dReq.AppendChild(e_DocumentID);
                 dReq.AppendChild(e_Engine);

@@ -13,7 +13,7 @@ using System.Security.Cryptography.X509Certificates;
 
 namespace OrboMain
 {
-    public partial class VelsaZa : System.Object
+    public partial class VelsaZa
     {
         /// <summary>
         /// Writes one log line under obj_PrintThis when the configured trace level is at or above

@@ -943,11 +943,11 @@ namespace OrboMain
             try
             {
 
-                if ((Field.length > '\0') && (Field.score > thresh[6]))
+                if ((Field.length > 0) && (Field.score > thresh[6]))
                 {
                     // begin plus length must lie within ParsedLine. Otherwise Substring throws,
                     // the catch logs it, and the score is returned unchanged.
-                    string ArrayMicrOrbo = ParsedLine.Substring((int)Field.begin, (int)Field.length);
+                    string ArrayMicrOrbo = ParsedLine.Substring(Field.begin, Field.length);
                     string ArrayMicrMagn = MagnMicr;
                     // Okay we need to scrutinize each array an character by character
 
