@@ -83,7 +83,7 @@ namespace OrboMain
 				s_aiqa_filter filter = new s_aiqa_filter();
 
 				filter.iqa_threshold = 50;	/*	Recommended default = 50	*/
-				filter.filter_mask = 1;
+				filter.filter_mask = e_IQAFilter.AUTO_ON;
 
 				detector = 80;
 
@@ -91,7 +91,7 @@ namespace OrboMain
 				{
 					rc = OnlineOrboInst.SetAiqadocByParameters(DefaultProfile,
 						filter,
-						(e_IQAMode)1,
+						e_IQAMode.IQA_MODE_ON,
 						(e_IQADetectionMode)2,
 						(e_IQAPerformanceMode)2,
 						(e_IQAField)1019,
@@ -511,7 +511,7 @@ namespace OrboMain
 				// in the profile.
 				foreach (s_aiqa_field_cnfg fieldConfig in AiqaConfig.fields_buf)
 				{
-					if (fieldConfig.field_type == (e_IQAField)8)
+					if (fieldConfig.field_type == e_IQAField.RAW_MICR)
 					{
 						iPos = -1;
 						PrintThis(6,-1,"Found MICR in profile breaking out");
@@ -534,15 +534,15 @@ namespace OrboMain
 				
 				if (iPos >= 0)
 				{
-					AiqaConfig.iqa_field_mask |= (e_IQAField)8;
-					AiqaConfig.iqa_reco_disabled_mask &= unchecked((e_IQAField)~8);
+					AiqaConfig.iqa_field_mask |= e_IQAField.RAW_MICR;
+					AiqaConfig.iqa_reco_disabled_mask &= ~e_IQAField.RAW_MICR;
 
-					AiqaConfig.fields_buf[iPos].field_type = (e_IQAField)8;
+					AiqaConfig.fields_buf[iPos].field_type = e_IQAField.RAW_MICR;
 					AiqaConfig.fields_buf[iPos].perf_mode = (e_IQAPerformanceMode)2;
 					AiqaConfig.fields_buf[iPos].num_active_detectors = 1;
 					AiqaConfig.fields_buf[iPos].detectors_buf[0].filter.iqa_threshold = 50;
-					AiqaConfig.fields_buf[iPos].detectors_buf[0].proc_mode = (e_IQAMode)1;
-					AiqaConfig.fields_buf[iPos].detectors_buf[0].filter.filter_mask |= 1;
+					AiqaConfig.fields_buf[iPos].detectors_buf[0].proc_mode = e_IQAMode.IQA_MODE_ON;
+					AiqaConfig.fields_buf[iPos].detectors_buf[0].filter.filter_mask |= e_IQAFilter.AUTO_ON;
 					AiqaConfig.fields_buf[iPos].detectors_buf[0].detector_type = 1024;
 
 					PrintThis(8,-1,"Added MICR for Reco in ForceMicr Request");
@@ -583,7 +583,7 @@ namespace OrboMain
 						s_aiqa_filter filter = new s_aiqa_filter();
 
 						filter.iqa_threshold = 50;	/*	Recommended default = 50	*/
-						filter.filter_mask = 1;
+						filter.filter_mask = e_IQAFilter.AUTO_ON;
 
 						uint detector = 80;
 
@@ -592,7 +592,7 @@ namespace OrboMain
 							(e_IQAMode)0,
 							(e_IQADetectionMode)2,
 							(e_IQAPerformanceMode)2,
-							(e_IQAField)16,
+							e_IQAField.QUALITY,
 							(e_IQAField)1002,
 							detector);
 					}
@@ -612,9 +612,9 @@ namespace OrboMain
 				// Only a profile that already has a date field (256) gets date reading turned on.
 				for (int i = 0;i < AiqaConfig.fields_buf.Length;i++)
 				{
-					if ((int)(AiqaConfig.fields_buf[i].field_type) == 256)
+					if (AiqaConfig.fields_buf[i].field_type == e_IQAField.GRAB_DATE)
 					{
-						AiqaConfig.iqa_reco_disabled_mask &= unchecked((e_IQAField)~256); //enable date reco
+						AiqaConfig.iqa_reco_disabled_mask &= ~e_IQAField.GRAB_DATE; //enable date reco
 						break;
 					}
 				}
@@ -622,7 +622,7 @@ namespace OrboMain
 
 			for (int i = 0;i < AiqaConfig.fields_buf.Length;i++)
 			{
-				if ((int)(AiqaConfig.fields_buf[i].field_type) == 512)
+				if (AiqaConfig.fields_buf[i].field_type == e_IQAField.GRAB_ENDORSEMENT)
 				{
 					AiqaConfig.fields_buf[i].flags = (uint)this.RearValueOverride;
 					break;

@@ -4,6 +4,7 @@ using OrboProxy;
 using System.Xml;
 using System.IO;
 using OrboInfra.Results;
+using OrboInfra.Types;
 using System.Reflection;
 
 
@@ -876,28 +877,28 @@ namespace OrboMain
             {
                 switch (id)
                 {
-                    case 0x200000: temp = "RearExcessiveSpot"; break;
-                    case 0x100000: temp = "RearStreak"; break;
-                    case 0x80000: temp = "RearTooLight"; break;
-                    case 0x40000: temp = "RearTooDark"; break;
-                    case 0x8000: temp = "CarbonStrip"; break;
-                    case 0x200: temp = "DogsEar"; break;
-                    case 0x2000: temp = "FrontExcessiveSpot"; break;
-                    case 0x1000: temp = "FramingError"; break;
-                    case 0x4000: temp = "FrontRearMisMatch"; break;
+                    case e_IQAType.BACKSIDE_EXCESSIVE_SPOT: temp = "RearExcessiveSpot"; break;
+                    case e_IQAType.BACKSIDE_LONG_STREAKS: temp = "RearStreak"; break;
+                    case e_IQAType.BACKSIDE_TOO_BRIGHT: temp = "RearTooLight"; break;
+                    case e_IQAType.BACKSIDE_TOO_DARK: temp = "RearTooDark"; break;
+                    case e_IQAType.CARBON_STRIP: temp = "CarbonStrip"; break;
+                    case e_IQAType.DOGS_EAR: temp = "DogsEar"; break;
+                    case e_IQAType.EXCESSIVE_SPOT: temp = "FrontExcessiveSpot"; break;
+                    case e_IQAType.FRAMING_ERROR: temp = "FramingError"; break;
+                    case e_IQAType.FRONT_REAR: temp = "FrontRearMisMatch"; break;
                     case 0x400: temp = "GenUnreadability"; break;
-                    case 0x80: temp = "FrontStreak"; break;
-                    case 0x20000: temp = "FrontAboveMaximumSize"; break;
-                    case 0x20: temp = "MaxSize"; break;
-                    case 0x10000: temp = "FrontBelowMinimumSize"; break;
-                    case 0x10: temp = "MinSize"; break;
+                    case e_IQAType.LONG_STREAKS: temp = "FrontStreak"; break;
+                    case e_IQAType.MAX_COMPRESSED_SIZE: temp = "FrontAboveMaximumSize"; break;
+                    case e_IQAType.MAX_SIZE: temp = "MaxSize"; break;
+                    case e_IQAType.MIN_COMPRESSED_SIZE: temp = "FrontBelowMinimumSize"; break;
+                    case e_IQAType.MIN_SIZE: temp = "MinSize"; break;
                     case 0x1: temp = "MissField"; break;
-                    case 0x8: temp = "PiggyBack"; break;
-                    case 0x40: temp = "FrontExcessiveSkew"; break;
-                    case 0x4: temp = "FrontTooLight"; break;
-                    case 0x2: temp = "FrontTooDark"; break;
-                    case 0x800: temp = "TornEdges"; break;
-                    case 0x100: temp = "UpsideDown"; break;
+                    case e_IQAType.PIGGY_BACK: temp = "PiggyBack"; break;
+                    case e_IQAType.SKEW: temp = "FrontExcessiveSkew"; break;
+                    case e_IQAType.TOO_BRIGHT: temp = "FrontTooLight"; break;
+                    case e_IQAType.TOO_DARK: temp = "FrontTooDark"; break;
+                    case e_IQAType.TORN_EDGES: temp = "TornEdges"; break;
+                    case e_IQAType.UPSIDE_DOWN: temp = "UpsideDown"; break;
                     default: break;
                 }
 
