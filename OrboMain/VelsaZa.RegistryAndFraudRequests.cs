@@ -653,8 +653,7 @@ namespace OrboMain
 
                 if (0 == Task.BatchCreateResponse.Error.Value.Value)
                 {
-                    long Template_Id = (Task.BatchCreateResponse.BatchID.Value);
-                    CurrentBatchId = Template_Id.ToString();
+                    CurrentBatchId = Task.BatchCreateResponse.BatchID.Value.ToString();
                     if (null != CurrentBatchId)
                     {
                         CurrentBatchID = CurrentBatchId;

@@ -152,9 +152,6 @@ namespace OrboMain
                         docName = docName.Remove(docNamePPR);
                 }
 
-                XmlText TextNode;
-                TextNode = XMLOutput.CreateTextNode("");
-
                 XmlText EngineText = XMLOutput.CreateTextNode("Ixvivik");
                 XmlText CountryText = XMLOutput.CreateTextNode("USA");
                 XmlText TimeText = XMLOutput.CreateTextNode(BufRes[0].ptime.ToString());

@@ -546,7 +546,6 @@ namespace OrboMain
         /// </summary>
         public int OrboSendAsyncFrontOnly(string docId, byte[] frontImage, string micr, string sorter, string bankname, string scanner, string reference, string CarIcrSetID, string IqaSetId, int sign)
         {
-            Thread runningThread = new Thread(new ThreadStart(RunningReco));
             ArrayList dataArray = new ArrayList();
             if (OutputLogOpen)
                 PrintThis(2, -1, "Starting RecognizeAsyncFrontOnly Portion");
@@ -613,7 +612,6 @@ namespace OrboMain
             Thread runningThread = new Thread(new ThreadStart(RunningReco));
             ArrayList dataArray = new ArrayList();
             FileInfo fi = new FileInfo(s_frontImage);
-            string filename = fi.Name;
             FileStream fs = fi.OpenRead();
             byte[] frontImage = new byte[fi.Length];
             // Reads the whole file into memory in one call. The cast to int limits this to files
@@ -793,14 +791,11 @@ namespace OrboMain
             // Starts fraud processing before queuing, so the request has a consumer.
             RunningFraud();
 
-            string myguid = System.Guid.NewGuid().ToString();
             // The wait uses the caller's docId: InternalFraudSend queues the request with the teller
             // name in front of it, and ConvertFraudResult removes it from the result's name.
             InternalFraudSend_non_Car(docId, frontImage, rearImage, xmlParam, true);
 
-            string returnResult = "";
-            returnResult = OrboFraudRecvByDocID(docId);
-            return returnResult;
+            return OrboFraudRecvByDocID(docId);
         }
 
         /// <summary>
