@@ -22,7 +22,7 @@ namespace OrboMain{
 		public bool HasResults()
 		{
 			// Read without the lock, so the answer can be stale by the time the caller acts on it.
-			return OutgoingHashQue.Count > 0 ? true : false;
+			return OutgoingHashQue.Count > 0;
 		}
 
 		public bool HasResult(String docID)
@@ -31,7 +31,7 @@ namespace OrboMain{
 		}
 		public bool HasRequests()
 		{
-			return IncomingQue.Count > 0 ? true : false;
+			return IncomingQue.Count > 0;
 		}
 
 		public int IncomingCount()

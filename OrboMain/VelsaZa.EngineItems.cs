@@ -312,8 +312,7 @@ namespace OrboMain
 
 			string LocalProfile = "";
 
-			ArrayList TransferArray = new ArrayList();
-			TransferArray = null;
+			ArrayList TransferArray = null;
 
 			try
 			{

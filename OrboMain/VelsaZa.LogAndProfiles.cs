@@ -208,27 +208,27 @@ namespace OrboMain
                 dotlocation = orig_micr.IndexOf(".");
                 if (dotlocation >= 0)
                 {
-                    acc = orig_micr.Substring(0, (0 + dotlocation));
+                    acc = orig_micr.Substring(0, dotlocation);
                     orig_micr = orig_micr.Remove(0, (dotlocation + 1));
                 }
 
                 dotlocation = orig_micr.IndexOf(".");
                 if (dotlocation >= 0)
                 {
-                    rt = orig_micr.Substring(0, (0 + dotlocation));
+                    rt = orig_micr.Substring(0, dotlocation);
                     orig_micr = orig_micr.Remove(0, (dotlocation + 1));
                 }
 
                 dotlocation = orig_micr.IndexOf(".");
                 if (dotlocation >= 0)
                 {
-                    serial = orig_micr.Substring(0, (0 + dotlocation));
+                    serial = orig_micr.Substring(0, dotlocation);
                     orig_micr = orig_micr.Remove(0, (dotlocation + 1));
                 }
                 dotlocation = orig_micr.IndexOf(".");
                 if (dotlocation >= 0)
                 {
-                    aux = orig_micr.Substring(0, (0 + dotlocation));
+                    aux = orig_micr.Substring(0, dotlocation);
                     orig_micr = orig_micr.Remove(0, (dotlocation + 1));
                 }
 

@@ -116,7 +116,7 @@ namespace OrboMain
                 int numactivedetectors = 0;
                 // Each registry value here is a string. The flags, id and perf_mode values are
                 // parsed as hex, while the amount threshold is parsed as decimal.
-                RegistryKey rootKey = Registry.LocalMachine.OpenSubKey(@reg_field_name);
+                RegistryKey rootKey = Registry.LocalMachine.OpenSubKey(reg_field_name);
 
                 // were currently using 4 inputs, Global flags, ID, amount threshold and mode
                 aiqaconfig.fields_buf[field].flags = (uint)ReadRootIqDiag(rootKey, "flags");
@@ -130,7 +130,7 @@ namespace OrboMain
                 if (aiqaconfig.fields_buf[field].field_type != Types.e_IQAField.IQA_FIELD_DOCUMENT)
                 {
                     //Gen Unreadability
-                    RegistryKey IQugenunrall = Registry.LocalMachine.OpenSubKey(@reg_field_name + "detectors\\gen_unreadability\\");
+                    RegistryKey IQugenunrall = Registry.LocalMachine.OpenSubKey(reg_field_name + "detectors\\gen_unreadability\\");
                     ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
                     // The slot index moves on only when this detector is on. A detector that is
                     // off leaves its slot to be overwritten by the next one. For example, with
@@ -143,7 +143,7 @@ namespace OrboMain
                     }
 
                     // miss field
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@reg_field_name + "detectors\\miss_field\\");
+                    IQugenunrall = Registry.LocalMachine.OpenSubKey(reg_field_name + "detectors\\miss_field\\");
                     ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
@@ -151,7 +151,7 @@ namespace OrboMain
                     }
 
                     // too_bright
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@reg_field_name + "detectors\\too_bright\\");
+                    IQugenunrall = Registry.LocalMachine.OpenSubKey(reg_field_name + "detectors\\too_bright\\");
                     ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
@@ -159,7 +159,7 @@ namespace OrboMain
                     }
 
                     // too_dark
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@reg_field_name + "detectors\\too_dark\\");
+                    IQugenunrall = Registry.LocalMachine.OpenSubKey(reg_field_name + "detectors\\too_dark\\");
                     ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {

@@ -36,7 +36,7 @@ namespace OrboMain
 				OrboInfra.Results.AiqaDocConfig iqastruc = new OrboInfra.Results.AiqaDocConfig();
 				XmlDocument profileDoc = new XmlDocument();
 
-				using (XmlTextReader reader = new XmlTextReader(@file.FullName))
+				using (XmlTextReader reader = new XmlTextReader(file.FullName))
 				{
 					// With no resolver, the reader does not fetch external DTDs or entities that the
 					// profile file refers to.
