@@ -40,7 +40,7 @@ namespace OrboMain{
 		}
 
 		//Queues
-		public void PutResult(String docID,XmlDocument XMLOutput,bool bPushToFifo)
+		public void PutResult(String docID,XmlDocument XMLOutput,bool isSync)
 		{
 			lock(outQueSync)
 			{
@@ -48,7 +48,7 @@ namespace OrboMain{
 				{
 						//Put the Result into the Queue
 					OutgoingHashQue.Add(docID,XMLOutput);
-					if(!bPushToFifo)
+					if(!isSync)
 					{
 						OutgoingQue.Enqueue(docID);
 					}
@@ -71,7 +71,7 @@ namespace OrboMain{
 					if(docID==null)
 					{
 						// A null docID takes the oldest ID from the FIFO; results stored with
-						// bPushToFifo true never enter it, so they can only be fetched by their
+						// isSync true never enter it, so they can only be fetched by their
 						// own ID.
 						docID=(String)OutgoingQue.Dequeue();
 					}

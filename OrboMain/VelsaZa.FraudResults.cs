@@ -246,10 +246,10 @@ namespace OrboMain
                     AlTransitInfo = (ArrayList)FraudTransitHash[sTransit];
                 }
 
-                // The transit entry is read by fixed index 4 as the Boolean passed to PutResult; a
+                // The transit entry is read by fixed index 4 as the sync flag passed to PutResult; a
                 // missing key gives null here, so the cast throws before the item leaves the
                 // pending list.
-                Boolean bResult = (Boolean)AlTransitInfo[4];
+                Boolean isSync = (Boolean)AlTransitInfo[4];
                 // With the popup setting on, the result is never queued: a suspect item only shows
                 // a warning, and a non-suspect item is dropped without any output.
                 if (GlobalConfigFile.PopUp_Fraud_Warning_To_Screen == true)
@@ -266,7 +266,7 @@ namespace OrboMain
                 }
                 else
                 {
-                    FraudQueues.PutResult(sDocName, newXmlDocBridge, bResult);
+                    FraudQueues.PutResult(sDocName, newXmlDocBridge, isSync);
                 }
                 // The transit is removed from the list and the hash under separate locks, so
                 // another thread can briefly see it in one and not the other.
