@@ -450,14 +450,14 @@ namespace OrboMain
         /// null, TryParse fails, and the result is 0. A string like "0x1F" also fails and gives 0.
         /// A DWORD value makes the string cast throw, which is logged, and 0 is returned.
         /// </summary>
-        private int ReadRootIqDiag(RegistryKey regkey, string temp)
+        private int ReadRootIqDiag(RegistryKey regkey, string valueName)
         {
             int iqadiagvalue = 0;
             string iqadiag;
             int value = 0;
             try
             {
-                iqadiag = (string)regkey.GetValue(temp);
+                iqadiag = (string)regkey.GetValue(valueName);
                 if (Int32.TryParse(iqadiag, NumberStyles.HexNumber, null, out iqadiagvalue))
                 {
                     value = iqadiagvalue;
@@ -479,14 +479,14 @@ namespace OrboMain
         /// Same as ReadRootIqDiag but decimal, so "250" gives 250 and "1F" gives 0. A leading sign
         /// is accepted, for example "-5" gives -5.
         /// </summary>
-        private int ReadRootIqDiagnotHex(RegistryKey regkey, string temp)
+        private int ReadRootIqDiagnotHex(RegistryKey regkey, string valueName)
         {
             int iqadiagvalue = 0;
             string iqadiag;
             int value = 0;
             try
             {
-                iqadiag = (string)regkey.GetValue(temp);
+                iqadiag = (string)regkey.GetValue(valueName);
                 if (Int32.TryParse(iqadiag, NumberStyles.Integer, null, out iqadiagvalue))
                 {
                     value = iqadiagvalue;

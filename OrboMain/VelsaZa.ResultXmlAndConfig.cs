@@ -19,33 +19,33 @@ namespace OrboMain
                 // RecognitionResult is read by position: index 8 goes to IqaSetId, 9 to
                 // CarIcrSetId and 4 to MicrBuffer. Each entry must be a string, or the cast throws
                 // and the catch below logs it.
-                string serial = (string)RecognitionResult[8];
-                string res = (string)RecognitionResult[9];
+                string iqaSetId = (string)RecognitionResult[8];
+                string carIcrSetId = (string)RecognitionResult[9];
                 string Mic = (string)RecognitionResult[4];
                 string docType = "";
                 String errmsg = "";
 
                 XmlElement node = XMLOutput.CreateElement("Request");
                 XmlElement docid = XMLOutput.CreateElement("DocID");
-                XmlElement carticform = XMLOutput.CreateElement("CarIcrSetId");
+                XmlElement caricrsetid = XMLOutput.CreateElement("CarIcrSetId");
                 XmlElement iquasetid = XMLOutput.CreateElement("IqaSetId");
                 XmlElement micbuf = XMLOutput.CreateElement("MicrBuffer");
 
                 // Only the first entry of BufRes is used throughout, so the array must hold at
                 // least one element.
-                XmlText receiptText = XMLOutput.CreateTextNode(BufRes[0].docname);
-                XmlText resultsText = XMLOutput.CreateTextNode(res);
-                XmlText serialText = XMLOutput.CreateTextNode(serial);
+                XmlText docidText = XMLOutput.CreateTextNode(BufRes[0].docname);
+                XmlText caricrsetidText = XMLOutput.CreateTextNode(carIcrSetId);
+                XmlText iquasetidText = XMLOutput.CreateTextNode(iqaSetId);
                 XmlText MicbufText = XMLOutput.CreateTextNode(Mic);
 
                 node.AppendChild(docid);
-                node.AppendChild(carticform);
+                node.AppendChild(caricrsetid);
                 node.AppendChild(iquasetid);
                 node.AppendChild(micbuf);
 
-                docid.AppendChild(receiptText);
-                carticform.AppendChild(resultsText);
-                iquasetid.AppendChild(serialText);
+                docid.AppendChild(docidText);
+                caricrsetid.AppendChild(caricrsetidText);
+                iquasetid.AppendChild(iquasetidText);
                 micbuf.AppendChild(MicbufText);
 
                 // The Request echo goes under the root element, while everything built after this
@@ -223,7 +223,7 @@ namespace OrboMain
         /// is only considered when no enabled failure bit has fired. Bit 0x800 overrides everything
         /// and always forces "Failed".
         /// </summary>
-        private void IQUResultsParsing(s_aiqares_doc IQUAResults, int docCount, String name, XmlElement UsabilityTests)
+        private void IQUResultsParsing(s_aiqares_doc IQUAResults, int fieldIndex, String name, XmlElement UsabilityTests)
         {
             try
             {
@@ -232,7 +232,7 @@ namespace OrboMain
                 string iqaResult = "NotTested";
                 // The flags are cast to int so they can be masked with int constants. Only low
                 // bits are tested here, so the sign does not matter.
-                int status = (int)IQUAResults.fields_buf[docCount].flags;
+                int status = (int)IQUAResults.fields_buf[fieldIndex].flags;
 
 
                 if (GlobalConfigFile.Engine_Unknown)
@@ -328,17 +328,17 @@ namespace OrboMain
         /// failure bits as the usability check. There is no 0x800 override and no document-level
         /// pass bits here. If num_active_detectors is 0, nothing is written.
         /// </summary>
-        private void IQAResultsParsing(s_aiqares_doc IQUAResults, int docCount, XmlElement QualityTests)
+        private void IQAResultsParsing(s_aiqares_doc IQUAResults, int fieldIndex, XmlElement QualityTests)
         {
             try
             {
                 int mask = 0;
                 int detectorCount;
 
-                for (detectorCount = 0; detectorCount < IQUAResults.fields_buf[docCount].num_active_detectors; detectorCount++)
+                for (detectorCount = 0; detectorCount < IQUAResults.fields_buf[fieldIndex].num_active_detectors; detectorCount++)
                 {
                     string iqaResult = "NotTested";
-                    int status = (int)IQUAResults.fields_buf[docCount].detectors_buf[detectorCount].status;
+                    int status = (int)IQUAResults.fields_buf[fieldIndex].detectors_buf[detectorCount].status;
 
                     if (GlobalConfigFile.Engine_Unknown)
                     {
@@ -395,7 +395,7 @@ namespace OrboMain
 
                     // An unmapped detector type gives an empty Name attribute rather than an
                     // error.
-                    string detectName = getIQADetectorName(IQUAResults.fields_buf[docCount].detectors_buf[detectorCount].detector_type);
+                    string detectName = getIQADetectorName(IQUAResults.fields_buf[fieldIndex].detectors_buf[detectorCount].detector_type);
 
                     XmlElement Test = XMLOutput.CreateElement("Test");
                     XmlText testResultText = XMLOutput.CreateTextNode(iqaResult);
@@ -839,27 +839,27 @@ namespace OrboMain
         /// Only "true", "True" or "TRUE" give true, with at most one leading space allowed.
         /// Anything else is false, including mixed case such as "tRuE", a trailing space, and null.
         /// </summary>
-        bool ConfigFileDecide(string tempa)
+        bool ConfigFileDecide(string value)
         {
-            bool temp = false;
+            bool result = false;
             try
             {
 
-                if (tempa == "true" | tempa == "True" | tempa == "TRUE" | tempa == " true" | tempa == " True" | tempa == " TRUE")
+                if (value == "true" | value == "True" | value == "TRUE" | value == " true" | value == " True" | value == " TRUE")
                 {
-                    temp = true;
+                    result = true;
 
                 }
                 else
                 {
-                    temp = false;
+                    result = false;
                 }
             }
             catch (Exception ex)
             {
                 PrintThis(0, -1, "Exception Caught at 10.000 " + ex);
             }
-            return temp;
+            return result;
 
         }
 
@@ -869,33 +869,33 @@ namespace OrboMain
         /// </summary>
         string getIQADetectorName(int id)
         {
-            string temp = "";
+            string name = "";
             try
             {
                 switch (id)
                 {
-                    case e_IQAType.BACKSIDE_EXCESSIVE_SPOT: temp = "RearExcessiveSpot"; break;
-                    case e_IQAType.BACKSIDE_LONG_STREAKS: temp = "RearStreak"; break;
-                    case e_IQAType.BACKSIDE_TOO_BRIGHT: temp = "RearTooLight"; break;
-                    case e_IQAType.BACKSIDE_TOO_DARK: temp = "RearTooDark"; break;
-                    case e_IQAType.CARBON_STRIP: temp = "CarbonStrip"; break;
-                    case e_IQAType.DOGS_EAR: temp = "DogsEar"; break;
-                    case e_IQAType.EXCESSIVE_SPOT: temp = "FrontExcessiveSpot"; break;
-                    case e_IQAType.FRAMING_ERROR: temp = "FramingError"; break;
-                    case e_IQAType.FRONT_REAR: temp = "FrontRearMisMatch"; break;
-                    case 0x400: temp = "GenUnreadability"; break;
-                    case e_IQAType.LONG_STREAKS: temp = "FrontStreak"; break;
-                    case e_IQAType.MAX_COMPRESSED_SIZE: temp = "FrontAboveMaximumSize"; break;
-                    case e_IQAType.MAX_SIZE: temp = "MaxSize"; break;
-                    case e_IQAType.MIN_COMPRESSED_SIZE: temp = "FrontBelowMinimumSize"; break;
-                    case e_IQAType.MIN_SIZE: temp = "MinSize"; break;
-                    case 0x1: temp = "MissField"; break;
-                    case e_IQAType.PIGGY_BACK: temp = "PiggyBack"; break;
-                    case e_IQAType.SKEW: temp = "FrontExcessiveSkew"; break;
-                    case e_IQAType.TOO_BRIGHT: temp = "FrontTooLight"; break;
-                    case e_IQAType.TOO_DARK: temp = "FrontTooDark"; break;
-                    case e_IQAType.TORN_EDGES: temp = "TornEdges"; break;
-                    case e_IQAType.UPSIDE_DOWN: temp = "UpsideDown"; break;
+                    case e_IQAType.BACKSIDE_EXCESSIVE_SPOT: name = "RearExcessiveSpot"; break;
+                    case e_IQAType.BACKSIDE_LONG_STREAKS: name = "RearStreak"; break;
+                    case e_IQAType.BACKSIDE_TOO_BRIGHT: name = "RearTooLight"; break;
+                    case e_IQAType.BACKSIDE_TOO_DARK: name = "RearTooDark"; break;
+                    case e_IQAType.CARBON_STRIP: name = "CarbonStrip"; break;
+                    case e_IQAType.DOGS_EAR: name = "DogsEar"; break;
+                    case e_IQAType.EXCESSIVE_SPOT: name = "FrontExcessiveSpot"; break;
+                    case e_IQAType.FRAMING_ERROR: name = "FramingError"; break;
+                    case e_IQAType.FRONT_REAR: name = "FrontRearMisMatch"; break;
+                    case 0x400: name = "GenUnreadability"; break;
+                    case e_IQAType.LONG_STREAKS: name = "FrontStreak"; break;
+                    case e_IQAType.MAX_COMPRESSED_SIZE: name = "FrontAboveMaximumSize"; break;
+                    case e_IQAType.MAX_SIZE: name = "MaxSize"; break;
+                    case e_IQAType.MIN_COMPRESSED_SIZE: name = "FrontBelowMinimumSize"; break;
+                    case e_IQAType.MIN_SIZE: name = "MinSize"; break;
+                    case 0x1: name = "MissField"; break;
+                    case e_IQAType.PIGGY_BACK: name = "PiggyBack"; break;
+                    case e_IQAType.SKEW: name = "FrontExcessiveSkew"; break;
+                    case e_IQAType.TOO_BRIGHT: name = "FrontTooLight"; break;
+                    case e_IQAType.TOO_DARK: name = "FrontTooDark"; break;
+                    case e_IQAType.TORN_EDGES: name = "TornEdges"; break;
+                    case e_IQAType.UPSIDE_DOWN: name = "UpsideDown"; break;
                     default: break;
                 }
 
@@ -905,7 +905,7 @@ namespace OrboMain
                 PrintThis(0, -1, "Exception Caught at 11.000 " + ex);
 
             }
-            return temp;
+            return name;
         }
 
 
