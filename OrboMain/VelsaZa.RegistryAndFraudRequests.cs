@@ -613,7 +613,7 @@ namespace OrboMain
         {
             OrboAPIType    Task;
             string         BatchName = "";
-            string         CurrentBatchId = "";
+            string         batchId = "";
             string         DesiredBatchName;
 
             // A new hour changes MMddHH, which forces a fresh lookup even when a batch id is still
@@ -627,9 +627,9 @@ namespace OrboMain
                 string currHrMonth = DateTime.Now.ToString("MMddHH");
                 DesiredBatchName = G6BankName + "_Teller_" + currHrMonth;
 
-                OrboAPIType  Task_Info_StringType = s_OrboProxySend.CreateRootType();
-                Task_Info_StringType.Version = new OrboAPI.orb.Version("3.0.0a0");
-                BatchInfoRequestType batchinforequest = Task_Info_StringType.NewBatchInfoRequest();
+                OrboAPIType  batchRequest = s_OrboProxySend.CreateRootType();
+                batchRequest.Version = new OrboAPI.orb.Version("3.0.0a0");
+                BatchInfoRequestType batchinforequest = batchRequest.NewBatchInfoRequest();
                 DeadLine deadline = batchinforequest.NewDeadLine();
                 // This local one-minute deadline applies only to the batch lookup and hides the
                 // instance field of the same name.
@@ -641,10 +641,10 @@ namespace OrboMain
                 BatchCriteria.BatchName = new Criterion(DesiredBatchName);
                 batchinforequest.BatchCriteria = BatchCriteria;
 
-                Task_Info_StringType.AddBatchInfoRequest(batchinforequest);
+                batchRequest.AddBatchInfoRequest(batchinforequest);
 
 
-                Task = s_OrboProxy.Submit(Task_Info_StringType);
+                Task = s_OrboProxy.Submit(batchRequest);
 
                 // When the proxy returns nothing, the id stays "0" and later submissions are
                 // refused until the next call.
@@ -653,24 +653,24 @@ namespace OrboMain
 
                 if (0 == Task.BatchCreateResponse.Error.Value.Value)
                 {
-                    CurrentBatchId = Task.BatchCreateResponse.BatchID.Value.ToString();
-                    if (null != CurrentBatchId)
+                    batchId = Task.BatchCreateResponse.BatchID.Value.ToString();
+                    if (null != batchId)
                     {
-                        CurrentBatchID = CurrentBatchId;
+                        CurrentBatchID = batchId;
                         CurrentBatchName = DesiredBatchName;
                         return;
                     }
                 }
                 else if (20 == Task.BatchCreateResponse.Error.Value.Value || 21 == Task.BatchCreateResponse.Error.Value.Value || 14 == Task.BatchCreateResponse.Error.Value.Value || 3007 == Task.BatchCreateResponse.Error.Value.Value || 3010 == Task.BatchCreateResponse.Error.Value.Value)
                 {
-                    Task = s_OrboProxy.Submit(Task_Info_StringType);
+                    Task = s_OrboProxy.Submit(batchRequest);
 
                     if (null != Task && 0 == Task.BatchCreateResponse.Error.Value.Value)
                     {
-                        CurrentBatchId = Task.BatchCreateResponse.BatchID.Value.ToString();
-                        if (null != CurrentBatchId)
+                        batchId = Task.BatchCreateResponse.BatchID.Value.ToString();
+                        if (null != batchId)
                         {
-                            CurrentBatchID = CurrentBatchId;
+                            CurrentBatchID = batchId;
                             CurrentBatchName = DesiredBatchName;
                             return;
                         }
@@ -680,11 +680,11 @@ namespace OrboMain
                         if (Task.BatchInfoResponse.BatchInfo.BatchStatus.Value.Equals("Open"))
                         {
                             BatchName = Task.BatchInfoResponse.BatchInfo.BatchName.ToString();
-                            CurrentBatchId = Task.BatchInfoResponse.BatchInfo.BatchID.ToString();
+                            batchId = Task.BatchInfoResponse.BatchInfo.BatchID.ToString();
 
                             if (BatchName.Equals(DesiredBatchName))
                             {
-                                CurrentBatchID = CurrentBatchId;
+                                CurrentBatchID = batchId;
                                 CurrentBatchName = BatchName;
                                 return;
                             }
@@ -712,11 +712,11 @@ namespace OrboMain
         /// Matches by substring on month, day and hour only, with no year. A batch name from the
         /// same hour on the same day of another year also passes.
         /// </summary>
-        private bool IsValidBatchName(string CurrentBatchName)
+        private bool IsValidBatchName(string batchName)
         {
             string currHrMonth = DateTime.Now.ToString("MMddHH");
 
-            if (CurrentBatchName.Contains(currHrMonth))
+            if (batchName.Contains(currHrMonth))
                 return true;
 
             return false;

@@ -507,8 +507,8 @@ namespace OrboMain
         {
             s_OrboProxyRecv = new OrboProxy.OrboServiceProxy();
             OrboAPI.orb.OrboAPIType task2 = null;
-            int global_alert_counter = 0;
-            int global_index = 0;
+            int alert_counter = 0;
+            int index = 0;
 
             //Need to get credential before sending. Very Important.
             int hResult = s_OrboProxyRecv.SetCredentials("APP_ID_PLACEHOLDER", G6BankName, "service_user", "PASSWORD_PLACEHOLDER", G6BranchOrSiteName);
@@ -555,15 +555,15 @@ namespace OrboMain
 
                     // Joins the non-empty task ids with commas so that one retrieve request covers
                     // them all; ids "A" and "B" give "A,B".
-                    for (global_index = 0; global_index < requestIds.Length; global_index++)
+                    for (index = 0; index < requestIds.Length; index++)
                     {
-                        if ((requestIds[global_index].Length > 0) && (global_index == (requestIds.Length - 1)))
+                        if ((requestIds[index].Length > 0) && (index == (requestIds.Length - 1)))
                         {
-                            taskIdStr += requestIds[global_index];
+                            taskIdStr += requestIds[index];
                         }
-                        else if (requestIds[global_index].Length > 0)
+                        else if (requestIds[index].Length > 0)
                         {
-                            taskIdStr += requestIds[global_index] + ",";
+                            taskIdStr += requestIds[index] + ",";
                         }
                     }
 
@@ -595,8 +595,8 @@ namespace OrboMain
                             // Error 19 means no matching result yet. The poll budget is counted
                             // afresh for each retrieve request; a resubmit that returns nothing,
                             // or an answer without a Response, ends the polling.
-                            global_alert_counter = 0;
-                            while ((task2 != null) && task2.HasResponse() && (task2.Response.Error.Value.Value == 19) && (global_alert_counter < alert_counter_set))
+                            alert_counter = 0;
+                            while ((task2 != null) && task2.HasResponse() && (task2.Response.Error.Value.Value == 19) && (alert_counter < alert_counter_set))
                             {
                                 //no matching search result, resend ofac request.
                                 try
@@ -607,7 +607,7 @@ namespace OrboMain
                                 {
                                 }
                                 task2 = s_OrboProxyRecv.Submit(doc);
-                                ++global_alert_counter;                                     //Keep track.
+                                ++alert_counter;                                     //Keep track.
                             }
                         }
                         if ((task2 != null) && task2.HasFraudCheckResponse())
