@@ -130,8 +130,8 @@ namespace OrboMain
                 if (aiqaconfig.fields_buf[field].field_type != Types.e_IQAField.IQA_FIELD_DOCUMENT)
                 {
                     //Gen Unreadability
-                    RegistryKey IQugenunrall = Registry.LocalMachine.OpenSubKey(reg_field_name + "detectors\\gen_unreadability\\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    RegistryKey detectorKey = Registry.LocalMachine.OpenSubKey(reg_field_name + "detectors\\gen_unreadability\\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     // The slot index moves on only when this detector is on. A detector that is
                     // off leaves its slot to be overwritten by the next one. For example, with
                     // gen_unreadability off and miss_field on, miss_field is written into slot 0.
@@ -143,24 +143,24 @@ namespace OrboMain
                     }
 
                     // miss field
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(reg_field_name + "detectors\\miss_field\\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(reg_field_name + "detectors\\miss_field\\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // too_bright
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(reg_field_name + "detectors\\too_bright\\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(reg_field_name + "detectors\\too_bright\\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // too_dark
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(reg_field_name + "detectors\\too_dark\\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(reg_field_name + "detectors\\too_dark\\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
@@ -173,163 +173,163 @@ namespace OrboMain
                 else
                 {
                     //Document
-                    RegistryKey IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\backside_excessive_spot\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    RegistryKey detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\backside_excessive_spot\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // bs long_streaks
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\backside_long_streaks\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\backside_long_streaks\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // bs too_bright
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\backside_too_bright\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\backside_too_bright\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // bs too_dark
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\backside_too_dark\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\backside_too_dark\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // carbon strip
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\carbon_strip\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\carbon_strip\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // dogs ear
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\dogs_ear\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\dogs_ear\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // excessive_spot
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\excessive_spot\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\excessive_spot\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // framing_error
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\framing_error\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\framing_error\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // front_rear
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\front_rear\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\front_rear\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                      // long_streaks
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\long_streaks\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\long_streaks\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     //     max_compressed_size
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\max_compressed_size\");
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\max_compressed_size\");
                     // This is the only detector read with MaxCompression set, so its
                     // metric_threshold1 lands in filter.metric_threshold1 but not in
                     // metric_thresholds[0].
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, true);
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, true);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     //  max_size
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\max_size\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\max_size\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // min_compressed_size
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\min_compressed_size\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\min_compressed_size\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     //  min_size
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\min_size\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\min_size\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // piggy_back
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\piggy_back\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\piggy_back\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // skew
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\skew\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\skew\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // too_bright
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\too_bright\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\too_bright\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // too_dark
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\too_dark\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\too_dark\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // torn_edges
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\torn_edges\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\torn_edges\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // upside_down
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\upside_down\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\upside_down\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;

@@ -1384,25 +1384,25 @@ namespace OrboMain
 				iqastruc.flags |= 16; // always set default. See CMO for code that sets if from inifile.
 				iqastruc.flags |= 64;
 				//save profile to hashtable for later retreival
-				string of = file.Name;
+				string profilename = file.Name;
 				// The profile key is the file name with every ".xml" and every double quote
 				// removed. For example, "Standard.xml" becomes "Standard" and "\"Night\".xml"
 				// becomes "Night". The match is case-sensitive, so "Standard.XML" is stored under
 				// "Standard.XML". Lookups must use the same rule or they will miss the entry.
-				of = of.Replace(".xml", "");
-				of = of.Replace("\"", "");
+				profilename = profilename.Replace(".xml", "");
+				profilename = profilename.Replace("\"", "");
 				// Reloading a file with the same key replaces the stored profile, so the last
 				// successful load wins. The dictionary is touched only after the whole document
 				// has parsed.
-				if (!ProfilesHash.ContainsKey(of))
+				if (!ProfilesHash.ContainsKey(profilename))
 				{
-					ProfilesHash.Add(of, iqastruc);
+					ProfilesHash.Add(profilename, iqastruc);
 					err = 0;
 				}
 				else
 				{
-					ProfilesHash.Remove(of);
-					ProfilesHash.Add(of, iqastruc);
+					ProfilesHash.Remove(profilename);
+					ProfilesHash.Add(profilename, iqastruc);
 					err = 0;
 				}
 			}
