@@ -22,7 +22,7 @@ namespace OrboMain{
 		public bool HasResults()
 		{
 			// Read without the lock, so the answer can be stale by the time the caller acts on it.
-			return OutgoingHashQue.Count > 0 ? true : false;
+			return OutgoingHashQue.Count > 0;
 		}
 
 		public bool HasResult(String docID)
@@ -31,7 +31,7 @@ namespace OrboMain{
 		}
 		public bool HasRequests()
 		{
-			return IncomingQue.Count > 0 ? true : false;
+			return IncomingQue.Count > 0;
 		}
 
 		public int IncomingCount()
@@ -40,7 +40,7 @@ namespace OrboMain{
 		}
 
 		//Queues
-		public void PutResult(String docID,XmlDocument XMLOutput,bool bPushToFifo)
+		public void PutResult(String docID,XmlDocument XMLOutput,bool isSync)
 		{
 			lock(outQueSync)
 			{
@@ -48,7 +48,7 @@ namespace OrboMain{
 				{
 						//Put the Result into the Queue
 					OutgoingHashQue.Add(docID,XMLOutput);
-					if(!bPushToFifo)
+					if(!isSync)
 					{
 						OutgoingQue.Enqueue(docID);
 					}
@@ -71,7 +71,7 @@ namespace OrboMain{
 					if(docID==null)
 					{
 						// A null docID takes the oldest ID from the FIFO; results stored with
-						// bPushToFifo true never enter it, so they can only be fetched by their
+						// isSync true never enter it, so they can only be fetched by their
 						// own ID.
 						docID=(String)OutgoingQue.Dequeue();
 					}

@@ -116,7 +116,7 @@ namespace OrboMain
                 int numactivedetectors = 0;
                 // Each registry value here is a string. The flags, id and perf_mode values are
                 // parsed as hex, while the amount threshold is parsed as decimal.
-                RegistryKey rootKey = Registry.LocalMachine.OpenSubKey(@reg_field_name);
+                RegistryKey rootKey = Registry.LocalMachine.OpenSubKey(reg_field_name);
 
                 // were currently using 4 inputs, Global flags, ID, amount threshold and mode
                 aiqaconfig.fields_buf[field].flags = (uint)ReadRootIqDiag(rootKey, "flags");
@@ -130,8 +130,8 @@ namespace OrboMain
                 if (aiqaconfig.fields_buf[field].field_type != Types.e_IQAField.IQA_FIELD_DOCUMENT)
                 {
                     //Gen Unreadability
-                    RegistryKey IQugenunrall = Registry.LocalMachine.OpenSubKey(@reg_field_name + "detectors\\gen_unreadability\\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    RegistryKey detectorKey = Registry.LocalMachine.OpenSubKey(reg_field_name + "detectors\\gen_unreadability\\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     // The slot index moves on only when this detector is on. A detector that is
                     // off leaves its slot to be overwritten by the next one. For example, with
                     // gen_unreadability off and miss_field on, miss_field is written into slot 0.
@@ -143,24 +143,24 @@ namespace OrboMain
                     }
 
                     // miss field
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@reg_field_name + "detectors\\miss_field\\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(reg_field_name + "detectors\\miss_field\\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // too_bright
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@reg_field_name + "detectors\\too_bright\\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(reg_field_name + "detectors\\too_bright\\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // too_dark
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@reg_field_name + "detectors\\too_dark\\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(reg_field_name + "detectors\\too_dark\\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
@@ -173,163 +173,163 @@ namespace OrboMain
                 else
                 {
                     //Document
-                    RegistryKey IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\backside_excessive_spot\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    RegistryKey detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\backside_excessive_spot\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // bs long_streaks
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\backside_long_streaks\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\backside_long_streaks\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // bs too_bright
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\backside_too_bright\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\backside_too_bright\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // bs too_dark
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\backside_too_dark\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\backside_too_dark\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // carbon strip
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\carbon_strip\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\carbon_strip\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // dogs ear
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\dogs_ear\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\dogs_ear\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // excessive_spot
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\excessive_spot\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\excessive_spot\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // framing_error
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\framing_error\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\framing_error\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // front_rear
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\front_rear\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\front_rear\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                      // long_streaks
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\long_streaks\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\long_streaks\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     //     max_compressed_size
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\max_compressed_size\");
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\max_compressed_size\");
                     // This is the only detector read with MaxCompression set, so its
                     // metric_threshold1 lands in filter.metric_threshold1 but not in
                     // metric_thresholds[0].
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, true);
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, true);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     //  max_size
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\max_size\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\max_size\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // min_compressed_size
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\min_compressed_size\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\min_compressed_size\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     //  min_size
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\min_size\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\min_size\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // piggy_back
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\piggy_back\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\piggy_back\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // skew
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\skew\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\skew\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // too_bright
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\too_bright\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\too_bright\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // too_dark
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\too_dark\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\too_dark\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // torn_edges
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\torn_edges\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\torn_edges\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
                     }
 
                     // upside_down
-                    IQugenunrall = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\upside_down\");
-                    ReadRootIQUARegDetector(aiqaconfig, IQugenunrall, field, numactivedetectors, false);
+                    detectorKey = Registry.LocalMachine.OpenSubKey(@"Software\Ixvivik\API\IQdiagnostic\fields\document\detectors\upside_down\");
+                    ReadRootIQUARegDetector(aiqaconfig, detectorKey, field, numactivedetectors, false);
                     if (aiqaconfig.fields_buf[field].detectors_buf[numactivedetectors].proc_mode == Types.e_IQAMode.IQA_MODE_ON)
                     {
                         numactivedetectors++;
@@ -450,14 +450,14 @@ namespace OrboMain
         /// null, TryParse fails, and the result is 0. A string like "0x1F" also fails and gives 0.
         /// A DWORD value makes the string cast throw, which is logged, and 0 is returned.
         /// </summary>
-        private int ReadRootIqDiag(RegistryKey regkey, string temp)
+        private int ReadRootIqDiag(RegistryKey regkey, string valueName)
         {
             int iqadiagvalue = 0;
             string iqadiag;
             int value = 0;
             try
             {
-                iqadiag = (string)regkey.GetValue(temp);
+                iqadiag = (string)regkey.GetValue(valueName);
                 if (Int32.TryParse(iqadiag, NumberStyles.HexNumber, null, out iqadiagvalue))
                 {
                     value = iqadiagvalue;
@@ -479,14 +479,14 @@ namespace OrboMain
         /// Same as ReadRootIqDiag but decimal, so "250" gives 250 and "1F" gives 0. A leading sign
         /// is accepted, for example "-5" gives -5.
         /// </summary>
-        private int ReadRootIqDiagnotHex(RegistryKey regkey, string temp)
+        private int ReadRootIqDiagnotHex(RegistryKey regkey, string valueName)
         {
             int iqadiagvalue = 0;
             string iqadiag;
             int value = 0;
             try
             {
-                iqadiag = (string)regkey.GetValue(temp);
+                iqadiag = (string)regkey.GetValue(valueName);
                 if (Int32.TryParse(iqadiag, NumberStyles.Integer, null, out iqadiagvalue))
                 {
                     value = iqadiagvalue;
@@ -613,7 +613,7 @@ namespace OrboMain
         {
             OrboAPIType    Task;
             string         BatchName = "";
-            string         CurrentBatchId = "";
+            string         batchId = "";
             string         DesiredBatchName;
 
             // A new hour changes MMddHH, which forces a fresh lookup even when a batch id is still
@@ -627,9 +627,9 @@ namespace OrboMain
                 string currHrMonth = DateTime.Now.ToString("MMddHH");
                 DesiredBatchName = G6BankName + "_Teller_" + currHrMonth;
 
-                OrboAPIType  Task_Info_StringType = s_OrboProxySend.CreateRootType();
-                Task_Info_StringType.Version = new OrboAPI.orb.Version("3.0.0a0");
-                BatchInfoRequestType batchinforequest = Task_Info_StringType.NewBatchInfoRequest();
+                OrboAPIType  batchRequest = s_OrboProxySend.CreateRootType();
+                batchRequest.Version = new OrboAPI.orb.Version("3.0.0a0");
+                BatchInfoRequestType batchinforequest = batchRequest.NewBatchInfoRequest();
                 DeadLine deadline = batchinforequest.NewDeadLine();
                 // This local one-minute deadline applies only to the batch lookup and hides the
                 // instance field of the same name.
@@ -641,10 +641,10 @@ namespace OrboMain
                 BatchCriteria.BatchName = new Criterion(DesiredBatchName);
                 batchinforequest.BatchCriteria = BatchCriteria;
 
-                Task_Info_StringType.AddBatchInfoRequest(batchinforequest);
+                batchRequest.AddBatchInfoRequest(batchinforequest);
 
 
-                Task = s_OrboProxy.Submit(Task_Info_StringType);
+                Task = s_OrboProxy.Submit(batchRequest);
 
                 // When the proxy returns nothing, the id stays "0" and later submissions are
                 // refused until the next call.
@@ -653,25 +653,24 @@ namespace OrboMain
 
                 if (0 == Task.BatchCreateResponse.Error.Value.Value)
                 {
-                    long Template_Id = (Task.BatchCreateResponse.BatchID.Value);
-                    CurrentBatchId = Template_Id.ToString();
-                    if (null != CurrentBatchId)
+                    batchId = Task.BatchCreateResponse.BatchID.Value.ToString();
+                    if (null != batchId)
                     {
-                        CurrentBatchID = CurrentBatchId;
+                        CurrentBatchID = batchId;
                         CurrentBatchName = DesiredBatchName;
                         return;
                     }
                 }
                 else if (20 == Task.BatchCreateResponse.Error.Value.Value || 21 == Task.BatchCreateResponse.Error.Value.Value || 14 == Task.BatchCreateResponse.Error.Value.Value || 3007 == Task.BatchCreateResponse.Error.Value.Value || 3010 == Task.BatchCreateResponse.Error.Value.Value)
                 {
-                    Task = s_OrboProxy.Submit(Task_Info_StringType);
+                    Task = s_OrboProxy.Submit(batchRequest);
 
                     if (null != Task && 0 == Task.BatchCreateResponse.Error.Value.Value)
                     {
-                        CurrentBatchId = Task.BatchCreateResponse.BatchID.Value.ToString();
-                        if (null != CurrentBatchId)
+                        batchId = Task.BatchCreateResponse.BatchID.Value.ToString();
+                        if (null != batchId)
                         {
-                            CurrentBatchID = CurrentBatchId;
+                            CurrentBatchID = batchId;
                             CurrentBatchName = DesiredBatchName;
                             return;
                         }
@@ -681,11 +680,11 @@ namespace OrboMain
                         if (Task.BatchInfoResponse.BatchInfo.BatchStatus.Value.Equals("Open"))
                         {
                             BatchName = Task.BatchInfoResponse.BatchInfo.BatchName.ToString();
-                            CurrentBatchId = Task.BatchInfoResponse.BatchInfo.BatchID.ToString();
+                            batchId = Task.BatchInfoResponse.BatchInfo.BatchID.ToString();
 
                             if (BatchName.Equals(DesiredBatchName))
                             {
-                                CurrentBatchID = CurrentBatchId;
+                                CurrentBatchID = batchId;
                                 CurrentBatchName = BatchName;
                                 return;
                             }
@@ -713,11 +712,11 @@ namespace OrboMain
         /// Matches by substring on month, day and hour only, with no year. A batch name from the
         /// same hour on the same day of another year also passes.
         /// </summary>
-        private bool IsValidBatchName(string CurrentBatchName)
+        private bool IsValidBatchName(string batchName)
         {
             string currHrMonth = DateTime.Now.ToString("MMddHH");
 
-            if (CurrentBatchName.Contains(currHrMonth))
+            if (batchName.Contains(currHrMonth))
                 return true;
 
             return false;

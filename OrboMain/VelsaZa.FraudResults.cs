@@ -38,7 +38,7 @@ namespace OrboMain
 
                 orb.FraudCheckResponseType frdcresp = result.GetFraudCheckResponseAt(i);
                 // Each response is matched to its pending entry by its own TaskID.
-                string sTransit = ((SchemaString) frdcresp.TaskID).Value;
+                string sTransit = frdcresp.TaskID.Value;
                 // original Document name for backup purposes
                 string sDocName = frdcresp.DocumentName.ToString();
 
@@ -63,8 +63,8 @@ namespace OrboMain
                 XmlText t_Country = newXmlDocBridge.CreateTextNode("USA");
                 // The error code and message are copied as the engine returned them; a nonzero
                 // code does not stop the item from being built and sent.
-                XmlText t_ErrorCode = newXmlDocBridge.CreateTextNode(((orb.Response)frdcresp).Error.Value.Value.ToString());
-                XmlText t_ErrorMessage = newXmlDocBridge.CreateTextNode(((orb.Response)frdcresp).Error.Description.ToString());
+                XmlText t_ErrorCode = newXmlDocBridge.CreateTextNode(frdcresp.Error.Value.Value.ToString());
+                XmlText t_ErrorMessage = newXmlDocBridge.CreateTextNode(frdcresp.Error.Description.ToString());
 
                 dReq.AppendChild(e_DocumentID);
                 dReq.AppendChild(e_Engine);
@@ -246,10 +246,10 @@ namespace OrboMain
                     AlTransitInfo = (ArrayList)FraudTransitHash[sTransit];
                 }
 
-                // The transit entry is read by fixed index 4 as the Boolean passed to PutResult; a
+                // The transit entry is read by fixed index 4 as the sync flag passed to PutResult; a
                 // missing key gives null here, so the cast throws before the item leaves the
                 // pending list.
-                Boolean bResult = (Boolean)AlTransitInfo[4];
+                Boolean isSync = (Boolean)AlTransitInfo[4];
                 // With the popup setting on, the result is never queued: a suspect item only shows
                 // a warning, and a non-suspect item is dropped without any output.
                 if (GlobalConfigFile.PopUp_Fraud_Warning_To_Screen == true)
@@ -266,7 +266,7 @@ namespace OrboMain
                 }
                 else
                 {
-                    FraudQueues.PutResult(sDocName, newXmlDocBridge, bResult);
+                    FraudQueues.PutResult(sDocName, newXmlDocBridge, isSync);
                 }
                 // The transit is removed from the list and the hash under separate locks, so
                 // another thread can briefly see it in one and not the other.

@@ -13,7 +13,7 @@ using System.Security.Cryptography.X509Certificates;
 
 namespace OrboMain
 {
-    public partial class VelsaZa : System.Object
+    public partial class VelsaZa
     {
         /// <summary>
         /// Writes one log line under obj_PrintThis when the configured trace level is at or above
@@ -208,27 +208,27 @@ namespace OrboMain
                 dotlocation = orig_micr.IndexOf(".");
                 if (dotlocation >= 0)
                 {
-                    acc = orig_micr.Substring(0, (0 + dotlocation));
+                    acc = orig_micr.Substring(0, dotlocation);
                     orig_micr = orig_micr.Remove(0, (dotlocation + 1));
                 }
 
                 dotlocation = orig_micr.IndexOf(".");
                 if (dotlocation >= 0)
                 {
-                    rt = orig_micr.Substring(0, (0 + dotlocation));
+                    rt = orig_micr.Substring(0, dotlocation);
                     orig_micr = orig_micr.Remove(0, (dotlocation + 1));
                 }
 
                 dotlocation = orig_micr.IndexOf(".");
                 if (dotlocation >= 0)
                 {
-                    serial = orig_micr.Substring(0, (0 + dotlocation));
+                    serial = orig_micr.Substring(0, dotlocation);
                     orig_micr = orig_micr.Remove(0, (dotlocation + 1));
                 }
                 dotlocation = orig_micr.IndexOf(".");
                 if (dotlocation >= 0)
                 {
-                    aux = orig_micr.Substring(0, (0 + dotlocation));
+                    aux = orig_micr.Substring(0, dotlocation);
                     orig_micr = orig_micr.Remove(0, (dotlocation + 1));
                 }
 
